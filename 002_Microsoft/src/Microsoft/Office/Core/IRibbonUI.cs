@@ -1,0 +1,23 @@
+using System;
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+namespace Microsoft.Office.Core
+{
+    /// <summary>
+    /// Defines IRibbonUI interface to call back ribbon methods.
+    /// </summary>
+    [ComImport]
+    [Guid("000C03A7-0000-0000-C000-000000000046")]
+    [TypeIdentifier]
+    public interface IRibbonUI
+    {
+        /// <summary>
+        /// Only ActivateTabMso is declared, so the vtable slot it binds to depends on this
+        /// declaration matching the COM interface.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
+        [DispId(5)]
+        void ActivateTabMso([In,MarshalAs(UnmanagedType.BStr)] string ControlID);
+    }
+}

@@ -1,0 +1,10 @@
+using System.Runtime.Versioning;
+using VellaNia.Utilities;
+
+namespace VellaNia.Events
+{
+    /// <summary>
+    /// Raised when a stroke control button is clicked.
+    /// </summary>
+    internal delegate void ButtonClickedHandler(object sender, StrokeControlButtonClickedEventArgs e);
+}
