@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace TaldaTor
+namespace DraveZo
 {
     public class Constants
     {

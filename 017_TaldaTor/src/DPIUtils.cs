@@ -3,7 +3,7 @@ using System.Drawing;
 using System.Windows.Controls;
 using System.Windows.Forms;
 
-namespace TaldaTor
+namespace DraveZo
 {
     public class DPIUtils
     {

@@ -3,7 +3,7 @@ using System.Linq;
 using System.Management;
 using System.Runtime.InteropServices;
 
-namespace TaldaTor
+namespace DraveZo
 {
     public class OSUtilities : IOSUtilities
     {

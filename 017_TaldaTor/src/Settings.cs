@@ -5,7 +5,7 @@ using System.Security.Principal;
 using System.Security.Permissions;
 using Microsoft.Win32;
 
-namespace TaldaTor
+namespace DraveZo
 {
     public class Settings
     {

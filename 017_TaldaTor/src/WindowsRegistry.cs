@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Win32;
 
-namespace TaldaTor
+namespace DraveZo
 {
     public class WindowsRegistry : IRegistry
     {

@@ -1,0 +1,9 @@
+namespace DraveZo
+{
+    /// <summary>
+    /// Implemented by OSUtilities. No caller uses members through the interface.
+    /// </summary>
+    public interface IOSUtilities
+    {
+    }
+}
