@@ -76,8 +76,6 @@ namespace NSHTMLToRTFConverter
 			string pattern = @"&ENCODEDx[0-9a-fA-F]{1,6};";
 			Regex r = new Regex(pattern);
 			Match m = r.Match(input);
-			// Create a UTF-8 encoding.
-			UTF8Encoding utf8 = new UTF8Encoding();
 			// Create a UTF-32 encoding.
 			UTF32Encoding utf32 = new UTF32Encoding();
 			byte[] get4bytes = new byte[4];
@@ -92,8 +90,10 @@ namespace NSHTMLToRTFConverter
 				get4bytes[2] = (byte)((unicode >> 16) & 0xFF);
 				get4bytes[3] = (byte)((unicode >> 24) & 0xFF);
 				string uc_word = utf32.GetString(get4bytes);
-				byte[] utf8Bytes = utf8.GetBytes(uc_word);
-				string replace_word = string.Format("\\u{0}?\\u{1}?\\u{2}?\\u{3}? ", utf8Bytes[0], utf8Bytes[1], utf8Bytes[2], utf8Bytes[3]);
+				// RTF \u takes signed 16-bit UTF-16 units, each followed by one fallback '?'.
+				string replace_word = string.Empty;
+				foreach (char unit in uc_word)
+					replace_word += string.Format("\\u{0}?", (short)unit);
 				// Replace changes every occurrence of the same token at once, and the match is
 				// rerun on the new string, so the loop ends once no token remains.
 				input = input.Replace(m.Value, replace_word);

@@ -16,13 +16,13 @@ namespace WhatsNew.win.Data
         }
 
         /// <summary>
-        /// Both bounds are inclusive, and max 0.0 means no upper bound. With min 10.0 and max 0.0,
+        /// Both bounds are inclusive, and max 0.0 or no max means no upper bound. With min 10.0 and max 0.0,
         /// version 9.9 fails and 10.0 and anything higher pass.
         /// </summary>
         public bool Matches(Version v)
         {
             if (v < this.min) return false;
-            if (max == ZeroVersion) return true;
+            if (max == null || max == ZeroVersion) return true;
             if (v > max) return false;
             return true;
         }

@@ -4,7 +4,7 @@ using System;
 namespace WhatsNew.win.Data.JSConverter
 {
     /// <summary>
-    /// Expects the date as a string holding a tick count. "0" gives DateTime.MinValue; null or a
+    /// Expects the date as a tick count, a number or a string. "0" gives DateTime.MinValue; null or a
     /// non-numeric string gives today. WriteJson emits the ticks as a number.
     /// </summary>
     class DateConverter : JsonConverter<DateTime>
@@ -12,7 +12,7 @@ namespace WhatsNew.win.Data.JSConverter
         public override DateTime ReadJson(JsonReader reader, Type objectType, DateTime existingValue, bool hasExistingValue, JsonSerializer serializer)
         {
             long ticks;
-            if (long.TryParse((string)reader.Value, out ticks))
+            if (long.TryParse(reader.Value?.ToString(), out ticks))
             {
                 return new DateTime(ticks);
             }
