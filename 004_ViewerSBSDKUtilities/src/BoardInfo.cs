@@ -68,7 +68,7 @@ namespace ViewerSBSDKUtilities
 
             // The SDK takes top, left, bottom, right in that order, unlike the Rectangle
             // constructor below.
-            sbSDKEx.SBSDKGetBoardDisplayRectangle(boardNumber, ref topPx, ref leftPx, ref bottomPx, ref rightPx);
+            sbSDKEx.SBSDKGetBoardDisplayRectangle(boardNumber, out topPx, out leftPx, out bottomPx, out rightPx);
 
             return new Rectangle(leftPx, topPx, rightPx-leftPx, bottomPx-topPx);
         }

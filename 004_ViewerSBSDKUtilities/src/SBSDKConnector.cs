@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Threading;
 using SBSDKComWrapperLib;
+using DraveZo;
 
 namespace ViewerSBSDKUtilities
 {
@@ -155,7 +156,7 @@ namespace ViewerSBSDKUtilities
             float szApplicationBoundsX = 0f, szApplicationBoundsY = 0f, szX = 0f, szY = 0f, szMajorAxis = 0f, szMinorAxis = 0f, szOrientation = 0f, szRed = 0f, szBlue = 0f, szGreen = 0f;
             for (int count = 0; count < iCount; count++)//multiple devices are supported. Each device can have multiple multi-touch contacts.
             {
-                sbSDK.SBSDKGetContactData(count, ref CID, ref contactState, ref boardID, ref PID, ref szApplicationBoundsX, ref szApplicationBoundsY, ref szX, ref szY, ref szMajorAxis, ref szMinorAxis, ref szOrientation, ref szRed, ref szGreen, ref szBlue);
+                sbSDK.SBSDKGetContactData(count, out CID, out contactState, out boardID, out PID, out szApplicationBoundsX, out szApplicationBoundsY, out szX, out szY, out szMajorAxis, out szMinorAxis, out szOrientation, out szRed, out szGreen, out szBlue);
 
                 // SDK coordinates are device pixels; dividing by the DPI ratio gives WPF units,
                 // e.g. 150 at ratio 1.5 becomes 100.

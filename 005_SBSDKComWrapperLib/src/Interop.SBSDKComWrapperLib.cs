@@ -138,7 +138,9 @@ namespace SBSDKComWrapperLib
 		/// OnVolume event add method
 		/// </summary>
 		/// <param name="value">Specifies the event handler to be added.</param>
-		public void add_OnVolume(_ISBSDKBaseClass2_4PrivateEvents_OnVolumeEventHandler value)
+		public event _ISBSDKBaseClass2_4PrivateEvents_OnVolumeEventHandler OnVolume
+		{
+		add
 		{
 			// Add and remove for all six events take this same lock, so the list and the
 			// connection point change on one thread at a time.
@@ -166,7 +168,7 @@ namespace SBSDKComWrapperLib
 		/// OnVolume event remove method
 		/// </summary>
 		/// <param name="value">Specifies the event handler to be removed.</param>
-		public void remove_OnVolume(_ISBSDKBaseClass2_4PrivateEvents_OnVolumeEventHandler value)
+		remove
 		{
 			// Removing a handler that was never added, or passing null, matches nothing and does
 			// nothing. A handler added twice has two sinks, so each remove detaches one of them.
@@ -203,12 +205,15 @@ namespace SBSDKComWrapperLib
 				}
 			}
 		}
+		}
 
 		/// <summary>
 		/// OnMute event add method
 		/// </summary>
 		/// <param name="value">Specifies the event handler to be added.</param>
-		public void add_OnMute(_ISBSDKBaseClass2_4PrivateEvents_OnMuteEventHandler value)
+		public event _ISBSDKBaseClass2_4PrivateEvents_OnMuteEventHandler OnMute
+		{
+		add
 		{
 			// Same steps as add_OnVolume, but this stores the mute delegate.
 			lock (this)
@@ -231,7 +236,7 @@ namespace SBSDKComWrapperLib
 		/// OnMute event remove method
 		/// </summary>
 		/// <param name="value">Specifies the event handler to be removed.</param>
-		public void remove_OnMute(_ISBSDKBaseClass2_4PrivateEvents_OnMuteEventHandler value)
+		remove
 		{
 			// Same matching and teardown as remove_OnVolume. Only helpers whose mute delegate is
 			// set can match.
@@ -259,12 +264,15 @@ namespace SBSDKComWrapperLib
 				}
 			}
 		}
+		}
 
 		/// <summary>
 		/// OnBubbleNotification event add method
 		/// </summary>
 		/// <param name="value">Specifies the event handler to be added.</param>
-		public void add_OnBubbleNotification(_ISBSDKBaseClass2_4PrivateEvents_OnBubbleNotificationEventHandler value)
+		public event _ISBSDKBaseClass2_4PrivateEvents_OnBubbleNotificationEventHandler OnBubbleNotification
+		{
+		add
 		{
 			lock (this)
 			{
@@ -286,7 +294,7 @@ namespace SBSDKComWrapperLib
 		/// OnBubbleNotification event remove method
 		/// </summary>
 		/// <param name="value">Specifies the event handler to be removed.</param>
-		public void remove_OnBubbleNotification(_ISBSDKBaseClass2_4PrivateEvents_OnBubbleNotificationEventHandler value)
+		remove
 		{
 			lock (this)
 			{
@@ -312,12 +320,15 @@ namespace SBSDKComWrapperLib
 				}
 			}
 		}
+		}
 
 		/// <summary>
 		/// OnPenTrayExists event add method
 		/// </summary>
 		/// <param name="value">Specifies the event handler to be added.</param>
-		public void add_OnPenTrayExists(_ISBSDKBaseClass2_4PrivateEvents_OnPenTrayExistsEventHandler value)
+		public event _ISBSDKBaseClass2_4PrivateEvents_OnPenTrayExistsEventHandler OnPenTrayExists
+		{
+		add
 		{
 			lock (this)
 			{
@@ -339,7 +350,7 @@ namespace SBSDKComWrapperLib
 		/// OnPenTrayExists event remove method
 		/// </summary>
 		/// <param name="value">Specifies the event handler to be removed.</param>
-		public void remove_OnPenTrayExists(_ISBSDKBaseClass2_4PrivateEvents_OnPenTrayExistsEventHandler value)
+		remove
 		{
 			lock (this)
 			{
@@ -365,12 +376,15 @@ namespace SBSDKComWrapperLib
 				}
 			}
 		}
+		}
 
 		/// <summary>
 		/// OnGetDeviceIsHIDOnly event add method
 		/// </summary>
 		/// <param name="value">Specifies the event handler to be added.</param>
-		public void add_OnGetDeviceIsHIDOnly(_ISBSDKBaseClass2_4PrivateEvents_OnGetDeviceIsHIDOnlyEventHandler value)
+		public event _ISBSDKBaseClass2_4PrivateEvents_OnGetDeviceIsHIDOnlyEventHandler OnGetDeviceIsHIDOnly
+		{
+		add
 		{
 			lock (this)
 			{
@@ -392,7 +406,7 @@ namespace SBSDKComWrapperLib
 		/// OnGetDeviceIsHIDOnly event remove method
 		/// </summary>
 		/// <param name="value">Specifies the event handler to be removed.</param>
-		public void remove_OnGetDeviceIsHIDOnly(_ISBSDKBaseClass2_4PrivateEvents_OnGetDeviceIsHIDOnlyEventHandler value)
+		remove
 		{
 			lock (this)
 			{
@@ -418,12 +432,15 @@ namespace SBSDKComWrapperLib
 				}
 			}
 		}
+		}
 
 		/// <summary>
 		/// OnGetIntHardwareParameter event add method
 		/// </summary>
 		/// <param name="value">Specifies the event handler to be added.</param>
-		public void add_OnGetIntHardwareParameter(_ISBSDKBaseClass2_4PrivateEvents_OnGetIntHardwareParameterEventHandler value)
+		public event _ISBSDKBaseClass2_4PrivateEvents_OnGetIntHardwareParameterEventHandler OnGetIntHardwareParameter
+		{
+		add
 		{
 			lock (this)
 			{
@@ -445,7 +462,7 @@ namespace SBSDKComWrapperLib
 		/// OnGetIntHardwareParameter event remove method
 		/// </summary>
 		/// <param name="value">Specifies the event handler to be removed.</param>
-		public void remove_OnGetIntHardwareParameter(_ISBSDKBaseClass2_4PrivateEvents_OnGetIntHardwareParameterEventHandler value)
+		remove
 		{
 			lock (this)
 			{
@@ -471,6 +488,7 @@ namespace SBSDKComWrapperLib
 				}
 			}
 		}
+		}
 
 		/// <summary>
 		/// Constructor of the event provider class.
@@ -479,6 +497,27 @@ namespace SBSDKComWrapperLib
 		{
 			//get a connection point container object from the host...
 			m_ConnectionPointContainer = (System.Runtime.InteropServices.ComTypes.IConnectionPointContainer)host;
+		}
+
+		/// <summary>
+		/// Finalizer: unadvises every sink still connected and releases the connection point.
+		/// </summary>
+		~_ISBSDKBaseClass2_4PrivateEvents_EventProvider()
+		{
+			lock (this)
+			{
+				if (m_ConnectionPoint == null)
+				{
+					return;
+				}
+				foreach (_ISBSDKBaseClass2_4PrivateEvents_SinkHelper tmpSinkHelper in m_aEventSinkHelpers)
+				{
+					m_ConnectionPoint.Unadvise(tmpSinkHelper.m_dwCookie);
+				}
+				m_aEventSinkHelpers = null;
+				System.Runtime.InteropServices.Marshal.ReleaseComObject(m_ConnectionPoint);
+				m_ConnectionPoint = null;
+			}
 		}
 
 		/// <summary>

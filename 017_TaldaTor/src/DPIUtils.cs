@@ -92,6 +92,15 @@ namespace DraveZo
             }
         }
 
+        /// <summary>
+        /// GetDPIForCurrentDisplayWithPoint for a point in WPF units, scaled to pixels by the
+        /// primary display factor first.
+        /// </summary>
+        public static void GetDPIForCurrentDisplayWithWPFPoint(System.Windows.Point point, out uint dpiX, out uint dpiY)
+        {
+            GetDPIForCurrentDisplayWithPoint(new Point((int)(point.X * _dpiX), (int)(point.Y * _dpiY)), out dpiX, out dpiY);
+        }
+
         public static void GetDPIForCurrentDisplayForWindow(IntPtr hWnd, out uint dpiX, out uint dpiY)
         {
             if (_isWin8_1 || _isWin10 || _isWin11)
@@ -168,6 +177,27 @@ namespace DraveZo
         {
             get { return _dpiY; }
         }
+        /// <summary>
+        /// Pixels to WPF units: each coordinate is divided by the DPI factor.
+        /// </summary>
+        public static System.Windows.Point DivideByDPI(System.Windows.Point pt)
+        {
+            return new System.Windows.Point(pt.X / _dpiX, pt.Y / _dpiY);
+        }
+
+        public static System.Windows.Rect DivideByDPI(System.Windows.Rect rect)
+        {
+            return new System.Windows.Rect(rect.X / _dpiX, rect.Y / _dpiY, rect.Width / _dpiX, rect.Height / _dpiY);
+        }
+
+        /// <summary>
+        /// WPF units to pixels.
+        /// </summary>
+        public static System.Windows.Rect MultiplyByDPI(System.Windows.Rect rect)
+        {
+            return new System.Windows.Rect(rect.X * _dpiX, rect.Y * _dpiY, rect.Width * _dpiX, rect.Height * _dpiY);
+        }
+
         public static double DPIVelleVioToolbarDefaultOffsetX
         {
             get { return _dpiVelleVioToolbarDefaultOffsetX; }

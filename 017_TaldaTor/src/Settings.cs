@@ -256,6 +256,15 @@ namespace DraveZo
             return val != null && val is int && (int)val != 0;
         }
 
+        /// <summary>
+        /// As above, but a missing value reads as defaultValue.
+        /// </summary>
+        public static bool GetSettingsBool(string subKeyName, string valueName, IRegistry registry, bool defaultValue)
+        {
+            object val = GetSettingValue(subKeyName, valueName, registry);
+            return val == null ? defaultValue : (val is int && (int)val != 0);
+        }
+
         #region Force-Override Supporting Stuff
         public enum ForceOverrideMode { None = 0, Override = 1, OverrideSetOnce = 2 };
         #endregion

@@ -1,5 +1,3 @@
-using DraveZo.Interfaces;
-
 using System.Windows;
 
 namespace DraleRix

@@ -222,7 +222,16 @@ namespace DraleRix
                 return new Rect(socBoardRect.Left, socBoardRect.Top, socBoardRect.Width, socBoardRect.Height);
             }
 
-            return new Rect(0,0,SystemParameters.PrimaryScreenWidth, SystemParameters.PrimaryScreenHeight);
+            return PrimaryScreenRect;
+        }
+
+        /// <summary>
+        /// Kept apart from GetBoardRect, so that the board path runs where PresentationFramework
+        /// cannot load.
+        /// </summary>
+        private static Rect PrimaryScreenRect
+        {
+            get { return new Rect(0,0,SystemParameters.PrimaryScreenWidth, SystemParameters.PrimaryScreenHeight); }
         }
 
         public double GetBoardWidthCM(int boardNum)
@@ -430,11 +439,11 @@ namespace DraleRix
             SBSDKConsumer consumer = null;
             if (_registeredWindows.TryGetValue(hWnd, out consumer) && consumer != null)
             {
-                if ((state == _SBCSDK_CONTACT_STATE.SB_CSDK_CONTACT_DOWN))
+                if ((state == _SBCSDK_CONTACT_STATE.SBCSDK_CONTACT_STATE_DOWN))
                     consumer.OnContactDown(hWnd, contactId, p, size);
-                else if ((state == _SBCSDK_CONTACT_STATE.SB_CSDK_CONTACT_MOVE))
+                else if ((state == _SBCSDK_CONTACT_STATE.SBCSDK_CONTACT_STATE_MOVE))
                     consumer.OnContactMove(hWnd, contactId, p, size);
-                else if ((state == _SBCSDK_CONTACT_STATE.SB_CSDK_CONTACT_UP))
+                else if ((state == _SBCSDK_CONTACT_STATE.SBCSDK_CONTACT_STATE_UP))
                     consumer.OnContactUp(hWnd, contactId, p, size);
             }
         }
@@ -584,6 +593,12 @@ namespace DraleRix
             return _instance != null && _instance.IsAttributionEnabled();
         }
 
+        public void SendAttributionTag(string name, int boardId, int pointerId)
+        {
+            if (_instance != null)
+                _instance.SendAttributionTag(name, boardId, pointerId);
+        }
+
         private bool RegisterWindowInternal(Int32 hWnd, bool bAcceptsXMLAnnot = true, SBSDKWindowContactProperties contactProperties = SBSDKWindowContactProperties.Default, SBSDKWindowGestureProperties gestureProperties = SBSDKWindowGestureProperties.Default)
         {
             return _instance != null && _instance.RegisterWindowInternal(hWnd, bAcceptsXMLAnnot, contactProperties, gestureProperties);
@@ -686,11 +701,11 @@ namespace DraleRix
 
         /// <summary>
         /// A size override is returned only when no given board is attached. With attached boards,
-        /// the per-board sizes are compared against a starting value of Large.
+        /// the largest of the per-board sizes is returned.
         /// </summary>
         public ToolbarSize GetMaxScaledToolbarSize(IEnumerable<Int32> boardIds)
         {
-            ToolbarSize maxScaledSize = ToolbarSize.Large;
+            ToolbarSize maxScaledSize = ToolbarSize.ExtraSmall;
             ToolbarSize? result = null;
             object sizeVal = Settings.GetSettingValue(null, "SizeOverride");
             if (sizeVal != null)
@@ -744,11 +759,11 @@ namespace DraleRix
 
             Double boardWidthCM = GetBoardWidthCM(boardId); // cm
             ToolbarSize size = ToolbarSize.Small;
-            var boardRect = GetBoardRectFromPointerId(boardId);
+            var boardRect = GetBoardRect(boardId);
 
             // DPI is taken at the centre of the board in physical coordinates, and the rectangle
             // is scaled to 96 dpi units.
-            DPIUtils.GetDPIForCurrentDisplayWithPhysicalPoint(new System.Drawing.Point((int)(boardRect.Left + boardRect.Right) / 2, (int)(boardRect.Top + boardRect.Bottom) / 2), out uint xDpi, out uint yDpi);
+            DPIUtils.GetDPIForCurrentDisplayWithPoint(new System.Drawing.Point((int)(boardRect.Left + boardRect.Right) / 2, (int)(boardRect.Top + boardRect.Bottom) / 2), out uint xDpi, out uint yDpi);
 
             double xScale = xDpi / 96.0;
             double yScale = yDpi / 96.0;

@@ -1,0 +1,13 @@
+namespace DraveZo
+{
+    public enum GestureType
+    {
+        None,
+        Touch,
+        Swipe,
+        SingleTap,
+        DoubleSingleTap,
+        DoubleLongSingleTap,
+        TouchAndHold
+    }
+}

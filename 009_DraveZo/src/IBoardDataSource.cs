@@ -1,0 +1,9 @@
+using System.Windows;
+
+namespace DraveZo
+{
+    public interface IBoardDataSource
+    {
+        bool IsBoardSB4SeriesWithMultiTouch(Point pt);
+    }
+}

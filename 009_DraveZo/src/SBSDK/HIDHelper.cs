@@ -1,0 +1,23 @@
+using System.Windows.Input;
+
+namespace DraveZo.SBSDK
+{
+    /// <summary>
+    /// Tells what a WPF stylus event comes from: a HID touch digitizer (which reports contact
+    /// width and height) or a pen.
+    /// </summary>
+    public static class HIDHelper
+    {
+        public static InputType GetInputTypeFromStylusDevice(StylusDevice device)
+        {
+            if (device == null || device.TabletDevice == null)
+                return InputType.Mouse;
+            return device.TabletDevice.Type == TabletDeviceType.Touch ? InputType.HID : InputType.Pen;
+        }
+
+        public static InputType GetInputTypeFromStylusDown(StylusDownEventArgs e)
+        {
+            return GetInputTypeFromStylusDevice(e.StylusDevice);
+        }
+    }
+}
