@@ -208,11 +208,11 @@ namespace RalsaTra
         /// The color defaults to default(Color), which is all zeros, and width 0 is passed through
         /// unchanged.
         /// </summary>
-        void SetSBSDKTool(SBSDK.InputType inputType, ToolType tool, int width = 0, System.Windows.Media.Color color = new System.Windows.Media.Color(), bool isHighlighter = false);
+        void SetSBSDKTool(DraveZo.SBSDK.InputType inputType, ToolType tool, int width = 0, System.Windows.Media.Color color = new System.Windows.Media.Color(), bool isHighlighter = false);
         /// <summary>
         /// Same as SetSBSDKTool, but for one board picked by id.
         /// </summary>
-        void SetSBSDKToolEx(int boardId, SBSDK.InputType inputType, ToolType tool, int width = 0, System.Windows.Media.Color color = new System.Windows.Media.Color(), bool isHighlighter = false);
+        void SetSBSDKToolEx(int boardId, DraveZo.SBSDK.InputType inputType, ToolType tool, int width = 0, System.Windows.Media.Color color = new System.Windows.Media.Color(), bool isHighlighter = false);
         void SetSBSDKToolFromXML(int boardNum, string xmlTool);
         void SetAllOverlayModes(OverlayMode mode);
 
@@ -240,5 +240,16 @@ namespace RalsaTra
         /// </summary>
         void RemoveOverlaysByRequest(IProcessInfo process);
         void RequestShutdownSMARTInk();
+
+        /// <summary>
+        /// True when a full-screen tool window (e.g. a slide show) covers the display; its handle
+        /// is returned in hWnd.
+        /// </summary>
+        bool IsFullScreenToolRunning(string displayId, out IntPtr hWnd);
+        DraveZo.BrushPattern.BrushPatternMap GetBrushPatternMap(int pointerId);
+        /// <summary>
+        /// A HID or mouse pointer went down in hWnd at the screen point pt.
+        /// </summary>
+        void HIDOrMouseContactDown(int boardId, int pointerId, IntPtr hWnd, System.Windows.Point pt);
     }
 }

@@ -13,5 +13,14 @@ namespace DraveZo
         int SetWindowLong(IntPtr hWnd, int index, int value);
         bool SetWindowPos(IntPtr hWnd, IntPtr hWndInsertAfter, int x, int y, int cx, int cy, NativeInteropDefinitions.SetWindowPosFlags flags);
         bool ClientToScreen(IntPtr hWnd, ref System.Drawing.Point point);
+        bool ScreenToClient(IntPtr hWnd, ref System.Drawing.Point point);
+        IntPtr FindWindowEx(IntPtr hWndParent, IntPtr hWndChildAfter, string className, string windowName);
+        IntPtr SetWinEventHook(uint eventMin, uint eventMax, IntPtr hmodWinEventProc, NativeInteropDefinitions.WinEventDelegateProc winEventProc, uint idProcess, uint idThread, uint flags);
+        bool UnhookWinEvent(IntPtr hWinEventHook);
+        bool SetForegroundWindow(IntPtr hWnd);
+        bool IsWindowVisible(IntPtr hWnd);
+        IntPtr FindWindow(string className, string windowName);
+        /// <summary>Stops edge swipes from leaving a full-screen window.</summary>
+        void DisableEdgeGestureWhenFullScreen(IntPtr hWnd);
     }
 }

@@ -8,5 +8,10 @@ namespace DraveZo
         {
             return new Rect(rectangle.X, rectangle.Y, rectangle.Width, rectangle.Height);
         }
+
+        public static System.Drawing.Rectangle RectangleFromRect(Rect rect)
+        {
+            return new System.Drawing.Rectangle((int)rect.X, (int)rect.Y, (int)rect.Width, (int)rect.Height);
+        }
     }
 }

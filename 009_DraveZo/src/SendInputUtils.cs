@@ -32,6 +32,16 @@ namespace DraveZo
                 mouse_event((uint)(flags & ~MouseEventFlags.MOUSEEVENTF_MOVE), 0, 0, 0, UIntPtr.Zero);
         }
 
+        public static void DoSendDown(System.Drawing.Point ptScreen)
+        {
+            DoSendMouseInput(MouseEventFlags.MOUSEEVENTF_LEFTDOWN, ptScreen);
+        }
+
+        public static void DoSendUp(System.Drawing.Point ptScreen)
+        {
+            DoSendMouseInput(MouseEventFlags.MOUSEEVENTF_LEFTUP, ptScreen);
+        }
+
         public static void DoSendMove(System.Drawing.Point ptScreen)
         {
             DoSendMouseInput(MouseEventFlags.MOUSEEVENTF_MOVE, ptScreen);

@@ -6,6 +6,8 @@ namespace DraveZo
     public enum SkinType
     {
         Green,
-        Blue_Screen_White_Text_Small
+        Blue_Screen_White_Text_Small,
+        Standard,
+        SBSDK
     }
 }

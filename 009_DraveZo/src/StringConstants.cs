@@ -7,6 +7,17 @@ namespace DraveZo
     {
         public const string STR_SMART_INK = "Ink";
         public const string STR_CANCEL = "Cancel";
+        public const string STR_OK = "OK";
+
+        // Office add-ins: reduced functionality notices and slide names
+        public const string STR_OFFICE_RF_ACTIVATION = "Ink is limited because this Office program is not activated.";
+        public const string STR_OFFICE_RF_READONLY = "Ink is limited because this document is read-only.";
+        public const string STR_OFFICE_RF_FINAL = "Ink is limited because this document is marked as final.";
+        public const string STR_OFFICE_PRES_RF = "Ink is limited while this presentation is shown.";
+        public const string STR_OFFICE_RF_NOMSINK = "Ink is limited because Office ink tools are not available.";
+        public const string STR_OFFICE_RF_OTHER = "Ink is limited in this document.";
+        public const string STR_PPT_SLIDE_NO_TEXT = "Slide {0}";
+        public const string STR_PPT_SLIDE_TEXT = "Slide {0}: {1}";
 
         // Overlay menu
         public const string STR_CAPTURE_INK = "Capture";

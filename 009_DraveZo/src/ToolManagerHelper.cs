@@ -35,6 +35,16 @@ namespace DraveZo
         }
 
         /// <summary>
+        /// The tool_meta_data mode (e.g. "pen", "finger", "eraser"); null without tool_meta_data, ""
+        /// without the attribute.
+        /// </summary>
+        public static string GetToolMetaDataMode(string toolChangeXML)
+        {
+            XmlElement meta = FindElement(toolChangeXML, "tool_meta_data");
+            return meta == null ? null : meta.GetAttribute("mode");
+        }
+
+        /// <summary>
         /// -1 when there is no tool_meta_data, no pointer_id or no number in it.
         /// </summary>
         public static int GetPointerIDFromToolchange(string toolChangeXML)

@@ -130,7 +130,7 @@ namespace libProperties2
 		}
 
 		/// <summary>
-		/// Clears the items but keeps Value and SelectedIndex as they were.
+		/// Clears the items and the selection, so a refilled list can select again.
 		/// </summary>
 		public void ResetContent()
 		{
@@ -138,6 +138,8 @@ namespace libProperties2
 			{
 				Values.Clear();
 			}
+			_value = null;
+			_selectedIndex = -1;
 		}
 
 		/// <summary>

@@ -3,7 +3,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
-using static libProperties2.PropertiesTabLocalization;
+using libProperties2.PropertiesTabLocalization;
 
 namespace libProperties2
 {

@@ -6,7 +6,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Interop;
 using System.Windows.Media;
-using static libProperties2.PropertiesTabLocalization;
+using libProperties2.PropertiesTabLocalization;
 
 namespace libProperties2
 {

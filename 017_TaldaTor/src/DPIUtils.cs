@@ -204,6 +204,22 @@ namespace DraveZo
         }
         #endregion
 
+        /// <summary>
+        /// False when the window is DPI unaware (awareness 0); before Windows 10 the process's
+        /// awareness is taken.
+        /// </summary>
+        public static bool IsWindowDPIAware(IntPtr hWnd)
+        {
+            try
+            {
+                return NativeMethods.GetAwarenessFromDpiAwarenessContext(NativeMethods.GetWindowDpiAwarenessContext(hWnd)) != 0;
+            }
+            catch (EntryPointNotFoundException)
+            {
+                return NativeMethods.IsProcessDPIAware();
+            }
+        }
+
         public static void GetCurrentDisplayDPIFactor(IntPtr hWnd, out double scaleX, out double scaleY)
         {
             if (_isWin8_1 || _isWin10 || _isWin11)

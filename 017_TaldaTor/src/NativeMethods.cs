@@ -58,5 +58,14 @@ namespace DraveZo
 
         [DllImport("shcore.dll")]
         internal static extern int GetDpiForMonitor(IntPtr hmonitor, MONITOR_DPI_TYPE dpiType, out uint dpiX, out uint dpiY);
+
+        [DllImport("user32.dll")]
+        internal static extern IntPtr GetWindowDpiAwarenessContext(IntPtr hwnd);
+
+        [DllImport("user32.dll")]
+        internal static extern int GetAwarenessFromDpiAwarenessContext(IntPtr value);
+
+        [DllImport("user32.dll")]
+        internal static extern bool IsProcessDPIAware();
     }
 }

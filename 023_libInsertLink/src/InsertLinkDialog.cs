@@ -4,6 +4,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using libAttachments2;
+using AttachmentsTabLocalization = libAttachments2.AttachmentsTabLocalization;
 using System.Windows.Forms.Integration;
 using Microsoft.Win32;
 
@@ -277,7 +278,10 @@ namespace libInsertLink
             else if (WPFHost.Child is libAttachments2View)
             {
                 libAttachments2View attachmentTab = (WPFHost.Child as libAttachments2View)!;
-                 HandleOKForAttachmentTab(attachmentTab!);
+                if (!HandleOKForAttachmentTab(attachmentTab!))
+                {
+                    return;
+                }
             }
 
             // The result is set before Dispose so the caller still sees OK once the form is gone.

@@ -12,7 +12,6 @@ namespace SDS
     using PelteZa.SharingServices.Events;
     using PelteZa.WebServices;
     using PelteZa.Welcome;
-    using PelteZa.Welcome.Events;
 
     unsafe partial class CallbackHelperCLI	: IDisposable
     {
@@ -95,6 +94,16 @@ namespace SDS
             {
                 delete(_welcomeResultHandler);
                 _welcomeResultHandler = null;
+            }
+            if (_usageTrackingHandler != null)
+            {
+                delete(_usageTrackingHandler);
+                _usageTrackingHandler = null;
+            }
+            if (_loggingHandler != null)
+            {
+                delete(_loggingHandler);
+                _loggingHandler = null;
             }
         }
 

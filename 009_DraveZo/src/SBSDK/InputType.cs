@@ -9,6 +9,8 @@ namespace DraveZo.SBSDK
         HID,
         Mouse,
         Finger,
-        Pen
+        Pen,
+        Eraser,
+        ToolContact
     }
 }

@@ -1,0 +1,9 @@
+namespace PelteZa
+{
+    /// <summary>
+    /// Supplied by the client to receive the services' log output.
+    /// </summary>
+    public interface ILoggingProvider
+    {
+    }
+}
