@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Interop;
 using System.Windows.Media;
@@ -38,6 +39,53 @@ namespace DraveZo
                 }
                 return DPIUtils.DPIX;
             }
+        }
+
+        private const int WM_DPICHANGED = 0x02E0;
+
+        /// <summary>
+        /// The primary display's DPI factor (1.0 at 96 dpi).
+        /// </summary>
+        public double GetSystemDpiScale()
+        {
+            return DPIUtils.DPIX;
+        }
+
+        protected override void OnSourceInitialized(EventArgs e)
+        {
+            base.OnSourceInitialized(e);
+            HwndSource source = HwndSource.FromHwnd(new WindowInteropHelper(this).Handle);
+            if (source != null)
+                source.AddHook(WndProc);
+        }
+
+        protected override void OnLocationChanged(EventArgs e)
+        {
+            base.OnLocationChanged(e);
+            UpdateScaleFromCurrentLocation();
+        }
+
+        private IntPtr WndProc(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam, ref bool handled)
+        {
+            // wParam's low word is the new horizontal DPI; lParam points to the suggested window rectangle.
+            if (msg == WM_DPICHANGED)
+                UpdateSizeAndScale((wParam.ToInt32() & 0xFFFF) / 96.0, (RECT)Marshal.PtrToStructure(lParam, typeof(RECT)));
+            return IntPtr.Zero;
+        }
+
+        /// <summary>
+        /// Called after the window moved; CurrentWindowScaleFactor then tells the scale of the display it is on.
+        /// </summary>
+        protected virtual void UpdateScaleFromCurrentLocation()
+        {
+        }
+
+        /// <summary>
+        /// Called when the window's display DPI changed (dpiScale 1.0 at 96 dpi), with the window
+        /// rectangle Windows suggests for it.
+        /// </summary>
+        protected virtual void UpdateSizeAndScale(double dpiScale, RECT newLocation)
+        {
         }
     }
 }

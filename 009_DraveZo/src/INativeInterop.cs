@@ -15,6 +15,7 @@ namespace DraveZo
         bool ClientToScreen(IntPtr hWnd, ref System.Drawing.Point point);
         bool ScreenToClient(IntPtr hWnd, ref System.Drawing.Point point);
         IntPtr FindWindowEx(IntPtr hWndParent, IntPtr hWndChildAfter, string className, string windowName);
+        int RegisterApplicationRestart(string commandLineArgs, NativeInteropDefinitions.RestartFlags flags);
         IntPtr SetWinEventHook(uint eventMin, uint eventMax, IntPtr hmodWinEventProc, NativeInteropDefinitions.WinEventDelegateProc winEventProc, uint idProcess, uint idThread, uint flags);
         bool UnhookWinEvent(IntPtr hWinEventHook);
         bool SetForegroundWindow(IntPtr hWnd);

@@ -15,6 +15,13 @@ namespace DraveZo
             SWP_HIDEWINDOW = 0x0080
         }
 
+        /// <summary>Flags of RegisterApplicationRestart; the default restarts in every case.</summary>
+        [Flags]
+        public enum RestartFlags
+        {
+            RECOVERY_DEFAULT = 0
+        }
+
         /// <summary>Callback of SetWinEventHook.</summary>
         public delegate void WinEventDelegateProc(IntPtr hWinEventHook, uint eventType, IntPtr hWnd, int idObject,
             int idChild, uint dwEventThread, uint dwmsEventTime);

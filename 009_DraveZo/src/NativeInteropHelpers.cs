@@ -29,6 +29,9 @@ namespace DraveZo
         [DllImport("user32.dll")]
         private static extern bool GetWindowRect(System.IntPtr hWnd, out RECT rect);
 
+        [DllImport("user32.dll")]
+        private static extern bool GetClientRect(System.IntPtr hWnd, out RECT rect);
+
         [DllImport("user32.dll", EntryPoint = "GetWindowThreadProcessId")]
         private static extern uint GetWindowThreadProcessIdNative(System.IntPtr hWnd, out uint processId);
 
@@ -54,6 +57,17 @@ namespace DraveZo
             if (!GetWindowRect(hWnd, out rc))
                 return System.Windows.Rect.Empty;
             return new System.Windows.Rect(rc.Left, rc.Top, rc.Right - rc.Left, rc.Bottom - rc.Top);
+        }
+
+        /// <summary>The window's client area in screen pixels; empty when it cannot be read.</summary>
+        public static System.Windows.Rect GetClientRectEx(System.IntPtr hWnd, INativeInterop nativeInterop = null)
+        {
+            RECT rc;
+            if (!GetClientRect(hWnd, out rc))
+                return System.Windows.Rect.Empty;
+            System.Drawing.Point topLeft = new System.Drawing.Point(rc.Left, rc.Top);
+            NativeInterop.GetInstance(nativeInterop).ClientToScreen(hWnd, ref topLeft);
+            return new System.Windows.Rect(topLeft.X, topLeft.Y, rc.Right - rc.Left, rc.Bottom - rc.Top);
         }
 
         public static uint GetWindowThreadProcessId(System.IntPtr hWnd, out uint processId)

@@ -19,8 +19,17 @@ namespace DraveZo
         public const string STR_PPT_SLIDE_NO_TEXT = "Slide {0}";
         public const string STR_PPT_SLIDE_TEXT = "Slide {0}: {1}";
 
+        // Document viewer
+        public const string STR_SIDV = "Ink Document Viewer";
+        public const string STR_VIEWER_TITLE_UNTITLED_DOCUMENT = "Untitled";
+        public const string STR_VIEWER_ERROR = "Document Viewer";
+        public const string STR_VIEWER_ERROR_1 = "The document could not be found.";
+        public const string STR_VIEWER_ERROR_2 = "The document could not be opened.";
+        public const string STR_VIEWER_ERROR_3 = "The document could not be saved.";
+
         // Overlay menu
         public const string STR_CAPTURE_INK = "Capture";
+        public const string STR_CAPTURE_TITLE = "Screen Capture";
         public const string STR_CLEARALLINK = "Clear ink";
         public const string STR_DISABLEINK = "Turn off ink";
 

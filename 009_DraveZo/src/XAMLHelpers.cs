@@ -22,6 +22,25 @@ namespace DraveZo
             return null;
         }
 
+        private static SkinType _skinType = SkinType.Standard;
+
+        /// <summary>
+        /// Picks the skin of the dictionaries GetDictionary(assemblyName, ...) loads: SBSDK on a
+        /// corporate install, else Standard.
+        /// </summary>
+        public static void SetSkinType()
+        {
+            _skinType = SettingsHelper.IsCorporateInstall() ? SkinType.SBSDK : SkinType.Standard;
+        }
+
+        /// <summary>
+        /// GetDictionary in the skin chosen by SetSkinType.
+        /// </summary>
+        public static ResourceDictionary GetDictionary(string assemblyName, string dictionaryName, bool nullOnError)
+        {
+            return GetDictionary(_skinType, assemblyName, dictionaryName, nullOnError);
+        }
+
         /// <summary>
         /// The skinned dictionary Resources/{dictionaryName}_{skin}.xaml of the named assembly; when
         /// it cannot be loaded, null if nullOnError, else the error is thrown.

@@ -124,13 +124,14 @@ namespace SolviTro
                     {
                         title = slide.Shapes.Title.TextFrame.TextRange.Text;
                     }
-                    // With no title text, the first placeholder is tried instead; any failure
-                    // there is swallowed and the slide falls back to the numbered text-free label.
+                    // With no title text, the first placeholder (index 1, as Office collections
+                    // count from 1) is tried instead; any failure there is swallowed and the slide
+                    // falls back to the numbered text-free label.
                     if (title.Length == 0)
                     {
                         try
                         {
-                            Shape firstShape = slide.Shapes.Placeholders[0];
+                            Shape firstShape = slide.Shapes.Placeholders[1];
                             title = (firstShape.HasTextFrame == MsoTriState.msoTrue &&
                                 firstShape.TextFrame.HasText == MsoTriState.msoTrue) ?
                                 firstShape.TextFrame.TextRange.Text : String.Empty;

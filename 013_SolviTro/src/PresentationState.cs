@@ -297,17 +297,17 @@ namespace SolviTro
                     System.Windows.Media.Color color = System.Windows.Media.Colors.Black;
                     switch (tool.ToolType)
                     {
-                        case ToolType.eraser:
+                        case ToolType.Erase:
                             pointerType = PpSlideShowPointerType.ppSlideShowPointerEraser;
                             break;
-                        case ToolType.highlighter:
+                        case ToolType.Highlighter:
                             PolylineInkTool highlighterInkTool = tool as PolylineInkTool;
                             // Highlighter keeps the pen RGB but forces alpha to 90 out of 255, so
                             // the pointer draws partly transparent.
                             color = System.Windows.Media.Color.FromArgb(((byte)90), highlighterInkTool.PenColor.R, highlighterInkTool.PenColor.G, highlighterInkTool.PenColor.B);
                             pointerType = PpSlideShowPointerType.ppSlideShowPointerPen;
                             break;
-                        case ToolType.pen:
+                        case ToolType.Pen:
                             color = (tool as PolylineInkTool).PenColor;
                             pointerType = PpSlideShowPointerType.ppSlideShowPointerPen;
                             break;
@@ -693,16 +693,16 @@ namespace SolviTro
             // so a lookup by any of them finds it.
             _toolMap[boardId] = tool;
             _toolMap[pointerId] = tool;
-            if (inputTypes.Contains(InputType.eraser))
+            if (inputTypes.Contains(InputType.Eraser))
             {
                 _toolMap[HIDTypeEraser] = tool;
             }
-            if (inputTypes.Contains(InputType.finger))
+            if (inputTypes.Contains(InputType.Finger))
             {
                 _toolMap[HIDTypeFinger] = tool;
             }
 
-            if (inputTypes.Contains(InputType.stylus))
+            if (inputTypes.Contains(InputType.Pen))
             {
                 _toolMap[HIDTypeStylus] = tool;
             }
@@ -734,7 +734,7 @@ namespace SolviTro
             return null;
         }
 
-        public BrushPattern.BrushPatternMap GetPatternMap(int pointerId)
+        public DraveZo.BrushPattern.BrushPatternMap GetPatternMap(int pointerId)
         {
             return null;
         }

@@ -214,7 +214,7 @@ namespace SolviTro
                 // Host points are divided by the DPI factors to get overlay units. With dpiX 1.5,
                 // x = 150 becomes 100. GetAllStrokes multiplies by the same factors to reverse
                 // this.
-                INKPointBuffer points =
+                IEnumerable<InkPoint> points =
                     VellaNia.Extensions.ToInkPointsWithDivide(convertDPIscalePoints, PowerPointGeometry.dpiX, PowerPointGeometry.dpiY);
                 DoubleCollection dasharray = null;
 
@@ -306,6 +306,25 @@ namespace SolviTro
             // load.
             helper.Disconnect();
             helper.Close();
+        }
+
+        /// <summary>
+        /// Board contacts on the registered windows go to the overlay's consumer, on the overlay's
+        /// dispatcher, as down, move or up by their state.
+        /// </summary>
+        void helper_Contact(int hWnd, ContactType iState, int lTimeStamp, int iId, float fX, float fY, float fVelocityX, float fVelocityY, float fWidth, float fHeight, float fPCAAngle, float fIntensity, float fPCAWidth, float fPCAHeight)
+        {
+            if (Acetate != null)
+            {
+                SBSDKConsumer consumer = Acetate.EventConsumer;
+                ContactHandlerDelegate handler = consumer.OnContactUp;
+                if (iState == ContactType.SBCSDK_CONTACT_DOWN)
+                    handler = consumer.OnContactDown;
+                else if (iState == ContactType.SBCSDK_CONTACT_MOVE)
+                    handler = consumer.OnContactMove;
+
+                Acetate.Dispatcher.BeginInvoke(handler, hWnd, iId, new Point(fX, fY), new Size(fPCAWidth, fPCAHeight));
+            }
         }
 
         void helper_PointerTypeChanged(int boardId, int pointerId, InkTool tool, params InputType[] inputTypes)

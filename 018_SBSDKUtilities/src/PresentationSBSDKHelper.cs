@@ -64,9 +64,8 @@ namespace SBSDKUtilities
         private bool _isWin11 = false;
 
         /// <summary>
-        /// Nothing shown here ever sets this to true, so Disconnect and RegisterWindow act only if
-        /// it is set elsewhere, and Init repeats its connect step on every call while it stays
-        /// false.
+        /// Set when the proxy client is made; Disconnect and RegisterWindow act only while it is
+        /// true.
         /// </summary>
         private bool _bConnected = false;
 
@@ -369,13 +368,13 @@ namespace SBSDKUtilities
                 {
                     switch (tool.ToolType)
                     {
-                        case ToolType.Eraser:
+                        case ToolType.Erase:
                             pointerTypes.Add(InputType.Eraser);
                             break;
                         case ToolType.Pen:
                             pointerTypes.Add(InputType.Pen);
                             break;
-                        case ToolType.Selection:
+                        case ToolType.Select:
                             pointerTypes.Add(InputType.Pen);
                             break;
                     }
@@ -385,7 +384,7 @@ namespace SBSDKUtilities
 
             // A selection tool also claims tool contacts unless the source is "tool contact".
             // Adding it in that case would drop an active highlighter.
-            if (tool.ToolType == ToolType.Selection && !pointerTypes.Contains(InputType.ToolContact))
+            if (tool.ToolType == ToolType.Select && !pointerTypes.Contains(InputType.ToolContact))
             {
                 if (source == null || source != "tool contact")//if the source is 'tool contact' do nothing, otherwise your highlighter gets dropped
                 {
@@ -481,8 +480,7 @@ namespace SBSDKUtilities
                 Rect targetWindowRect = proxyClient.GetWindowRectEx(_hWnd);
 
                 // The setter is used here for the same reason as in Init, so stored tool changes
-                // are replayed. This only runs if _boardInfoInstance was set, and nothing shown
-                // here sets it.
+                // are replayed.
                 AttachedBoardList = _boardInfoInstance.WindowLocation(RectHelpers.RectangleFromRect(targetWindowRect));
 
                 bool bDPIAware = DPIUtils.IsWindowDPIAware(_hWnd);

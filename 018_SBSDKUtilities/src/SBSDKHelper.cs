@@ -465,16 +465,15 @@ namespace SBSDKUtilities
                     touchInputType = TouchInputType.PEN;
                 }
                
-                // SELECTION is kept only for pen and highlighter tools. The managed Selection
-                // value is sent as PEN, so the two are not mapped one-to-one.
-                SBSDKToolType toolType = SBSDKToolType.SELECTION;
+                // Pen and highlighter are both sent as PEN; isHighlighter tells them apart.
+                SBSDKToolType toolType = SBSDKToolType.PEN;
                 if (tool == ToolType.Eraser)
                 {
                     toolType = SBSDKToolType.ERASER;
                 }
                 else if (tool == ToolType.Selection)
                 {
-                    toolType = SBSDKToolType.PEN;
+                    toolType = SBSDKToolType.SELECTION;
                 }
                 proxyClient.SetSBSDKTool(touchInputType, toolType, color,width,isHighlighter);
             }
@@ -519,7 +518,7 @@ namespace SBSDKUtilities
     internal class SBSDKAction
     {
         String _toolChangeXML = null;
-        DraveZo.InkPoint _inkPoint = null;
+        DraveZo.InkPoint _inkPoint;
         int _contactId;
         int _boardId;
         bool _bForceToolChange;

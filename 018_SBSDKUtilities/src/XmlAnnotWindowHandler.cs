@@ -1,6 +1,6 @@
 using Microsoft.Win32;
 using SBSDKProxyCommon;
-using SBSDKUtilities.Filters;
+using VellaNia.Filters;
 using DraveZo;
 using System;
 using System.Collections.Generic;
@@ -29,7 +29,7 @@ namespace SBSDKUtilities
         /// Recreated on every accepted contact down, so smoothing state never carries over from one
         /// stroke to the next.
         /// </summary>
-        private Filters.AggregratePointProcessor _pointFilter;
+        private AggregratePointProcessor _pointFilter;
 
         private IntPtr _hWnd;
         public IntPtr HWND
@@ -308,8 +308,7 @@ namespace SBSDKUtilities
             if (shouldExpire)
             {
                 Disconnect();
-                InitializeSBSDKProxyClient();
-                InitChildProxyClient();                
+                Init();
             }
 
             try
@@ -324,7 +323,7 @@ namespace SBSDKUtilities
             if (shouldExpire)
             {
                 Disconnect();
-                InitializeSBSDKProxyClient();
+                Init();
             }
         }
 

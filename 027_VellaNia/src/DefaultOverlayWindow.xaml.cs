@@ -14,7 +14,9 @@ using System.ComponentModel;
 using MixpanelUsage;
 using DraveZo.SBSDK;
 using DraveZo.Tracker;
-using VelleVioSDK;
+using SMARTInkSDK;
+using SMARTInkWindowTracker;
+using VelleVioWindowTracker;
 using CancelEventArgs = System.ComponentModel.CancelEventArgs;
 
 namespace VellaNia
@@ -1063,6 +1065,10 @@ namespace VellaNia
         public void DoRollUpAnimation(double from, double to, EventHandler animationFinishedEventHandler)
         {
             _animationFinishedEventHandler = animationFinishedEventHandler;
+            // x:Name inside Window.Resources makes no fields, so both are looked up here.
+            Storyboard rollUpStoryboard = (Storyboard)FindResource("rollUpStoryboard");
+            DoubleAnimation rollUpAnimation = (DoubleAnimation)rollUpStoryboard.Children[0];
+            Storyboard.SetTarget(rollUpAnimation, this);
             rollUpAnimation.From = from;
             rollUpAnimation.To = to;
             rollUpStoryboard.Begin();

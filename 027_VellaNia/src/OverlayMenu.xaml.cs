@@ -118,7 +118,7 @@ namespace VellaNia
 
         private void BoardButton_Click(object sender, RoutedEventArgs e)
         {
-            // Toggle the "drop up" context menu
+            // Toggle the context menu
             if (contextMenu.Visibility == System.Windows.Visibility.Visible)
             {
                 DismissContextMenu();

@@ -101,7 +101,7 @@ namespace VellaNia
         /// <summary>
         /// Returns null, and leaves the contact up, when the tool type has no ink tool.
         /// </summary>
-        internal InkBase StartDrawing(int pointerId, InkTool tool, Point ptStart, bool enablePointFiltering = true, BrushPattern.BrushPatternMap map = null)
+        internal InkBase StartDrawing(int pointerId, InkTool tool, Point ptStart, bool enablePointFiltering = true, DraveZo.BrushPattern.BrushPatternMap map = null)
         {
             _activeTool = _CreateTool(tool);
 

@@ -14,10 +14,9 @@ using System.Collections;
 using UTAPI;
 using DraveZo;
 using DraveZo.Tracker;
-using SMARTInkSDK.Tracker;
 using VellaNia.Events;
 using DraveZo.SBSDK;
-using DraveZo.SBSDK.Text;
+using InputType = DraveZo.SBSDK.InputType;
 
 namespace VellaNia
 {

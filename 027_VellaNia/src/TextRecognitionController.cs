@@ -9,6 +9,7 @@ using DraveZo;
 
 using VellaNia.EE;
 using DraveZo.SBSDK;
+using SMARTInkWindowTracker;
 
 namespace VellaNia
 {

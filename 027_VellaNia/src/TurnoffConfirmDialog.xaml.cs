@@ -6,6 +6,7 @@ using System.Windows.Media;
 using DraveZo;
 using VellaNia.Events;
 using System.Windows.Interop;
+using VelleVioWindowTracker;
 
 namespace VellaNia
 {

@@ -7,6 +7,16 @@ namespace UTEnum
         CLOCK_TICK,
         COUNT,
         M_YOUTUBE,
-        Overlay_CreateStats
+        Overlay_CreateStats,
+        RI_DOCVIEWEROPEN_AUTO,
+        METHOD_INK,
+        METHOD_MODE_KEY,
+        ADD_EDIT_COMPLETE,
+        ButtonClick,
+        CLICK,
+        click,
+        MOUSE,
+        OPENHELPFILE,
+        TOOLSET_SELECT_TOOL
     }
 }

@@ -14,6 +14,20 @@ namespace UTEnum
         PEN_SESSION_USER_COUNT_ANNOTATION_COUNT,
         PEN_SESSION_USER_COUNT_APP_NAME,
         Time,
-        TotalOverlayCount
+        TotalOverlayCount,
+        HIJACKED_NAME,
+        SMART_OVERRIDE,
+        PARAM_ADDIN_INK_COLOR,
+        PARAM_ADDIN_INK_WIDTH,
+        PARAM_ADDIN_INK_ERASER_SIZE,
+        PARAM_ADDIN_INK_PB_TYPE,
+        PARAM_APPLICATION,
+        PARAM_INK_TOOLBAR_NAME,
+        ADD_MODIFY,
+        ButtonName,
+        FAVOURITE_FAVOURITES_OBJECT_CLICK_TYPE,
+        TARGET,
+        TOOLSET_TOOL_NAME,
+        TYPE
     }
 }

@@ -73,7 +73,7 @@ namespace ObnoTia
         /// </summary>
         public void applyToolChangeIfNotSelection()
         {
-            if (m_lastTool != SBSDKHelper.ToolType.NoTool)
+            if (m_lastTool != SBSDKHelper.ToolType.Selection)
             {
                 applyToolChange();
             }
@@ -94,7 +94,7 @@ namespace ObnoTia
             bool visible = false;
             switch (m_lastTool)
             {
-                case SBSDKHelper.ToolType.NoTool:
+                case SBSDKHelper.ToolType.Selection:
                     // If the first attempt throws, it waits 600 ms and retries once; a second
                     // failure propagates. The command is then sent once more in every case.
                     try
@@ -267,14 +267,14 @@ namespace ObnoTia
         }
 
         /// <summary>
-        /// Does nothing when the selection tool is already current; otherwise it records NoTool
-        /// first and then runs the same retry sequence as NoTool above.
+        /// Does nothing when the selection tool is already current; otherwise it records Selection
+        /// first and then runs the same retry sequence as Selection above.
         /// </summary>
         public void applySelectionToolChange()
         {
-            if (m_lastTool != SBSDKHelper.ToolType.NoTool)
+            if (m_lastTool != SBSDKHelper.ToolType.Selection)
             {
-                m_lastTool = SBSDKHelper.ToolType.NoTool;
+                m_lastTool = SBSDKHelper.ToolType.Selection;
                 try
                 {
                     MSOHandler.ExecuteMSO("ObjectsSelect");

@@ -1,5 +1,4 @@
 using System.Runtime.Versioning;
-using VellaNia.Utilities;
 
 namespace VellaNia.Events
 {

@@ -10,7 +10,12 @@ namespace VelleVioWindowTracker
     {
     }
 
-    public class WindowTrackerHelpers
+    public interface IWindowTrackerHelpers
+    {
+        void SetAttachedWndToForegroundWindow(IntPtr hWnd);
+    }
+
+    public class WindowTrackerHelpers : IWindowTrackerHelpers
     {
         [DllImport("user32.dll")]
         private static extern IntPtr GetForegroundWindow();

@@ -1,0 +1,14 @@
+namespace SolviTro
+{
+    /// <summary>
+    /// A swipe on the slide show, by its direction.
+    /// </summary>
+    internal class SwipeData
+    {
+        internal enum SwipeDirection
+        {
+            Left,
+            Right
+        }
+    }
+}
