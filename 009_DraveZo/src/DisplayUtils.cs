@@ -6,16 +6,15 @@ namespace DraveZo
     public class DisplayUtils
     {
         private ResourceDictionary _resources;
-        private ToolbarSize _size;
 
         /// <summary>
-        /// Loads the resource dictionary Resources/{dictionaryName}.xaml of the named assembly.
+        /// Loads the resource dictionary Resources/{dictionaryName}.xaml of the named assembly; its
+        /// values serve every toolbar size (see GetResource).
         /// </summary>
         public void Init(string assemblyName, string dictionaryName, ToolbarSize size)
         {
-            _size = size;
             _resources = new ResourceDictionary();
-            _resources.Source = new Uri(string.Format("pack://application:,,,/{0};component/Resources/{1}.xaml", assemblyName, dictionaryName), UriKind.Absolute);
+            _resources.Source = new Uri(string.Format("/{0};component/Resources/{1}.xaml", assemblyName, dictionaryName), UriKind.Relative);
         }
 
         /// <summary>

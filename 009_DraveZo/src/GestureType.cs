@@ -5,7 +5,6 @@ namespace DraveZo
         None,
         Touch,
         Swipe,
-        SingleTap,
         DoubleSingleTap,
         DoubleLongSingleTap,
         TouchAndHold

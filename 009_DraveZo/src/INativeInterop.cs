@@ -21,6 +21,9 @@ namespace DraveZo
         bool SetForegroundWindow(IntPtr hWnd);
         bool IsWindowVisible(IntPtr hWnd);
         IntPtr FindWindow(string className, string windowName);
+        IntPtr GetParent(IntPtr hWnd);
+        IntPtr GetWindow(IntPtr hWnd, NativeInteropDefinitions.GetWindow_Cmd cmd);
+        uint GetWindowThreadProcessId(IntPtr hWnd, out uint processId);
         /// <summary>Stops edge swipes from leaving a full-screen window.</summary>
         void DisableEdgeGestureWhenFullScreen(IntPtr hWnd);
     }

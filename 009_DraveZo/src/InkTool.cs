@@ -14,6 +14,40 @@ namespace DraveZo
         public PenTypes PenType { get; set; }
 
         /// <summary>
+        /// When the tool was made; a copy keeps it.
+        /// </summary>
+        public DateTime CreationTimestamp { get; protected set; } = DateTime.Now;
+
+        public InkTool Clone()
+        {
+            return (InkTool)MemberwiseClone();
+        }
+
+        /// <summary>
+        /// A tool made from its properties: a pen or highlighter of that colour and width (0 keeps
+        /// the default width), an eraser, or else the selection tool.
+        /// </summary>
+        public static InkTool FromProperties(ToolType toolType, int width, System.Windows.Media.Color color, bool calligraphic)
+        {
+            PolylineInkTool pen;
+            switch (toolType)
+            {
+                case ToolType.Pen:
+                    pen = new PolylineInkTool(color, width > 0 ? width : 3, calligraphic);
+                    return pen;
+                case ToolType.Highlighter:
+                    pen = PolylineInkTool.CreateHighlighterForColor(color);
+                    if (width > 0)
+                        pen.PenWidth = width;
+                    return pen;
+                case ToolType.Erase:
+                    return new EraserInkTool();
+                default:
+                    return new SelectionTool();
+            }
+        }
+
+        /// <summary>
         /// True for a tool that puts something on the page (pens, creative pens, stamps), false for
         /// select and erase.
         /// </summary>

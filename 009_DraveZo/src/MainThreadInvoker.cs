@@ -15,12 +15,22 @@ namespace DraveZo
             _dispatcher = Dispatcher.CurrentDispatcher;
         }
 
+        private static Dispatcher MainDispatcher
+        {
+            get
+            {
+                System.Windows.Application app = System.Windows.Application.Current;
+                return app != null ? app.Dispatcher : Dispatcher.CurrentDispatcher;
+            }
+        }
+
         /// <summary>
-        /// Queues the call and returns at once. Before Init the calling thread's dispatcher is used.
+        /// Queues the call and returns at once. Before Init the application's dispatcher is used (the
+        /// calling thread's when there is no application).
         /// </summary>
         public static void BeginInvoke(Delegate method, params object[] args)
         {
-            (_dispatcher ?? Dispatcher.CurrentDispatcher).BeginInvoke(method, args);
+            (_dispatcher ?? MainDispatcher).BeginInvoke(method, args);
         }
     }
 }

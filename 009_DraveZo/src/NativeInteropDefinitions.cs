@@ -22,6 +22,12 @@ namespace DraveZo
             RECOVERY_DEFAULT = 0
         }
 
+        /// <summary>Relation asked of GetWindow.</summary>
+        public enum GetWindow_Cmd : uint
+        {
+            GW_CHILD = 5
+        }
+
         /// <summary>Callback of SetWinEventHook.</summary>
         public delegate void WinEventDelegateProc(IntPtr hWinEventHook, uint eventType, IntPtr hWnd, int idObject,
             int idChild, uint dwEventThread, uint dwmsEventTime);

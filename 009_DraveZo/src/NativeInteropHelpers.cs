@@ -60,7 +60,7 @@ namespace DraveZo
         }
 
         /// <summary>The window's client area in screen pixels; empty when it cannot be read.</summary>
-        public static System.Windows.Rect GetClientRectEx(System.IntPtr hWnd, INativeInterop nativeInterop = null)
+        public static System.Windows.Rect GetClientRectEx(this System.IntPtr hWnd, INativeInterop nativeInterop = null)
         {
             RECT rc;
             if (!GetClientRect(hWnd, out rc))
@@ -68,6 +68,19 @@ namespace DraveZo
             System.Drawing.Point topLeft = new System.Drawing.Point(rc.Left, rc.Top);
             NativeInterop.GetInstance(nativeInterop).ClientToScreen(hWnd, ref topLeft);
             return new System.Windows.Rect(topLeft.X, topLeft.Y, rc.Right - rc.Left, rc.Bottom - rc.Top);
+        }
+
+        private delegate bool EnumWindowsProc(System.IntPtr hWnd, System.IntPtr lParam);
+
+        [DllImport("user32.dll")]
+        private static extern bool EnumChildWindows(System.IntPtr hWndParent, EnumWindowsProc proc, System.IntPtr lParam);
+
+        /// <summary>Handles of all the window's descendants.</summary>
+        public static System.Collections.Generic.List<int> GetChildWindows(System.IntPtr hWndParent)
+        {
+            System.Collections.Generic.List<int> children = new System.Collections.Generic.List<int>();
+            EnumChildWindows(hWndParent, (hWnd, lParam) => { children.Add(hWnd.ToInt32()); return true; }, System.IntPtr.Zero);
+            return children;
         }
 
         public static uint GetWindowThreadProcessId(System.IntPtr hWnd, out uint processId)

@@ -16,6 +16,12 @@ namespace DraveZo
         Custom,
         Erase,
         Select,
-        Stamp
+        Stamp,
+        /// <summary>A pen taken from the tray starts with its tray tool.</summary>
+        ToolStart,
+        /// <summary>A tool given only as tool change XML.</summary>
+        ToolXml,
+        /// <summary>A command entry of a tool set (no drawing tool).</summary>
+        Spotlight
     }
 }

@@ -12,7 +12,7 @@ namespace DraveZo
         public static void AddResourceDictionary(this Window window, string assemblyName, string dictionaryName, SkinType skin)
         {
             ResourceDictionary dictionary = new ResourceDictionary();
-            dictionary.Source = new Uri(string.Format("pack://application:,,,/{0};component/Resources/{1}_{2}.xaml", assemblyName, dictionaryName, skin), UriKind.Absolute);
+            dictionary.Source = new Uri(string.Format("/{0};component/Resources/{1}_{2}.xaml", assemblyName, dictionaryName, skin), UriKind.Relative);
             window.Resources.MergedDictionaries.Add(dictionary);
         }
     }

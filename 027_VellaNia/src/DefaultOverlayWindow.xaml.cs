@@ -207,6 +207,8 @@ namespace VellaNia
             }
 
             overlayMenu.WindowCaptureTriggered += OnWindowCaptureTriggered;
+            overlayMenu.DisableInk += disableInk;
+            overlayMenu.ClearInk += clearInk;
 
             BoardDataSource = boardDataSource;
 
@@ -988,7 +990,8 @@ namespace VellaNia
         public event BoardContactUpEventHandler BoardContactUp;
 
         /**
-         * Returns true if this event should be ignored by downstream consumers and false otherwise.
+         * Returns true when the contact goes on to the next consumer (the ink layer) and false when
+         * a control of this window took it.
          */
         internal bool OnContactDown(Int32 hWnd, int contactId, Point pt, Size size)
         {
@@ -1016,7 +1019,8 @@ namespace VellaNia
         }
 
         /**
-         * Returns true if this event should be ignored by downstream consumers and false otherwise.
+         * Returns true when the contact goes on to the next consumer (the ink layer) and false when
+         * a control of this window took it.
          */
         internal bool OnContactUp(Int32 hWnd, int contactId, Point pt, Size size)
         {
@@ -1035,7 +1039,8 @@ namespace VellaNia
         }
 
         /**
-         * Returns true if this event should be ignored by downstream consumers and false otherwise.
+         * Returns true when the contact goes on to the next consumer (the ink layer) and false when
+         * a control of this window took it.
          */
         internal bool OnContactMove(Int32 hWnd, int contactId, Point pt, Size size)
         {

@@ -2352,6 +2352,12 @@ namespace VellaNia
                     return StrokeControlButtonType.Cut;
                 }
 
+                if (hitType == StrokeControlButtonType.SelectMultiple)
+                {
+                    adorner.BeginMarqueeSelect();
+                    return StrokeControlButtonType.SelectMultiple;
+                }
+
                 if (hitType == StrokeControlButtonType.ContextMenu)
                 {
                     BeginMarqueeSelect();
@@ -2381,7 +2387,7 @@ namespace VellaNia
                 foreach (GestureInfo gesture in _pendingTapGestures)
                 {
                     // look for a match (regular tap)
-                    if (gesture.PtEnd.Timestamp.Subtract(info.PtEnd.Timestamp).TotalMilliseconds < 200 &&
+                    if (info.PtEnd.Timestamp.Subtract(gesture.PtEnd.Timestamp).TotalMilliseconds < 200 &&
                         Math.Abs(gesture.PtEnd.Point.Y - info.PtEnd.Point.Y) < 1.5 * _boardPixelDensity &&
                         Math.Abs(gesture.PtEnd.Point.X - info.PtEnd.Point.X) < 1.5 * _boardPixelDensity)
                     {
@@ -2392,7 +2398,7 @@ namespace VellaNia
                         break;
                     }
                     // look for a match (long tap)
-                    else if (gesture.PtEnd.Timestamp.Subtract(info.PtEnd.Timestamp).TotalMilliseconds < 800 &&
+                    else if (info.PtEnd.Timestamp.Subtract(gesture.PtEnd.Timestamp).TotalMilliseconds < 800 &&
                         Math.Abs(gesture.PtEnd.Point.Y - info.PtEnd.Point.Y) < 7 * _boardPixelDensity &&
                         Math.Abs(gesture.PtEnd.Point.X - info.PtEnd.Point.X) < 50 * _boardPixelDensity) // make this a wide domain since its a single sided pen width fudge fraction applied later
                     {
@@ -2615,7 +2621,7 @@ namespace VellaNia
                         {
                             // A single tap is held back to see whether a second tap follows. Other
                             // gestures are raised immediately.
-                            if (gestureInfo.GestureType == GestureType.SingleTap) // match a possible double tap
+                            if (gestureInfo.GestureType == GestureType.Touch) // match a possible double tap
                             {
                                 TapDetected(gestureInfo);
                             }

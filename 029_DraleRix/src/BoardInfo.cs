@@ -10,7 +10,7 @@ namespace DraleRix
     /// The boards of one SBSDKInstance: where they are, what they can do, and which pens are out
     /// of their trays.
     /// </summary>
-    public class BoardInfo
+    public class BoardInfo : DraveZo.SBSDK.IBoardModeInfo
     {
         private static BoardInfo _instance;
 

@@ -13,6 +13,9 @@ namespace SMARTInkWindowTracker
     public class WindowMonitor
     {
         private const uint EVENT_SYSTEM_FOREGROUND = 0x0003;
+        private const uint EVENT_OBJECT_DESTROY = 0x8001;
+        private const uint EVENT_OBJECT_LOCATIONCHANGE = 0x800B;
+        private const int OBJID_WINDOW = 0;
         private const uint WINEVENT_OUTOFCONTEXT = 0;
         private const uint MONITOR_DEFAULTTONEAREST = 2;
         private static readonly string[] OfficeProcesses = { "excel", "winword", "powerpnt" };
@@ -50,17 +53,38 @@ namespace SMARTInkWindowTracker
 
         private static WindowMonitor _instance;
         private readonly WinEventProc _proc;
+        private readonly WinEventProc _windowProc;
         private readonly Dictionary<string, IntPtr> _foreground = new Dictionary<string, IntPtr>();
 
         /// <summary>Every new foreground window.</summary>
         public event ForegroundWindowEventHandler ForegroundWindow;
         /// <summary>New foreground windows that do not belong to this program.</summary>
         public event ForegroundWindowEventHandler NonInkForegroundWindow;
+        /// <summary>A window moved or changed size (minimizing included).</summary>
+        public event Action<IntPtr> WindowLocationChanged;
+        /// <summary>A window was destroyed.</summary>
+        public event Action<IntPtr> WindowDestroyed;
 
         private WindowMonitor()
         {
             _proc = OnForegroundChanged;
             SetWinEventHook(EVENT_SYSTEM_FOREGROUND, EVENT_SYSTEM_FOREGROUND, IntPtr.Zero, _proc, 0, 0, WINEVENT_OUTOFCONTEXT);
+            _windowProc = OnWindowEvent;
+            SetWinEventHook(EVENT_OBJECT_DESTROY, EVENT_OBJECT_DESTROY, IntPtr.Zero, _windowProc, 0, 0, WINEVENT_OUTOFCONTEXT);
+            SetWinEventHook(EVENT_OBJECT_LOCATIONCHANGE, EVENT_OBJECT_LOCATIONCHANGE, IntPtr.Zero, _windowProc, 0, 0, WINEVENT_OUTOFCONTEXT);
+        }
+
+        private void OnWindowEvent(IntPtr hook, uint eventType, IntPtr hWnd, int idObject, int idChild, uint thread, uint time)
+        {
+            if (hWnd == IntPtr.Zero || idObject != OBJID_WINDOW || idChild != 0)
+            {
+                return;
+            }
+            Action<IntPtr> handler = eventType == EVENT_OBJECT_DESTROY ? WindowDestroyed : WindowLocationChanged;
+            if (handler != null)
+            {
+                handler(hWnd);
+            }
         }
 
         public static WindowMonitor GetInstance()

@@ -19,5 +19,19 @@ namespace DraveZo.SBSDK
         {
             return GetInputTypeFromStylusDevice(e.StylusDevice);
         }
+
+        /// <summary>
+        /// True when one of the boards is attached and takes contacts through the board driver,
+        /// that is, is not in HID-only mode.
+        /// </summary>
+        public static bool HasNonHIDAttachedBoard(IBoardModeInfo boardInfo, System.Collections.Generic.IEnumerable<int> boardIds)
+        {
+            foreach (int boardId in boardIds)
+            {
+                if (boardInfo.IsBoardAttached(boardId) && !boardInfo.IsHIDModeOnly(boardId))
+                    return true;
+            }
+            return false;
+        }
     }
 }

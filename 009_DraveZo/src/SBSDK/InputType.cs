@@ -11,6 +11,11 @@ namespace DraveZo.SBSDK
         Finger,
         Pen,
         Eraser,
-        ToolContact
+        ToolContact,
+        HIDPen,
+        HIDEraser,
+        BoardInput,
+        /// <summary>No particular input: the tool is for the board's default input.</summary>
+        None
     }
 }

@@ -92,7 +92,7 @@ namespace VellaNia.Eraser
                         if (currTranslated.X == prevTranslated.X)
                         {
                             // Vertical segment: x is fixed, and y = ±sqrt(r² − x²).
-                            if (prevTranslated.X < eraserRadius)
+                            if (Math.Abs(prevTranslated.X) < eraserRadius)
                             {
                                 // The floor of 0.01 keeps the square root argument positive at
                                 // tangency.
@@ -180,7 +180,8 @@ namespace VellaNia.Eraser
                                 // One point is between - replace end of the segment.
                                 // Segment going outside of circle, no need to hit connecting points
                                 Utils.ReplaceSegmentEnd(points, sIndex, (first ? n1 : n2));
-                                // Skip past the replaced end point.
+                                // Skip past the inserted end point; the old end starts the next
+                                // segment.
                                 sIndex++;
                                 hitOccurred = true;
                             }

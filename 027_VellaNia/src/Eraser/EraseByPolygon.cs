@@ -96,7 +96,7 @@ namespace VellaNia.Eraser
                             case Utils.IntersectCode.END_INSIDE:
                                 // Segment going outside of polygon, no need to hit connecting points
                                 Utils.ReplaceSegmentEnd(points, sIndex, intersect1);
-                                // Skip the replaced end point.
+                                // Skip the inserted end point; the old end starts the next segment.
                                 sIndex++;
                                 break;
 

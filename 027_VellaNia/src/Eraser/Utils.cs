@@ -110,10 +110,8 @@ namespace VellaNia.Eraser
             };
 
 
-            // The point is replaced by removing it and inserting at the same index, so the list
-            // length does not change.
-            points.RemoveAt(iSegmentEndIndex);
-
+            // The new end is inserted before the old one, which stays as the start of the next
+            // segment, so that segment's outside part is kept.
             points.Insert(iSegmentEndIndex, newPt);
         }
 
