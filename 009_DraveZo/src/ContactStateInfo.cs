@@ -11,7 +11,7 @@ namespace DraveZo
     {
         public bool possibleClick;
 
-        public bool ContactDown { get; private set; }
+        public bool ContactDown { get; set; }
         public Point PtStart { get; private set; }
         public Point PtStartScreen { get; private set; }
 
@@ -21,7 +21,26 @@ namespace DraveZo
             PtStartScreen = ptStartScreen;
             ContactDown = true;
             possibleClick = true;
+            ptLast = ptStart;
+            dateStart = System.DateTime.Now;
+            currentAction = ContactAction.None;
+            touchAndHoldTriggered = false;
+            dragTriggered = false;
         }
+
+        // What board-aware toolbar controls follow for the contact.
+        public ContactAction currentAction;
+        public System.DateTime dateStart;
+        public Point ptLast;
+        public Point ptStartScroll;
+        public bool touchAndHoldTriggered;
+        public bool dragTriggered;
+        public double h_scrollOffsetStart;
+        public double v_scrollOffsetStart;
+        public double h_lastScrollOffsetSet;
+        public double v_lastScrollOffsetSet;
+        /// <summary>Whatever the control keeps for the contact.</summary>
+        public object userData;
 
         /// <summary>
         /// The nearest ancestor (visual, else logical) that handles contacts, or null.

@@ -38,5 +38,39 @@ namespace DraveZo
         {
             return ((int)a).CompareTo((int)b);
         }
+
+        /// <summary>Scale of a toolbar size against Medium (ExtraSmall 0.75 ... Large 1.25).</summary>
+        public double GetSizeFactor(ToolbarSize size)
+        {
+            return 1.0 + 0.125 * ((int)size - (int)ToolbarSize.Medium);
+        }
+
+        /// <summary>Right to left for right-to-left display languages.</summary>
+        public FlowDirection FlowDirection
+        {
+            get { return LocalizationUtils.GetInstance().CheckLangRtoL() ? FlowDirection.RightToLeft : FlowDirection.LeftToRight; }
+        }
+
+        /// <summary>The colour as "#RRGGBB".</summary>
+        public static string ToSimpleString(System.Windows.Media.Color c)
+        {
+            return string.Format("#{0:X2}{1:X2}{2:X2}", c.R, c.G, c.B);
+        }
+
+        /// <summary>
+        /// The colour the toolbar shows for a pen's physical colour: the resource
+        /// "DisplayColor_#RRGGBB" when the toolbar resources have one, else the colour itself.
+        /// </summary>
+        public System.Windows.Media.Color GetDisplayColorForPhysicalColor(System.Windows.Media.Color physicalColor, ToolbarSize size)
+        {
+            object display = GetResource(size, "DisplayColor_" + ToSimpleString(physicalColor));
+            return display is System.Windows.Media.Color ? (System.Windows.Media.Color)display : physicalColor;
+        }
+
+        /// <summary>The colour is the red pen's, physical or as the toolbar shows it.</summary>
+        public bool IsPhysicalRedPenDisplayColor(System.Windows.Media.Color color, ToolbarSize size)
+        {
+            return color == PolylineInkTool.Red || color == GetDisplayColorForPhysicalColor(PolylineInkTool.Red, size);
+        }
     }
 }

@@ -21,6 +21,17 @@ namespace DraveZo
         }
 
         public int EraserSize { get; set; }
-        public string Mode { get; set; }
+
+        /// <summary>The board's eraser set the tool, not a program.</summary>
+        public bool IsPhysicalEraser()
+        {
+            return CreationXML != null &&
+                !string.Equals(ToolManagerHelper.GetToolMetaDataSource(CreationXML), "software", System.StringComparison.OrdinalIgnoreCase);
+        }
+
+        public override string ToXML()
+        {
+            return CreationXML ?? string.Format(System.Globalization.CultureInfo.InvariantCulture, "<erase size=\"{0}\" />", EraserSize);
+        }
     }
 }

@@ -7,6 +7,12 @@ namespace DraveZo
         Swipe,
         DoubleSingleTap,
         DoubleLongSingleTap,
-        TouchAndHold
+        TouchAndHold,
+        // The pen toolbar's names for the same gestures.
+        TOUCH = Touch,
+        Tap = Touch,
+        DoubleTap = DoubleSingleTap,
+        SlowDoubleTap = DoubleLongSingleTap,
+        LongPress = TouchAndHold
     }
 }

@@ -60,5 +60,11 @@ namespace DraveZo
             }
             return null;
         }
+
+        /// <summary>The UI language's two-letter ISO code, e.g. "en".</summary>
+        public string GetISO_2Letter()
+        {
+            return CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+        }
     }
 }

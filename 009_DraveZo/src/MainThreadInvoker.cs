@@ -32,5 +32,11 @@ namespace DraveZo
         {
             (_dispatcher ?? MainDispatcher).BeginInvoke(method, args);
         }
+
+        /// <summary>Runs the call on the UI thread, waits for it and returns its result.</summary>
+        public static object Invoke(Delegate method, params object[] args)
+        {
+            return (_dispatcher ?? MainDispatcher).Invoke(method, args);
+        }
     }
 }

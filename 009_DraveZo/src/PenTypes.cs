@@ -15,6 +15,19 @@ namespace DraveZo
         Paintbrush,
         ShapeRecognition,
         Brush1,
-        Paintbrush1
+        Paintbrush1,
+        // Names the pen toolbar also compares a tool's pen type with.
+        Undefined,
+        BallpointPen,
+        Pencil,
+        HIGHLIGHTER_PEN,
+        ADVANCED_DRY_ERASER,
+        Erasehighlights,
+        Rectangle,
+        Oval,
+        Pentagon,
+        Hexagon,
+        Starnoteblack,
+        Starnotebluered
     }
 }

@@ -32,5 +32,31 @@ namespace DraveZo
         {
             return new Point(pt.X, pt.Y);
         }
+
+        [System.Runtime.InteropServices.DllImport("user32.dll")]
+        private static extern bool ScreenToClient(IntPtr hWnd, ref NativeInterop.POINT point);
+
+        /// <summary>
+        /// Points from a to b, both ends included, about spacing apart; a segment shorter than
+        /// spacing gives just its ends.
+        /// </summary>
+        public static System.Collections.Generic.List<Point> GeneratePointsAlongLine(Point a, Point b, int spacing)
+        {
+            int steps = Math.Max(1, (int)(GetDistance(a, b) / Math.Max(1, spacing)));
+            System.Collections.Generic.List<Point> points = new System.Collections.Generic.List<Point>(steps + 1);
+            for (int i = 0; i <= steps; i++)
+            {
+                points.Add(new Point(a.X + (b.X - a.X) * i / steps, a.Y + (b.Y - a.Y) * i / steps));
+            }
+            return points;
+        }
+
+        /// <summary>A screen point (pixels) in the client coordinates of the window.</summary>
+        public static Point ConvertToClient(IntPtr hWnd, Point ptScreen)
+        {
+            NativeInterop.POINT pt = new NativeInterop.POINT { X = (int)Math.Round(ptScreen.X), Y = (int)Math.Round(ptScreen.Y) };
+            ScreenToClient(hWnd, ref pt);
+            return new Point(pt.X, pt.Y);
+        }
     }
 }

@@ -95,5 +95,68 @@ namespace DraveZo
             }
             return true;
         }
+
+        public static readonly Color HighlighterYellow = Color.FromRgb(0xFF, 0xFF, 0x00);
+        public static readonly Color HighlighterGreen = Color.FromRgb(0x00, 0xFF, 0x00);
+        public static readonly Color HighlighterMagenta = Color.FromRgb(0xFF, 0x00, 0xFF);
+        public static readonly Color HighlighterCyan = Color.FromRgb(0x00, 0xFF, 0xFF);
+
+        /// <summary>The default pen: black, 3 wide, calligraphic when asked; its XML is set.</summary>
+        public static PolylineInkTool GetDefault(bool calligraphic)
+        {
+            PolylineInkTool tool = new PolylineInkTool(Black, 3, calligraphic);
+            tool.CreationXML = tool.ToXML();
+            return tool;
+        }
+
+        public override bool SupportsProperty(Property property)
+        {
+            switch (property)
+            {
+                case Property.LineStyle:
+                case Property.LineEndings:
+                    return !IsHighlighter;
+                case Property.Fade:
+                    return IsMagicPen;
+                default:
+                    return true;
+            }
+        }
+
+        /// <summary>Same kind of pen in the same colour.</summary>
+        public override bool MatchesBasic(InkTool tool)
+        {
+            return MatchesClass(tool) && (tool as PolylineInkTool) != null && ((PolylineInkTool)tool).PenColor == PenColor;
+        }
+
+        /// <summary>
+        /// The pen as a polyline element, e.g. &lt;polyline stroke="#FF0000" stroke-width="3" /&gt;,
+        /// with the highlighter, calligraphy, text pen, opacity, dash, marker and fade attributes
+        /// it needs.
+        /// </summary>
+        public override string ToXML()
+        {
+            System.Globalization.CultureInfo inv = System.Globalization.CultureInfo.InvariantCulture;
+            System.Text.StringBuilder xml = new System.Text.StringBuilder();
+            xml.AppendFormat(inv, "<polyline stroke=\"{0}\" stroke-width=\"{1}\"", DisplayUtils.ToSimpleString(PenColor), PenWidth);
+            if (IsHighlighter)
+                xml.Append(" hilighter=\"1\"");
+            if (CalligraphicInk)
+                xml.Append(" class=\"calligraphicink\"");
+            if (IsEditingPen)
+                xml.Append(" textpen=\"1\"");
+            if (Opacity != 1.0)
+                xml.AppendFormat(inv, " opacity=\"{0:0.00}\"", Opacity);
+            if (DashArray != null && DashArray.Count > 0)
+                xml.AppendFormat(inv, " stroke-dasharray=\"{0}\"", string.Join(",", DashArray.ConvertAll(d => d.ToString(inv))));
+            if (!string.IsNullOrEmpty(MarkerStart))
+                xml.AppendFormat(" marker-start=\"{0}\"", MarkerStart);
+            if (!string.IsNullOrEmpty(MarkerEnd))
+                xml.AppendFormat(" marker-end=\"{0}\"", MarkerEnd);
+            if (FadeEnabled)
+                xml.AppendFormat(inv, " fade=\"{0}\"", FadeTime);
+            xml.Append(" />");
+            return xml.ToString();
+        }
     }
 }

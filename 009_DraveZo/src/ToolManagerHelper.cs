@@ -126,5 +126,123 @@ namespace DraveZo
                 return null;
             }
         }
+
+        private static readonly int[] PenSizeWidths = { 1, 2, 3, 6, 10, 15, 21, 28 };
+
+        /// <summary>The pen size a board pen width falls in: the first size at least as wide.</summary>
+        public static PenSize GetInkToolPenWidthFromSB(int width)
+        {
+            for (int i = 0; i < PenSizeWidths.Length; i++)
+            {
+                if (width <= PenSizeWidths[i])
+                    return (PenSize)i;
+            }
+            return PenSize.Maximum;
+        }
+
+        /// <summary>
+        /// Reads a tool change: the stroke colour and width, whether it is a highlighter
+        /// (hilighter="1") and whether it draws (a polyline), and every attribute of the tool
+        /// element. Values the XML lacks are left as they are.
+        /// </summary>
+        public static void GetPenOptionsFromToolChange(string toolChangeXML, ref System.Windows.Media.Color color, ref int width,
+            ref bool isHighlighter, ref bool isDrawing, ref Dictionary<string, object> attributes)
+        {
+            XmlElement tool = ToolElement(toolChangeXML);
+            if (tool == null)
+                return;
+            isDrawing = tool.LocalName == "polyline";
+            foreach (XmlAttribute attribute in tool.Attributes)
+                attributes[attribute.Name] = attribute.Value;
+            try
+            {
+                if (tool.HasAttribute("stroke"))
+                    color = (System.Windows.Media.Color)System.Windows.Media.ColorConverter.ConvertFromString(tool.GetAttribute("stroke"));
+            }
+            catch (FormatException) { }
+            int w;
+            if (int.TryParse(tool.GetAttribute("stroke-width"), NumberStyles.Integer, CultureInfo.InvariantCulture, out w))
+                width = w;
+            isHighlighter = tool.GetAttribute("hilighter") == "1";
+        }
+
+        public static string SetPointerId(string toolChangeXML, int pointerId)
+        {
+            return SetToolMetaDataAttribute(toolChangeXML, "pointer_id", pointerId.ToString(CultureInfo.InvariantCulture));
+        }
+
+        public static string RemovePointerId(string toolChangeXML)
+        {
+            return RemoveToolMetaDataAttribute(toolChangeXML, "pointer_id");
+        }
+
+        /// <summary>Sets the tool_meta_data mode, e.g. "pen" or "finger".</summary>
+        public static string SetMetadataMode(string toolChangeXML, string mode)
+        {
+            return SetToolMetaDataAttribute(toolChangeXML, "mode", mode);
+        }
+
+        /// <summary>Tags the ink with an attribution name; an empty name removes the tag.</summary>
+        public static string SetAttributionTag(string toolChangeXML, string attributionName)
+        {
+            return string.IsNullOrEmpty(attributionName)
+                ? RemoveToolMetaDataAttribute(toolChangeXML, "attribution")
+                : SetToolMetaDataAttribute(toolChangeXML, "attribution", attributionName);
+        }
+
+        /// <summary>Marks the tool to apply from the next pen contact on.</summary>
+        public static string SetNextPenContact(string toolChangeXML, bool nextPenContact)
+        {
+            return SetToolMetaDataAttribute(toolChangeXML, "next_pen_contact", nextPenContact ? "1" : "0");
+        }
+
+        /// <summary>Marks the tool change as sent by this program (meta source "SMARTInk").</summary>
+        public static string SetSourceAsSMARTInk(string toolChangeXML)
+        {
+            return EditFragment(toolChangeXML, root => GetOrAddElement(root, "meta").SetAttribute("source", "SMARTInk"));
+        }
+
+        /// <summary>Sets an attribute of tool_meta_data, adding the element when there is none.</summary>
+        public static string SetToolMetaDataAttribute(string toolChangeXML, string name, string value)
+        {
+            return EditFragment(toolChangeXML, root => GetOrAddElement(root, "tool_meta_data").SetAttribute(name, value ?? ""));
+        }
+
+        public static string RemoveToolMetaDataAttribute(string toolChangeXML, string name)
+        {
+            return EditFragment(toolChangeXML, root =>
+            {
+                if (root["tool_meta_data"] != null)
+                    root["tool_meta_data"].RemoveAttribute(name);
+            });
+        }
+
+        /// <summary>The fragment after the edit; unchanged when it is empty or no XML.</summary>
+        private static string EditFragment(string xml, Action<XmlElement> edit)
+        {
+            XmlElement root = ParseFragment(xml);
+            if (root == null)
+                return xml;
+            edit(root);
+            return root.InnerXml;
+        }
+
+        private static XmlElement GetOrAddElement(XmlElement root, string name)
+        {
+            XmlElement element = root[name];
+            if (element == null)
+            {
+                element = root.OwnerDocument.CreateElement(name);
+                root.AppendChild(element);
+            }
+            return element;
+        }
+
+        /// <summary>An attribute of tool_meta_data; null without tool_meta_data, "" without the attribute.</summary>
+        public static string GetToolMetaDataAttribute(string toolChangeXML, string name)
+        {
+            XmlElement meta = FindElement(toolChangeXML, "tool_meta_data");
+            return meta == null ? null : meta.GetAttribute(name);
+        }
     }
 }

@@ -10,6 +10,11 @@ namespace DraveZo
         Small = 1,
         Medium = 2,
         Large = 3,
-        Regular = Medium
+        Regular = Medium,
+        Normal = Medium,
+        NORMAL = Medium,
+        Tiny = ExtraSmall,
+        /// <summary>Smaller than ExtraSmall.</summary>
+        DoubleExtraSmall = -1
     }
 }

@@ -9,7 +9,7 @@ namespace DraveZo
         /// <summary>
         /// The nearest ancestor of type T (visual tree, else logical tree), or null.
         /// </summary>
-        public static T FindParent<T>(DependencyObject child) where T : DependencyObject
+        public static T FindParent<T>(this DependencyObject child) where T : DependencyObject
         {
             DependencyObject obj = child;
             while (obj != null)
@@ -57,6 +57,17 @@ namespace DraveZo
             {
                 return null;
             }
+        }
+
+        /// <summary>
+        /// The dictionary at path inside the named assembly (e.g. "ImageResources/pens.xaml"),
+        /// without a skin.
+        /// </summary>
+        public static ResourceDictionary GetDictionaryAbsolute(string assemblyName, string path)
+        {
+            ResourceDictionary dictionary = new ResourceDictionary();
+            dictionary.Source = new Uri(string.Format("pack://application:,,,/{0};component/{1}", assemblyName, path), UriKind.Absolute);
+            return dictionary;
         }
     }
 }

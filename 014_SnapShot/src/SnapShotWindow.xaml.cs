@@ -1,6 +1,7 @@
 using System;
 using System.Windows;
 using ScreenCaptureLib;
+using DraveZo;
 
 namespace SnapShot
 {
@@ -107,8 +108,8 @@ namespace SnapShot
         void ScreenCapture_ScreenCaptureStateChanged(object sender,
                                                  ScreenCaptureStateEventArgs e)
         {
-            // Any state other than Inactive counts as an active capture.
-            if (e.CaptureState == CaptureState.Inactive)
+            // Any state other than stopping counts as an active capture.
+            if (e.CaptureState == ScreenCaptureState.CAPTURE_STOPPING)
             {
                 this.Show();
             }

@@ -19,6 +19,8 @@ using DraveZo.Tracker;
 using DraleRix;
 using DraleRix.Events;
 using SMARTInkWindowTracker;
+using VelleVioWindowTracker;
+using RalsaTra;
 using BelnoRex;
 using MixpanelUsage;
 using System.Windows.Automation;
@@ -70,7 +72,7 @@ namespace BelnoRex
                     _showSize = (ToolbarSize)o;
             }
         }
-        private MouseInteractionState _mouseInteractionState = MouseInteractionState.MouseAndTouch;
+        private MouseInteractionState _mouseInteractionState = MouseInteractionState.Captured;
 
         private double _noteOpacity = 1.0;
         public double NoteOpacity
@@ -218,11 +220,11 @@ namespace BelnoRex
         {
             if (overlayMenu != null)
             {
-                if (e.CaptureState == ScreenCaptureState.Starting)
+                if (e.CaptureState == ScreenCaptureState.CAPTURE_STARTING)
                 {
                     overlayMenu.CaptureStarting();
                 }
-                else if (e.CaptureState == ScreenCaptureState.Ended)
+                else if (e.CaptureState == ScreenCaptureState.CAPTURE_STOPPING)
                 {
                     overlayMenu.CaptureEnded();
                 }
@@ -307,7 +309,7 @@ namespace BelnoRex
 
             InputType inputType = SBSDKContactTypeHelper.GetInstance().InputTypeForHIDDeviceId(e.PointerId);
 
-            if (inputType == InputType.MouseInput)
+            if (inputType == InputType.Mouse)
             {
                 // Mouse tools are taken whatever the board type; the other input types below are
                 // taken only when there is no board or only HID boards.
@@ -319,7 +321,7 @@ namespace BelnoRex
                 HIDPenAssignedTool = tool;
             }
 
-            if (inputType == InputType.HIDFinger && NoBoardsOrHIDOnly())
+            if (inputType == InputType.HID && NoBoardsOrHIDOnly())
             {
                 HIDFingerAssignedTool = tool;
             }
@@ -350,8 +352,8 @@ namespace BelnoRex
 
             _boardAwareConsumer = new BoardAwareConsumer(this, m_helper.GetSBSDKConnector());
 
-            // Assumes at least one board; BoardIDs[0] throws on an empty list.
-            System.Drawing.Rectangle boardRect = BoardInfo.GetInstance().GetBoardRect(BoardIDs[0], ignoreTaskbar: false);
+            // On no board, the menu is sized to the screen the note is on.
+            System.Drawing.Rectangle boardRect = BoardIDs.Count > 0 ? BoardInfo.GetInstance().GetBoardRect(BoardIDs[0], ignoreTaskbar: false) : System.Windows.Forms.Screen.FromHandle(m_hWndNote).Bounds;
             overlayMenu.UpdateComponentSize(_displayUtils, boardRect.Height);
 
             overlayMenu.AttachedWindowPtr = m_hWndNote;
@@ -408,7 +410,7 @@ namespace BelnoRex
                 System.Windows.Point ptCurr = gridResize.PointToScreen(pt);
                 // Touch moves must travel more than 9 units from the last anchor before resizing,
                 // which filters small contact jitter; the mouse path has no threshold.
-                if (ptCurr.DistanceFrom(this.m_lastResizePoint) > NoteResizeThreshold)
+                if (PointHelper.GetDistance(ptCurr, this.m_lastResizePoint) > NoteResizeThreshold)
                 {
                     this.ResizeNoteFromResizeBtn(ptCurr);
                 }
@@ -574,28 +576,28 @@ namespace BelnoRex
 
             // only support 4 independent directions which is more suitable to note
             // factor is added for multiple parent window resizing
-            if (where == ExpansionRelativeLocation.TopRight)
+            if (where == ExpansionRelativeLocation.NorthEastModeWithYExpansion)
             {
                 // A diagonal request is split in two. The horizontal growth runs first through a
                 // recursive call, then the vertical growth runs below using the window's updated
                 // geometry.
-                this.InkLayerComponent_NoteWindowResize(this, new ParentWindowResizeNeededEventArgs(ExpansionRelativeLocation.Right, factor));
-                where = ExpansionRelativeLocation.Top;
+                this.InkLayerComponent_NoteWindowResize(this, new ParentWindowResizeNeededEventArgs(ExpansionRelativeLocation.NorthEast, factor));
+                where = ExpansionRelativeLocation.North;
             }
-            else if (where == ExpansionRelativeLocation.BottomRight)
+            else if (where == ExpansionRelativeLocation.SouthEast)
             {
-                this.InkLayerComponent_NoteWindowResize(this, new ParentWindowResizeNeededEventArgs(ExpansionRelativeLocation.Right, factor));
-                where = ExpansionRelativeLocation.Bottom;
+                this.InkLayerComponent_NoteWindowResize(this, new ParentWindowResizeNeededEventArgs(ExpansionRelativeLocation.NorthEast, factor));
+                where = ExpansionRelativeLocation.South;
             }
-            else if (where == ExpansionRelativeLocation.TopLeft)
+            else if (where == ExpansionRelativeLocation.NorthWestModeWithYExpansion)
             {
-                this.InkLayerComponent_NoteWindowResize(this, new ParentWindowResizeNeededEventArgs(ExpansionRelativeLocation.Left, factor));
-                where = ExpansionRelativeLocation.Top;
+                this.InkLayerComponent_NoteWindowResize(this, new ParentWindowResizeNeededEventArgs(ExpansionRelativeLocation.NorthWest, factor));
+                where = ExpansionRelativeLocation.North;
             }
-            else if (where == ExpansionRelativeLocation.BottomLeft)
+            else if (where == ExpansionRelativeLocation.SouthWest)
             {
-                this.InkLayerComponent_NoteWindowResize(this, new ParentWindowResizeNeededEventArgs(ExpansionRelativeLocation.Left, factor));
-                where = ExpansionRelativeLocation.Bottom;
+                this.InkLayerComponent_NoteWindowResize(this, new ParentWindowResizeNeededEventArgs(ExpansionRelativeLocation.NorthWest, factor));
+                where = ExpansionRelativeLocation.South;
             }
 
             // The display is picked from the note's centre, so a note straddling two displays is
@@ -611,7 +613,7 @@ namespace BelnoRex
 
             switch (where)
             {
-                case ExpansionRelativeLocation.Left:
+                case ExpansionRelativeLocation.NorthWest:
                     // Near the display edge, growth stops at the edge, e.g. with Left 30 units
                     // from the edge, the note grows 30 and its left side lands on the edge.
                     if (this.Left - displayRect.Left < extension)
@@ -628,7 +630,7 @@ namespace BelnoRex
                     }
                     break;
 
-                case ExpansionRelativeLocation.Right:
+                case ExpansionRelativeLocation.NorthEast:
                     double width_plus = width;
 
                     // The 20-unit margin is used only to decide whether the space is short; when
@@ -646,7 +648,7 @@ namespace BelnoRex
                     width += needExtension;
                     break;
 
-                case ExpansionRelativeLocation.Top:
+                case ExpansionRelativeLocation.North:
                     if (this.Top - displayRect.Top < extension)
                     {
                         needExtension = this.Top - displayRect.Top;
@@ -661,7 +663,7 @@ namespace BelnoRex
                     }
                     break;
 
-                case ExpansionRelativeLocation.Bottom:
+                case ExpansionRelativeLocation.South:
                     double height_plus = height;
 
                     // Same rule as the right edge: a 20-unit margin for the check, then full
@@ -902,10 +904,10 @@ namespace BelnoRex
                     InputType inputType = SBSDKContactTypeHelper.GetInstance().InputTypeForHIDDeviceId(pointerId);
                     switch (inputType)
                     {
-                        case InputType.MouseInput:
+                        case InputType.Mouse:
                             t = this.MouseAssignedTool;
                             break;
-                        case InputType.HIDFinger:
+                        case InputType.HID:
                             t = this.HIDFingerAssignedTool;
                             break;
                         case InputType.HIDPen:
@@ -941,7 +943,7 @@ namespace BelnoRex
                 _mouseInteractionState = value;
                 // A null background leaves the marker layer click-through for mouse and touch,
                 // while the near-transparent brush makes it catch input.
-                InkLayerComponent.MarkerInkLayer.Background = (value == MouseInteractionState.MouseAndTouch) ? null : visibleToMouseBrush;
+                InkLayerComponent.MarkerInkLayer.Background = (value == MouseInteractionState.Captured) ? null : visibleToMouseBrush;
             }
         }
 
@@ -977,7 +979,7 @@ namespace BelnoRex
 
             // Any slot holding a tool other than Select switches the layer to HID-only; all empty
             // or all Select restores mouse and touch.
-            this.MouseInteractionST = isOtherToolInstalled ? MouseInteractionState.HIDOnly : MouseInteractionState.MouseAndTouch;
+            this.MouseInteractionST = isOtherToolInstalled ? MouseInteractionState.Visible : MouseInteractionState.Captured;
         }
 
         private bool IsToolAppliedToAllHIDTypes(InkTool value, bool bForceApply = false)
@@ -1066,8 +1068,6 @@ namespace BelnoRex
         {
             if (this.OnHIDOnlyBoards())
             {
-                InkTool inkTool = new InkTool();
-
                 // deal with highlighter here
                 if (tool == ToolType.Pen)
                 {
@@ -1075,11 +1075,13 @@ namespace BelnoRex
                         tool = ToolType.Highlighter;
                 }
 
-                if (inputType == InputType.MouseInput)
+                InkTool inkTool = InkTool.FromProperties(tool, width, color, this.m_bDefaultCalligraphic);
+
+                if (inputType == InputType.Mouse)
                 {
                     MouseAssignedTool = inkTool;
                 }
-                else if (inputType == InputType.HIDFinger)
+                else if (inputType == InputType.HID)
                 {
                     HIDFingerAssignedTool = inkTool;
                 }
@@ -1100,7 +1102,7 @@ namespace BelnoRex
             BoardInfo info = BoardInfo.GetInstance();
             // Mouse tools on a board that is not mouse-only are built and kept by the note itself;
             // everything else goes to the HID path or to the helper.
-            if (inputType == InputType.MouseInput && info != null && !info.IsBoardOnlySupportMouse(boardNum))
+            if (inputType == InputType.Mouse && info != null && !info.IsBoardOnlySupportMouse(boardNum))
             {
                 InkTool inkTool = new InkTool();
 

@@ -10,7 +10,8 @@ using System.Timers;
 using System.IO;
 using DraveZo;
 using DraleRix;
-using DraleRix.BoardAwareControls;
+using InkToolbars.View.BoardAwareControls;
+using Events = DraleRix.Events;
 using SMARTDocumentViewerControl;
 using System.Windows.Interop;
 

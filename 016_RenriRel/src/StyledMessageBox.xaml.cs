@@ -4,7 +4,6 @@ using SMARTDocumentViewerControl;
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using libUsageTracking;
 using System.Runtime.InteropServices;
 using System.Windows.Interop;
 

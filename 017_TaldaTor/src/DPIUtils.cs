@@ -239,5 +239,25 @@ namespace DraveZo
                 scaleY = 1.0;
             }
         }
+
+        public static System.Drawing.Rectangle DivideByDPI(System.Drawing.Rectangle rect)
+        {
+            return new System.Drawing.Rectangle((int)(rect.X / _dpiX), (int)(rect.Y / _dpiY), (int)(rect.Width / _dpiX), (int)(rect.Height / _dpiY));
+        }
+
+        /// <summary>
+        /// GetCurrentDisplayDPIFactor for a display given by its device name (the primary display
+        /// when no display has that name), measured at its centre.
+        /// </summary>
+        public static void GetCurrentDisplayDPIFactor(string displayId, out double scaleX, out double scaleY)
+        {
+            System.Windows.Forms.Screen screen = Array.Find(System.Windows.Forms.Screen.AllScreens, s => s.DeviceName == displayId)
+                ?? System.Windows.Forms.Screen.PrimaryScreen;
+            uint dpiX, dpiY;
+            GetDPIForCurrentDisplayWithPoint(new System.Drawing.Point(screen.Bounds.X + screen.Bounds.Width / 2, screen.Bounds.Y + screen.Bounds.Height / 2), out dpiX, out dpiY);
+            Init();
+            scaleX = (dpiX / 96.0) / DPIX;
+            scaleY = (dpiY / 96.0) / DPIY;
+        }
     }
 }

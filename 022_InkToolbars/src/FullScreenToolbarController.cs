@@ -11,6 +11,7 @@ using DraveZo.Tracker;
 using DraleRix;
 using DraleRix.Events;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using SMARTInkWindowTracker.Events;
 
 namespace InkToolbars
@@ -377,10 +378,10 @@ namespace InkToolbars
                     // This only applies to boards with no pen tray that are not Oregon boards. For
                     // those, an empty tool becomes the selection tool, and the board gets an
                     // eraser with no input type.
-                    if (!BoardInfo.GetInstance().HasPenTray(boardId) && !BoardInfo.GetInstance().IsBoardOregon(boardId) && tool.ToolType == ToolType.None)
+                    if (!BoardInfo.GetInstance().HasPenTray(boardId) && !BoardInfo.GetInstance().IsBoardOregon(boardId) && tool.ToolType == ToolType.stpeUnknown)
                     {
                         tool = new SelectionTool();
-                        _helper.SetSBSDKToolEx(boardId, InputType.None, ToolType.Eraser, 0, new Color(), false);
+                        _helper.SetSBSDKToolEx(boardId, InputType.None, ToolType.Erase, 0, new Color(), false);
                     }
                 }
 
@@ -454,13 +455,13 @@ namespace InkToolbars
 
             // The mode setting defaults to showing the toolbar for a running presentation. A
             // stored int overrides that default, and any other stored type is ignored.
-            var op = Settings.FullScreenToolbarMode.EnabledForRunningPresentation;
+            var op = Settings.FullScreenToolbarMode.ShowToolbar;
             var val = Settings.GetSettingValue(null, "FullScreenToolbarMode");
             if (val != null && val is int)
             {
                 op = (Settings.FullScreenToolbarMode)(int)val;
             }
-            if (op.HasFlag(Settings.FullScreenToolbarMode.EnabledForRunningPresentation))
+            if (op.HasFlag(Settings.FullScreenToolbarMode.ShowToolbar))
             {
                 IntPtr fullscreenHandle;
                 // The toolbar is only made topmost when no full-screen tool is running on the
@@ -742,7 +743,7 @@ namespace InkToolbars
                 // eraser, but only when the event is not a contact tool change.
                 if (e.IsOutOfTray && !e.IsContactToolChange)
                 {
-                    this._helper.GetSBSDKConnector().SetSBSDKToolEx(e.BoardId, InputType.None, ToolType.Eraser, 0, new Color(), false);
+                    this._helper.GetSBSDKConnector().SetSBSDKToolEx(e.BoardId, InputType.None, ToolType.Erase, 0, new Color(), false);
                 }
             }
 
@@ -814,7 +815,7 @@ namespace InkToolbars
                             this.ShowFullScreenToolbar(displayId, toolbarType, toolFromRules, hWndFrontMost);
                         }
                     }
-                    else if (e.ToolType == ToolType.Eraser)
+                    else if (e.ToolType == ToolType.Erase)
                     {
                         // Find the toolbar window this pointerId goes with
                         FullScreenToolbarWindow toolbar = this._toolbarMapper.FindToolbarForPointerId(displayId, e.BoardId, e.PointerId, true) as FullScreenToolbarWindow;
@@ -978,7 +979,7 @@ namespace InkToolbars
                     Int32 pointerId = e.PointerId;
                     // If the board reports the eraser while pens are lifted, the toolbar shows the
                     // most recently lifted pen's tool and pointer instead.
-                    if (toolFromBoard.ToolType == ToolType.Eraser && _liftedPens.Count() > 0)
+                    if (toolFromBoard.ToolType == ToolType.Erase && _liftedPens.Count() > 0)
                     {
                         int lastPosition = _liftedPens.Count - 1;
                         toolFromBoard = this._helper.GetToolForPointerId(_liftedPens[lastPosition]);

@@ -10,10 +10,4 @@ namespace InkToolbars
     }
 
 
-    public interface ToolbarWindowInfo
-    {
-        bool IsWindowToolbarWindow(System.IntPtr window);
-        bool IsPointerIdAPen(int pointerId);
-    }
-
 }

@@ -23,6 +23,7 @@ using DraveZo.Tracker;
 using DraleRix;
 using DraleRix.Events;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using SMARTInkWindowTracker.Events;
 
 namespace InkToolbars
@@ -1091,7 +1092,7 @@ namespace InkToolbars
                 {
                     bool fromSoftware = ToolManager.FromSoftware(newTool);
                     bool fromSMARTInk = ToolManager.FromSMARTInk(newTool);
-                    ew.SetCurrentTool(newTool, contactId, fromSoftware, fromSMARTInk, false, true);
+                    ew.SetCurrentTool(newTool, contactId, fromSoftware, fromSMARTInk);
                 }
             }
         }
@@ -1223,7 +1224,7 @@ namespace InkToolbars
             if (_bCaptureStarting)
             {
                 tb.ShowToolbar(ptCenter.X, ptCenter.Y, ShouldBeTopMost(tb, out hwndBehind), hwndBehind.ToInt32(), forcePositionUpdate);
-                tb.HideForCapture(true);
+                tb.HideForCapture();
                 _toolbarsHiddenForCapture.Add(tb as IScreenCaptureLaucher);
             }
             else
@@ -1432,7 +1433,7 @@ namespace InkToolbars
                                         }
                                         if (returnedTool != null)
                                         {
-                                            toolbarWin.SetCurrentTool(returnedTool, pointerId, false, false, true);
+                                            toolbarWin.SetCurrentTool(returnedTool, pointerId, false, false);
                                             //exit for loop for now.
                                             return;
                                         }
@@ -1568,6 +1569,31 @@ namespace InkToolbars
             }
 
             return targetRect.TopLeft;
+        }
+
+        /// <summary>
+        /// The same for a toolbar window whose top-left is to be windowTopLeft: returns the top-left
+        /// it should take instead.
+        /// </summary>
+        internal Point AdjustToolbarToAvoidOverlapping(Point windowTopLeft, InkToolbarWindow window)
+        {
+            ExtendedToolbarWindow tb = window as ExtendedToolbarWindow;
+            if (tb == null)
+            {
+                return windowTopLeft;
+            }
+            Rect area = tb.GetVisibleAvoidanceArea();
+            area.Offset(windowTopLeft.X - tb.Left, windowTopLeft.Y - tb.Top);
+            Point adjusted = AdjustToolbarToAvoidOverlapping(area, tb);
+            return new Point(windowTopLeft.X + adjusted.X - area.Left, windowTopLeft.Y + adjusted.Y - area.Top);
+        }
+
+        /// <summary>
+        /// A docked idle toolbar stays on its edge and only moves up or down out of overlaps.
+        /// </summary>
+        internal void AdjustIdleDockedToolbarToAvoidToolbars(Point windowTopLeft, InkToolbarWindow window)
+        {
+            window.Top = AdjustToolbarToAvoidOverlapping(windowTopLeft, window).Y;
         }
 
         /// <summary>
@@ -1880,7 +1906,7 @@ namespace InkToolbars
                     ExtendedToolbarWindow toolbarWin = _toolbarMapper.GetToolbar(displayId, tt) as ExtendedToolbarWindow;
                     if (toolbarWin != null)
                     {
-                        toolbarWin.SetCurrentTool(e.Tool, e.PointerId, e.FromSoftware, e.FromSMARTInk, false, false);
+                        toolbarWin.SetCurrentTool(e.Tool, e.PointerId, e.FromSoftware, e.FromSMARTInk);
                         if (BoardInfo.GetInstance().SupportsTouchRecognition(e.BoardId) && e.Tool != null && e.Tool.IsCreationTool() && toolbarWin.InteractionState == InteractionState.Docked)
                         {
                             ConfigureAndShowToolbar(toolbarWin, -1, e.Tool);
@@ -1921,7 +1947,7 @@ namespace InkToolbars
                     ExtendedToolbarWindow penToolbarWindow = _toolbarMapper.GetToolbar(displayId, ToolbarType.Generic) as ExtendedToolbarWindow;
                     if (penToolbarWindow != null)
                     {
-                        penToolbarWindow.SetCurrentTool(e.Tool, e.PointerId, e.FromSoftware, e.FromSMARTInk, false, false);
+                        penToolbarWindow.SetCurrentTool(e.Tool, e.PointerId, e.FromSoftware, e.FromSMARTInk);
                     }
                 }
             }

@@ -90,6 +90,14 @@ namespace InkToolbars
         }
 
         /// <summary>
+        /// Checks whether a ToolbarType belongs to one pen colour (Red or Black)
+        /// </summary>
+        public static bool IsSpecificToolbar(ToolbarType tt)
+        {
+            return IsRedToolbar(tt) || IsBlackToolbar(tt);
+        }
+
+        /// <summary>
         /// Gets the Toolbar type for logical color
         /// </summary>
         /// <param name="hwColor">The color of toolbar which must be drawn</param>

@@ -1,6 +1,7 @@
 using DraveZo;
 using DraleRix;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using System.Collections.Generic;
 
 namespace InkToolbars

@@ -162,6 +162,45 @@ namespace VellaNia
             }
             return point;
         }
+        /// <summary>
+        /// Reads a single stroke as an editing gesture from its shape: a flat line is a removal, an
+        /// upright line a space, a stroke that starts and ends low with its top between them a
+        /// caret, a stroke that ends where it started a replacement; anything else is none.
+        /// </summary>
+        public EInkGesture RecognizeInkGesture(List<InkBase> strokes)
+        {
+            if (strokes == null || strokes.Count != 1 || strokes[0].Points.Count < 2)
+            {
+                return EInkGesture.EInkG_None;
+            }
+            var points = strokes[0].Points;
+            double left = points.Min(p => p.X), right = points.Max(p => p.X);
+            double top = points.Min(p => p.Y), bottom = points.Max(p => p.Y);
+            double w = right - left, h = bottom - top;
+            var start = points[0];
+            var end = points[points.Count - 1];
+            var peak = points.First(p => p.Y == top);
+
+            if (h <= 0.25 * w)
+            {
+                return EInkGesture.EInkG_RemoveSymbol;
+            }
+            if (w <= 0.25 * h)
+            {
+                return EInkGesture.EInkG_InsertSpace;
+            }
+            if (start.Y > top + 0.66 * h && end.Y > top + 0.66 * h &&
+                peak.X > Math.Min(start.X, end.X) && peak.X < Math.Max(start.X, end.X))
+            {
+                return EInkGesture.EInkG_CaretSymbol;
+            }
+            if (Math.Sqrt((end.X - start.X) * (end.X - start.X) + (end.Y - start.Y) * (end.Y - start.Y)) <= 0.25 * Math.Max(w, h))
+            {
+                return EInkGesture.EInkG_ReplaceSymbol;
+            }
+            return EInkGesture.EInkG_None;
+        }
+
         public object RecognizeShapeFromStrokes(List<InkBase> strokes)
         {
             // Every failure path returns null, and the session is left open if AddStrokes fails.

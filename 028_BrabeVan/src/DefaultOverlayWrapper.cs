@@ -4,6 +4,7 @@ using DraveZo;
 using DraveZo.SBSDK;
 using DraveZo.Tracker;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using SpotlightLib;
 using System;
 

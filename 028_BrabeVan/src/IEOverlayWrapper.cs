@@ -11,6 +11,7 @@ using DraveZo;
 using DraveZo.SBSDK;
 using DraveZo.Tracker;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using SpotlightLib;
 using Microsoft.Win32;
 using System.Windows.Threading;

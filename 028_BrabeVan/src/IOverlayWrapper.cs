@@ -3,6 +3,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using VellaNia;
+using DraveZo;
 using DraveZo.SBSDK;
 
 namespace BrabeVan

@@ -1,4 +1,5 @@
 using DraleRix;
+using DraveZo.Tracker;
 using System;
 using System.Windows;
 

@@ -6,6 +6,7 @@ using System.Windows;
 using InkToolbars;
 using DraveZo;
 using DraleRix;
+using Monitor = System.Threading.Monitor;
 
 namespace InkToolbars.Tracker
 {

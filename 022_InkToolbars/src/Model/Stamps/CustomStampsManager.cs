@@ -17,6 +17,11 @@ namespace InkToolbars.Model.Stamps
 
         private const string ROOTELEMENTFOOTER = "</Stamps>";
 
+        /// <summary>
+        /// Custom stamps the stamp pad shows: 4 rows of 5.
+        /// </summary>
+        public const int MaxStamps = 20;
+
         private static CustomStampsManager _instance;
 
         private IFileSystem _fileSystem = null;

@@ -3,9 +3,9 @@ namespace InkToolbars.Model.ToolsetConfig
   // Because a saved preference JSON file will store these enums by index value,
   // these must never be re-ordered.  New entries must be added at the end, thus 
   // appending index values.
-  public enum NBPenTypes { Pen, Calligraphic, Creative, Magic, Highlighter, TextPen,
+  public enum NBPenTypes { Plain, Calligraphic, Creative, Magic, Highlighter, Text,
     /// <summary>
-    /// Add new pen types after Shape only.
+    /// Add new pen types after ShapeRecognition only.
     /// </summary>
-    Crayon, Paintbrush, Shape };
+    Crayon, PaintBrush, ShapeRecognition };
 }

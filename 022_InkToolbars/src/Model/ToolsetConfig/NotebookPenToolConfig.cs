@@ -66,7 +66,7 @@ namespace InkToolbars.Model.ToolsetConfig
                 CustomInkTool custom = _thisTool as CustomInkTool;
                 if(polyLine != null)
                 {
-                    _color = polyLine.GetColor();
+                    _color = polyLine.PenColor;
                 }
                 else if(custom != null)
                 {
@@ -419,7 +419,7 @@ namespace InkToolbars.Model.ToolsetConfig
         private static string AdjustForTextPen(int penTypeIndex, string xmlToolChange)
         {
             string xml = xmlToolChange;
-            if (penTypeIndex == (int)DraveZo.NBPenTypes.Text &&
+            if (penTypeIndex == (int)NBPenTypes.Text &&
                 !string.IsNullOrWhiteSpace(xml) &&
                 !xml.Contains(" textpen=\"1\""))
             {

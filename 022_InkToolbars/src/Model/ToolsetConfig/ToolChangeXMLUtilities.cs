@@ -1,4 +1,4 @@
-using VellaNia.Ink;
+using static VellaNia.Ink;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Security;
@@ -195,7 +195,7 @@ namespace InkToolbars.Model.ToolsetConfig
             }
         }
 
-        public static string SetToolMetaDataSource(string toolChangeXML, int pointerId, string attributionName)
+        public static string SetToolMetaDataSource(string toolChangeXML, int pointerId, string attributionName = null)
         {
             /* After turning a tool XML chunk into the whole, wrapped, tool_change XML string,
              * set the source attribute of the meta element and the source / mode / pointer_id attributes in the tool_meta_data.

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using DraveZo;
-using DraveZo.SDKRequestHandlers;
-using InkToolbars.Utility;
 using System.Diagnostics;
 
 namespace InkToolbars.Model.ToolsetConfig
@@ -125,7 +123,7 @@ namespace InkToolbars.Model.ToolsetConfig
                     // A missing setting counts as native extension mode. A setting of some other
                     // type keeps the default toolset here, while IsOfficeOverlayMode treats it as
                     // overlay mode.
-                    if (oMode == null || (oMode is int && (int)oMode == (int)Settings.OFFICEOVERLAYMODE.NATIVEEXT))
+                    if (oMode == null || (oMode is int && (int)oMode == (int)Settings.OFFICEOVERLAYMODE.NativeInk))
                     {
                         appNameFromAppRealName = OfficeToolSetAppName;
                     }
@@ -247,7 +245,7 @@ namespace InkToolbars.Model.ToolsetConfig
 
             // Anything other than an int, including null, counts as native extension mode.
             if ((oMode == null) || !(oMode is int) ||
-                ((int)Settings.OFFICEOVERLAYMODE.NATIVEEXT == (int)oMode))
+                ((int)Settings.OFFICEOVERLAYMODE.NativeInk == (int)oMode))
             {
                 return true;
             }

@@ -23,9 +23,9 @@ namespace InkToolbars.View.BoardAwareControls
         /// </summary>
         public const int MouseContactId = -5;
 
-        public event DraveZo.MonitorTouchEventHandler MonitorContactDown;
-        public event DraveZo.MonitorTouchEventHandler MonitorContactMove;
-        public event DraveZo.MonitorTouchEventHandler MonitorContactUp;
+        public override event DraveZo.MonitorTouchEventHandler MonitorContactDown;
+        public override event DraveZo.MonitorTouchEventHandler MonitorContactMove;
+        public override event DraveZo.MonitorTouchEventHandler MonitorContactUp;
         
 	    private BoardToolbarConsumer _consumer;
 		private SBSDKConnector _connector;
@@ -302,17 +302,17 @@ namespace InkToolbars.View.BoardAwareControls
         /// Lets callers inject contacts that reach monitor listeners without going through handler
         /// routing.
         /// </summary>
-        public void InsertMonitorDownEvent(Window w, int contactId, Point pt, Size size)
+        public override void InsertMonitorDownEvent(Window w, int contactId, Point pt, Size size)
         {
             this.RaiseMonitorDownEvent(w, contactId, pt, size);
         }
 
-        public void InsertMonitorMoveEvent(Window w, int contactId, Point pt, Size size)
+        public override void InsertMonitorMoveEvent(Window w, int contactId, Point pt, Size size)
         {
             this.RaiseMonitorMoveEvent(w, contactId, pt, size);
         }
 
-        public void InsertMonitorUpEvent(Window w, int contactId, Point pt, Size size)
+        public override void InsertMonitorUpEvent(Window w, int contactId, Point pt, Size size)
         {
             this.RaiseMonitorUpEvent(w, contactId, pt, size);
         }

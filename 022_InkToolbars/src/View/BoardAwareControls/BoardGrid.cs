@@ -1,5 +1,4 @@
 using InkToolbars.Model;
-using InkToolbars.View.SystemControls;
 using DraveZo;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using InkToolbars.Model;
-using InkToolbars.View.SystemControls;
 using InkToolbars.View.BoardAwareControls;
 using DraveZo;
 using System;

@@ -41,9 +41,9 @@ namespace InkToolbars.View.BoardAwareControls
 
         #region Events
 
-        public event MonitorTouchEventHandler MonitorContactDown;
-        public event MonitorTouchEventHandler MonitorContactMove;
-        public event MonitorTouchEventHandler MonitorContactUp;
+        public override event MonitorTouchEventHandler MonitorContactDown;
+        public override event MonitorTouchEventHandler MonitorContactMove;
+        public override event MonitorTouchEventHandler MonitorContactUp;
 
         #endregion
 
@@ -113,7 +113,7 @@ namespace InkToolbars.View.BoardAwareControls
         /// Always returns false, so every down on this window counts as consumed, whether a handler
         /// took it or it was proxied.
         /// </summary>
-        private bool ContactDown(int hWnd, int contactId, Point ptRaw)
+        private bool ContactDown(int hWnd, int contactId, Point ptRaw, Size size)
         {
             if (!_redirectionState.ContainsKey(contactId))
             {
@@ -127,7 +127,7 @@ namespace InkToolbars.View.BoardAwareControls
             Point scaledPoint = DPIUtils.DivideByDPI(ptRaw);
             // Monitors are told of every down before hit testing, including contacts that are
             // later proxied to the mouse.
-            RaiseMonitorDownEvent(_window, contactId, scaledPoint);
+            RaiseMonitorDownEvent(_window, contactId, scaledPoint, size);
 
             IInputElement testElement = _window.InputHitTest(scaledPoint);
 
@@ -153,7 +153,7 @@ namespace InkToolbars.View.BoardAwareControls
                 {
                     // The handler receives the point in its own coordinates, not window
                     // coordinates.
-                    contactHandler.OnContactDown(contactId, _window.TranslatePoint(scaledPoint, contactHandler as UIElement));
+                    contactHandler.OnContactDown(contactId, _window.TranslatePoint(scaledPoint, contactHandler as UIElement), size);
                     rs.contactHandler = contactHandler;
                     if (contactHandler.EnableWindowDrag)
                     {
@@ -192,7 +192,7 @@ namespace InkToolbars.View.BoardAwareControls
         /// <summary>
         /// Returns true, leaving the move unhandled, for contacts whose down was never seen here.
         /// </summary>
-        private bool ContactMove(int hWnd, int contactId, Point ptRaw)
+        private bool ContactMove(int hWnd, int contactId, Point ptRaw, Size size)
         {
             if (!_redirectionState.ContainsKey(contactId))
             {
@@ -200,13 +200,13 @@ namespace InkToolbars.View.BoardAwareControls
             }
 
             Point scaledPoint = DPIUtils.DivideByDPI(ptRaw);
-            RaiseMonitorMoveEvent(_window, contactId, scaledPoint);
+            RaiseMonitorMoveEvent(_window, contactId, scaledPoint, size);
 
             RedirectionState rs = _redirectionState[contactId];
 
             if (rs.contactHandler != null)
             {
-                rs.contactHandler.OnContactMove(contactId, _window.TranslatePoint(scaledPoint, rs.contactHandler as UIElement));
+                rs.contactHandler.OnContactMove(contactId, _window.TranslatePoint(scaledPoint, rs.contactHandler as UIElement), size);
                 if (rs.contactHandler.EnableWindowDrag)
                 {
                     DragState drag = GetDragState(contactId);
@@ -264,7 +264,7 @@ namespace InkToolbars.View.BoardAwareControls
         /// <summary>
         /// The running drag offset is cleared on every up, even for unknown contacts.
         /// </summary>
-        private bool ContactUp(int hWnd, int contactId, Point ptRaw)
+        private bool ContactUp(int hWnd, int contactId, Point ptRaw, Size size)
         {
             _totalOffset = 0;
             if (!_redirectionState.ContainsKey(contactId))
@@ -273,13 +273,13 @@ namespace InkToolbars.View.BoardAwareControls
             }
 
             Point scaledPoint = DPIUtils.DivideByDPI(ptRaw);
-            RaiseMonitorUpEvent(_window, contactId, scaledPoint);
+            RaiseMonitorUpEvent(_window, contactId, scaledPoint, size);
 
             RedirectionState rs = _redirectionState[contactId];
 
             if (rs.contactHandler != null)
             {
-                rs.contactHandler.OnContactUp(contactId, _window.TranslatePoint(scaledPoint, rs.contactHandler as UIElement));
+                rs.contactHandler.OnContactUp(contactId, _window.TranslatePoint(scaledPoint, rs.contactHandler as UIElement), size);
                 if (rs.contactHandler.EnableWindowDrag)
                 {
                     DragState drag = GetDragState(contactId);
@@ -349,25 +349,25 @@ namespace InkToolbars.View.BoardAwareControls
             return true;
         }
 
-        private void RaiseMonitorDownEvent(Window w, int contactId, Point pt)
+        private void RaiseMonitorDownEvent(Window w, int contactId, Point pt, Size size)
         {
             if (MonitorContactDown != null)
             {
-                MonitorContactDown(w, contactId, pt);
+                MonitorContactDown(w, contactId, pt, size);
             }
         }
-        private void RaiseMonitorMoveEvent(Window w, int contactId, Point pt)
+        private void RaiseMonitorMoveEvent(Window w, int contactId, Point pt, Size size)
         {
             if (MonitorContactMove != null)
             {
-                MonitorContactMove(w, contactId, pt);
+                MonitorContactMove(w, contactId, pt, size);
             }
         }
-        private void RaiseMonitorUpEvent(Window w, int contactId, Point pt)
+        private void RaiseMonitorUpEvent(Window w, int contactId, Point pt, Size size)
         {
             if (MonitorContactUp != null)
             {
-                MonitorContactUp(w, contactId, pt);
+                MonitorContactUp(w, contactId, pt, size);
             }
         }
         /// <summary>
@@ -376,9 +376,9 @@ namespace InkToolbars.View.BoardAwareControls
         /// <param name="w">WPF window</param>
         /// <param name="contactId">contact id</param>
         /// <param name="pt">contact position</param>
-        public void InsertMonitorDownEvent(Window w, int contactId, Point pt) 
+        public override void InsertMonitorDownEvent(Window w, int contactId, Point pt, Size size) 
         {
-            RaiseMonitorDownEvent(w, contactId, pt);
+            RaiseMonitorDownEvent(w, contactId, pt, size);
         }
 
         /// <summary>
@@ -387,9 +387,9 @@ namespace InkToolbars.View.BoardAwareControls
         /// <param name="w">WPF window</param>
         /// <param name="contactId">contact id</param>
         /// <param name="pt">contact position in screen</param>
-        public void InsertMonitorMoveEvent(Window w, int contactId, Point pt)
+        public override void InsertMonitorMoveEvent(Window w, int contactId, Point pt, Size size)
         {
-            RaiseMonitorMoveEvent(w, contactId, pt);
+            RaiseMonitorMoveEvent(w, contactId, pt, size);
         }
 
         /// <summary>
@@ -397,9 +397,9 @@ namespace InkToolbars.View.BoardAwareControls
         /// </summary>
         /// <param name="w">WPF window</param>
         /// <param name="contactId">contact id</param>
-        public void InsertMonitorUpEvent(Window w, int contactId, Point pt)
+        public override void InsertMonitorUpEvent(Window w, int contactId, Point pt, Size size)
         {
-            RaiseMonitorUpEvent(w, contactId, pt);
+            RaiseMonitorUpEvent(w, contactId, pt, size);
         }
 
     }

@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Media;
 using DraveZo;
+using VelleVioWindowTracker;
 using Forms = System.Windows.Forms;
 using System.Windows.Markup;
 

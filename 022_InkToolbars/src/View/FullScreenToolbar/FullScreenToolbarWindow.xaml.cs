@@ -9,18 +9,17 @@ using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using InkToolbars.Resources;
 using InkToolbars.View.BoardAwareControls;
 using InkToolbars.View.InkToolbar;
 using InkToolbars.View.InkToolbar.Animations;
 using InkToolbars.View.InkToolbar.Components;
 using InkToolbars.View.InkToolbar.ToolbarItemPanel;
-using InkToolbars.View.Other;
 using ScreenCaptureLib;
 using DraveZo;
 using DraveZo.Tracker;
 using DraleRix;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using ToolbarSize = DraveZo.ToolbarSize;
 
 namespace InkToolbars.View.FullScreenToolbar
@@ -45,7 +44,7 @@ namespace InkToolbars.View.FullScreenToolbar
      private BoardAwareConsumer _consumer;
 
      //Helper to call to do some overlay related tasks
-     private SMARTInkWindowTracker.IOverlayHelper _helper;
+     private RalsaTra.IOverlayHelper _helper;
 
      // Dependency property used to communicate interaction state changes between 
      // objects and consumers.
@@ -646,11 +645,11 @@ namespace InkToolbars.View.FullScreenToolbar
         // HID-only boards get a pen eraser instead.
         if (_boardInfo.IsTouchRecognitionEnabled(b) && !_boardInfo.IsBoardSP624Touch(b))//allow SP624
         {
-          _helper.GetSBSDKConnector().SetSBSDKToolEx(b, DraveZo.SBSDK.InputType.Touch, DraveZo.ToolType.Eraser, 0, new System.Windows.Media.Color(), false);
+          _helper.GetSBSDKConnector().SetSBSDKToolEx(b, DraveZo.SBSDK.InputType.Touch, DraveZo.ToolType.Erase, 0, new System.Windows.Media.Color(), false);
         }
         else if (_boardInfo.IsHIDModeOnly(b))
         {
-          _helper.GetSBSDKConnector().SetSBSDKToolEx(b, DraveZo.SBSDK.InputType.Pen, DraveZo.ToolType.Eraser, 0, new System.Windows.Media.Color(), false);
+          _helper.GetSBSDKConnector().SetSBSDKToolEx(b, DraveZo.SBSDK.InputType.Pen, DraveZo.ToolType.Erase, 0, new System.Windows.Media.Color(), false);
         }
       }
     }

@@ -4,6 +4,7 @@ using System.Windows.Media;
 using System.Windows.Media.Effects;
 using System.Windows.Shapes;
 using DraveZo;
+using SMARTInkWindowTracker;
 using InkToolbars.Events;
 using InkToolbars.View.BoardAwareControls;
 

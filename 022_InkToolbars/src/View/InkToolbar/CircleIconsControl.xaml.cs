@@ -1,4 +1,5 @@
 using System;
+using RalsaTra;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -565,7 +566,7 @@ namespace InkToolbars.View.InkToolbar
                 if (item != null)
                 {
                     DragState ds = new DragState();
-                    double density = BoardAwareConsumer.GetCalculatedBoardPixelDensity(contactId, _helper.GetQUAVEDEXConnector());
+                    double density = BoardAwareConsumer.GetCalculatedBoardPixelDensity(contactId, _helper.GetSBSDKConnector());
                     this.SetDisplayScaleFactor(density);
                     ds.StartDrag(pt, density);
                     _dragStates[contactId] = ds;
@@ -608,7 +609,7 @@ namespace InkToolbars.View.InkToolbar
                     {
                         ds = new DragState();
 
-                        ds.StartDrag(pt, BoardAwareConsumer.GetCalculatedBoardPixelDensity(contactId, _helper.GetQUAVEDEXConnector()));
+                        ds.StartDrag(pt, BoardAwareConsumer.GetCalculatedBoardPixelDensity(contactId, _helper.GetSBSDKConnector()));
                         _dragStates[contactId] = ds;
                     }
                     else

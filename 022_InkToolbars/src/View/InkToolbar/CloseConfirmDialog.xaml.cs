@@ -8,7 +8,9 @@ using InkToolbars.Events;
 using InkToolbars.View.BoardAwareControls;
 using InkToolbars.View.Dialogs;
 using DraveZo;
+using VelleVioWindowTracker;
 using SMARTInkWindowTracker;
+using RalsaTra;
 
 namespace InkToolbars.View.InkToolbar
 {

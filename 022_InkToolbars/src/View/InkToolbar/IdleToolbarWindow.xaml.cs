@@ -19,6 +19,7 @@ using InkToolbars.View.InkToolbar.Components;
 using DraveZo;
 using DraleRix;
 using SMARTInkWindowTracker;
+using RalsaTra;
 
 namespace InkToolbars.View.InkToolbar
 {
@@ -251,7 +252,7 @@ namespace InkToolbars.View.InkToolbar
             // application being inked on. WS_EX_TOOLWINDOW keeps the window off the taskbar and
             // out of Alt+Tab.
             _hWnd = new WindowInteropHelper(this).EnsureHandle();
-            NativeInterop.GetInstance().SetWindowLong(_hWnd, Windows.GWL_EXSTYLE, NativeInterop.GetInstance().GetWindowLong(_hWnd, Windows.GWL_EXSTYLE) | Windows.WS_EX_TOOLWINDOW | Windows.WS_EX_NOACTIVATE);
+            NativeInterop.GetInstance().SetWindowLong(_hWnd, NativeInterop.GWL_EXSTYLE, NativeInterop.GetInstance().GetWindowLong(_hWnd, NativeInterop.GWL_EXSTYLE) | NativeInterop.WS_EX_TOOLWINDOW | NativeInterop.WS_EX_NOACTIVATE);
         }
 
         void consumer_MonitorContactDown(Window w, int contactId, Point pt, Size size)

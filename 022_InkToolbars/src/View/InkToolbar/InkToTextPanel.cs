@@ -4,6 +4,7 @@ using System.Windows;
 using InkToolbars.Events;
 using MixpanelUsage;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using System.Windows.Media.Animation;

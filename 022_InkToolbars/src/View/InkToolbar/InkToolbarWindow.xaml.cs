@@ -8,6 +8,7 @@ using InkToolbars.View.InkToolbar.ToolbarItemPanel;
 using DraveZo;
 using DraleRix;
 using DraleRix.Events;
+using SMARTInkWindowTracker;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -70,7 +71,7 @@ namespace InkToolbars.View.InkToolbar
         private DispatcherTimer _redBlackPenTimer = new DispatcherTimer();
         private bool bFirstToolsetSet;
 
-        private ToolbarConsumer _consumer;
+        protected ToolbarConsumer _consumer;
         private RalsaTra.IOverlayHelper _helper;
         private IdleManager _idleManagerInstance;
         private IScreenCaptureProvider _screenCaptureProvider;
@@ -134,7 +135,7 @@ namespace InkToolbars.View.InkToolbar
             _dragHelper = new ToolbarDragHelper(this, _monitorRect);
 
             convertToTextPanel.SetOverlayHelper(helper);
-            attributionPanel.SetOverlayHelper(helper);
+            attributionPanel.SetHelper(helper, displayId);
 
             wheelControl.circleControl.SetHelper(helper);
             pensPanel.SetHelper(helper, displayId);
@@ -254,7 +255,7 @@ namespace InkToolbars.View.InkToolbar
 
         public CentralPenDisplay BallControl
         {
-            get { return wheelControl.BallControl; }
+            get { return wheelControl.centralPenDisplay; }
         }
 
         public ToolbarType ToolbarType
@@ -367,7 +368,7 @@ namespace InkToolbars.View.InkToolbar
             // While customizing, only changes that come from software and from ink together with a
             // real, non-Other tool get through; everything else is ignored but still recorded in
             // _lastReceivedInkTool for when customizing ends.
-            if (customizingToolbarItem && (!fromSoftware || !fromInk || tool == null || tool.ToolType == ToolType.Other)) 
+            if (customizingToolbarItem && (!fromSoftware || !fromInk || tool == null || tool.ToolType == ToolType.stpeUnknown)) 
                 return;
 
             // Extend CustomInkTool with resource key.
@@ -388,7 +389,6 @@ namespace InkToolbars.View.InkToolbar
                 ToolbarType == ToolbarType.Finger)
             {
                 wheelControl.SetCurrentTool(tool);
-                footerCtrl.SetCurrentTool(tool);
             }
 
             // A polyline tool's attribution tag takes precedence over one read from a custom tool.
@@ -474,7 +474,7 @@ namespace InkToolbars.View.InkToolbar
             // Blank or whitespace-only XML is never forwarded to subscribers.
             if (ToolbarToolSelectedWithXML != null && !string.IsNullOrWhiteSpace(toolChangeXml))
             {
-                ToolbarToolSelectedWithXML(this, toolChangeXml);
+                ToolbarToolSelectedWithXML(this as ExtendedToolbarWindow, toolChangeXml);
             }
         }
 
@@ -623,7 +623,7 @@ namespace InkToolbars.View.InkToolbar
                 // is ignored.
                 if (pinState != null && pinState is int)
                 {
-                    Pin.SetIsPinned(this, (int)pinState == 1);
+                    Pin.SetIsPinned(this, (int)pinState == 1 ? Pin.PinState.Pin_Pressed : Pin.PinState.Pin_None);
                 }
                 InteractionState = LastInteractionState;
 
@@ -744,7 +744,7 @@ namespace InkToolbars.View.InkToolbar
         {
             if (el == this)
             {
-                if (InteractionState == InteractionState.Extended && Pin.GetIsPinned(this))
+                if (InteractionState == InteractionState.Extended && Pin.IsPinned(this))
                     return;
 
                 // The idle manager's Active is shown as Extended, and a pinned extended toolbar
@@ -1105,7 +1105,7 @@ namespace InkToolbars.View.InkToolbar
 
 
         #region Item Selection
-        private void SetToolbarItems()
+        internal void SetToolbarItems()
         {
             List<ToolbarItem> toolbarItems = new List<ToolbarItem>();
             foreach (var child in toolbarItemContainer.Children)
@@ -1575,7 +1575,7 @@ namespace InkToolbars.View.InkToolbar
                 if (newInteractionState == InteractionState.Extended)
                 {
                     Point postoolbarController = _toolbarController.AdjustToolbarToAvoidOverlapping(
-                        new Point(Left, Top), this, newInteractionState);
+                        new Point(Left, Top), this);
                     if (postoolbarController.X != Left || postoolbarController.Y != Top)
                     {
                         SetPosition(postoolbarController.X, postoolbarController.Y, ScreenEdge.None);
@@ -1667,9 +1667,9 @@ namespace InkToolbars.View.InkToolbar
                 return;
             }
 
-            pensPanel.CurrentToolSet = toolSet;
-            wheelControl.SetCurrentToolset(toolSet);
-            footerCtrl.SetCurrentToolset(toolSet);
+            WindowEvaluationClass evaluationClass = toolSet.IsOfficeToolSet ? WindowEvaluationClass.EvalMSO : WindowEvaluationClass.NotOffice;
+            pensPanel.CurrentToolSet = evaluationClass;
+            wheelControl.SetCurrentToolset(evaluationClass);
 
             // if this is the first toolset we've set, then make sure we add in the right toolsets
             if (!bFirstToolsetSet)
@@ -2243,7 +2243,7 @@ namespace InkToolbars.View.InkToolbar
         #endregion
 
         #region Remember Pos Functions
-        private void WindowPositionChangedEventHandler(object sender, EventArgs e)
+        internal void WindowPositionChangedEventHandler(object sender, EventArgs e)
         {
             if (PositionStorage != null)
             {
@@ -2283,16 +2283,16 @@ namespace InkToolbars.View.InkToolbar
         #region Pin Behavior
         public void OnIsPinnedChanged(DependencyPropertyChangedEventArgs e)
         {
-            if (!(bool)e.NewValue)
+            if ((Pin.PinState)e.NewValue == Pin.PinState.Pin_None)
                 _idleManagerInstance.Interaction(this);
 
             ToolbarSettingStorage.SetToolbarSetting(DisplayId, this.ToolbarType,
-                "PinState", (bool)e.NewValue ? 1 : 0);
+                "PinState", ((Pin.PinState)e.NewValue & Pin.PinState.Pin_Pressed) != 0 ? 1 : 0);
 
         }
         #endregion
 
-        private void consumer_MonitorContactEvent(Window w, int contactId, Point pt)
+        private void consumer_MonitorContactEvent(Window w, int contactId, Point pt, Size size)
         {
             if (!IsDocked)
                 _idleManagerInstance.Interaction(this);
@@ -2306,7 +2306,7 @@ namespace InkToolbars.View.InkToolbar
                 // contacts share one path.
                 _consumer.InsertMonitorDownEvent(this,
                                                 -5,
-                                                e.GetPosition(this));
+                                                e.GetPosition(this), Size.Empty);
             }
         }
 
@@ -2316,7 +2316,7 @@ namespace InkToolbars.View.InkToolbar
             {
                 _consumer.InsertMonitorMoveEvent(this,
                                                 -5,
-                                                e.GetPosition(this));
+                                                e.GetPosition(this), Size.Empty);
             }
         }
 
@@ -2326,7 +2326,7 @@ namespace InkToolbars.View.InkToolbar
             {
                 _consumer.InsertMonitorUpEvent(this,
                                                 -5,
-                                                e.GetPosition(this));
+                                                e.GetPosition(this), Size.Empty);
             }
         }
 
@@ -2376,7 +2376,9 @@ namespace InkToolbars.View.InkToolbar
             if (NativeInterop.GetInstance().FindWindow(null, "CloseConfirmDialog").ToInt32() == 0 && 
                 _toolbarCloseConfirmDialog == null)
             {
-                _toolbarCloseConfirmDialog = new CloseConfirmDialog(_helper, _toolbarType);
+                double scaleX, scaleY;
+                DPIUtils.GetCurrentDisplayDPIFactor(_displayId, out scaleX, out scaleY);
+                _toolbarCloseConfirmDialog = new CloseConfirmDialog(_helper, _toolbarType, scaleX, scaleY);
                 _toolbarCloseConfirmDialog.UpdateComponentSize(_displayUtils, _toolbarSize);
                 // Placed off-screen first so it is shown and measured before being positioned with
                 // its real size.

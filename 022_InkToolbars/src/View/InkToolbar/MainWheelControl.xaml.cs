@@ -1,5 +1,6 @@
 using System;
 using DraveZo;
+using SMARTInkWindowTracker;
 using System.Windows;
 using InkToolbars.Events;
 using System.Windows.Controls;
@@ -461,7 +462,7 @@ namespace InkToolbars.View.InkToolbar
 				Point centerPt =  new Point(wheelPanelBackgroundImage.Width / 2, wheelPanelBackgroundImage.Height / 2);
 				// A click within the central circle radius, measured from the wheel background's
 				// center, counts as a tap on the current pen.
-				if (centerPt.DistanceFrom(ev.Location) <= _circleInnerRadius)
+				if (PointHelper.GetDistance(centerPt, ev.Location) <= _circleInnerRadius)
 				{
 					if (ToolbarItemSelected != null)
 					{

@@ -4,9 +4,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using InkToolbars.View.BoardAwareControls;
 using InkToolbars.View.InkToolbar.Components;
-using InkToolbars.ViewModel;
 using DraveZo;
-using DraveZo.Common.Types;
 using UTAPI;
 namespace InkToolbars.View.InkToolbar {
 	/// <summary>

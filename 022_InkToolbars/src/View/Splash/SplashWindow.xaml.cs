@@ -1,4 +1,5 @@
 using System;
+using RalsaTra;
 using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
@@ -12,7 +13,6 @@ using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using InkToolbars.View.BoardAwareControls;
 using InkToolbars.View.Dialogs;
-using InkToolbars.View.Toolbars;
 using DraveZo;
 using DraleRix;
 using VelleVioWindowTracker;
@@ -352,7 +352,7 @@ namespace InkToolbars.View.Splash
         void grid_ContactUp(
             Int32 contactId,
             //WPF Point in Screen units relative to WPF Window.
-            Point pt) {
+            Point pt, Size size) {
             Point localPt = pt;
             //Adjust location if the grid is scaled.
             {
@@ -502,7 +502,7 @@ namespace InkToolbars.View.Splash
         private void OpenHelp()
         {
             Process.Start(TellaLin.GetHelpURL(string.Empty));
-            Event ev = new Event(Events.EVT_INK_TOOLBAR, Methods.METHOD_MODE_KEY);
+            Event ev = new Event(UTEnum.Events.EVT_INK_TOOLBAR, Methods.METHOD_MODE_KEY);
             ev.push(Params.PARAM_APPLICATION, "SMART Ink");
             ev.log();
         }

@@ -66,7 +66,7 @@ namespace InkToolbars.View.InkToolbar.Animations
             TargetWindowTop = toolbarWindow.Top + optYOffset;
             // The vertical animation is added only for a nonzero offset, so a purely horizontal
             // move never touches Top.
-            if (!optYOffset.Near(0))
+            if (!optYOffset.Near(0, 0.01))
             {
                 double toolbarWindowTopSource = toolbarWindow.Top;
                 double toolbarWindowTopTarget = TargetWindowTop;

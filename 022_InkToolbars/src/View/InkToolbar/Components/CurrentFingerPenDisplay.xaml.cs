@@ -6,6 +6,7 @@ using System.Windows.Shapes;
 using InkToolbars.View.BoardAwareControls;
 using InkToolbars.View.InkToolbar.Animations;
 using DraveZo;
+using SMARTInkWindowTracker;
 
 
 namespace InkToolbars.View.InkToolbar.Components
@@ -133,9 +134,10 @@ namespace InkToolbars.View.InkToolbar.Components
             {
                 switch (tool.ToolType)
                 {
-                    case ToolType.Ink:
-                    case ToolType.Polyline:
-                    case ToolType.Creative:
+                    case ToolType.Highlighter:
+                    case ToolType.Pen:
+                    case ToolType.Custom:
+                    case ToolType.CreativePen:
                         SetInkPreviewProperties(tool, "InkPreviewPath");
                         return;
                     default:
@@ -155,7 +157,7 @@ namespace InkToolbars.View.InkToolbar.Components
             {
                 switch (tool.ToolType)
                 {
-                    case ToolType.Selection:
+                    case ToolType.Select:
                         rcPenBase.Visibility = Visibility.Visible;
                         rcPenBase.Fill = (Brush) TryFindResource("finger_selection");
                         rcPenBase.RenderTransform = null;
@@ -165,13 +167,14 @@ namespace InkToolbars.View.InkToolbar.Components
                         rcPenBase.Fill = (Brush) TryFindResource("eraser");
                         rcPenBase.RenderTransform = null;
                         break;
-                    case ToolType.Ink:
-                    case ToolType.Polyline:
+                    case ToolType.Highlighter:
+                    case ToolType.Pen:
                         rcPenBase.Visibility = Visibility.Visible;
                         rcPenBase.Fill = (Brush) TryFindResource("finger_pen");
                         rcPenBase.RenderTransform = null;
                         break;
-                    case ToolType.Creative:
+                    case ToolType.Custom:
+                    case ToolType.CreativePen:
                             var customTool = tool as CustomInkTool;
                             if (customTool != null)
                             {
@@ -179,7 +182,7 @@ namespace InkToolbars.View.InkToolbar.Components
                                 {
                                     rcPenBase.Visibility = Visibility.Visible;
                                     rcPenBase.Fill = (Brush)this.TryFindResource("finger_pen");
-                                    this.imageCreativeExtra.Fill = customTool.GetDisplayBrushForCreativePen();
+                                    this.imageCreativeExtra.Fill = customTool.GetBrushForCreativePen();
 
                                     // The circle's centre and radius come from the stamp image
                                     // width, not the creative image width, so the two sizes have
@@ -231,7 +234,7 @@ namespace InkToolbars.View.InkToolbar.Components
             if (!isUsingOriginalInk)
             {
                 // If the tool is transparent or if it's a custom/creative tool, just hide the path and show the regular pen tip
-                if ((polylineTool != null && polylineTool.GetColor().A == 0) || (customInkTool != null && customInkTool.IsCreativePen))
+                if ((polylineTool != null && polylineTool.PenColor.A == 0) || (customInkTool != null && customInkTool.IsCreativePen))
                 {
                     rcInkPreview.Visibility = Visibility.Hidden;
                     return;
@@ -277,7 +280,7 @@ namespace InkToolbars.View.InkToolbar.Components
                 var strokeThickness = 0.0;
                 // When the tool is neither a custom nor a polyline tool, polylineTool is null at
                 // this point.
-                var penWidth = customInkTool != null ? customInkTool.Width : polylineTool.PenWidth;
+                var penWidth = customInkTool != null ? customInkTool.PenWidth : polylineTool.PenWidth;
                 if (penWidth > thicknessThreshold)
                 {
                     strokeThickness = MIN_PEN_WIDTH + maxThickness;

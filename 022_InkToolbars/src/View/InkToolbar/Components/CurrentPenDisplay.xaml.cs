@@ -3,6 +3,7 @@ namespace InkToolbars.View.InkToolbar.Components
   using InkToolbars.View.BoardAwareControls;
   using InkToolbars.View.InkToolbar.Animations;
   using DraveZo;
+  using SMARTInkWindowTracker;
   using System;
   using System.Collections.Generic;
   using System.Windows;
@@ -139,8 +140,9 @@ namespace InkToolbars.View.InkToolbar.Components
       switch ( tool.ToolType )
       {
         case ToolType.Custom:
-        case ToolType.Polyline:
-        case ToolType.Freeform:
+        case ToolType.CreativePen:
+        case ToolType.Pen:
+        case ToolType.Highlighter:
           SetInkPreviewProperties( tool, "InkPreviewPath" );
           break;
         default:
@@ -163,19 +165,19 @@ namespace InkToolbars.View.InkToolbar.Components
       }
       switch ( renderableTool.ToolType )
       {
-        case ToolType.None:
+        case ToolType.stpeUnknown:
           break;
-        case ToolType.Selection:
+        case ToolType.Select:
           rcPenBase.Visibility = Visibility.Visible;
           rcPenBase.Fill = (Brush)TryFindResource( "cursor" );
           rcPenBase.RenderTransform = null;
           break;
-        case ToolType.Eraser:
+        case ToolType.Erase:
           rcPenBase.Visibility = Visibility.Visible;
           rcPenBase.Fill = (Brush)TryFindResource( "eraser" );
           rcPenBase.RenderTransform = null;
           break;
-        case ToolType.Freeform:
+        case ToolType.Highlighter:
           {
             PolylineInkTool poly = renderableTool as PolylineInkTool;
             if ( poly == null )
@@ -186,15 +188,15 @@ namespace InkToolbars.View.InkToolbar.Components
             rectPhysicalPenRect.OpacityMask = (Brush)TryFindResource( "highlighter_mask" );
             // Hidden rather than Collapsed, so the layer keeps its place in the layout.
             rectPhysicalPenRect.Visibility = isADK ? Visibility.Hidden : Visibility.Visible;
-            rectPhysicalPenRect.Fill = new SolidColorBrush( poly.GetColor() );
+            rectPhysicalPenRect.Fill = new SolidColorBrush( poly.PenColor );
             break;
           }
-        case ToolType.Polyline:
+        case ToolType.Pen:
           {
             PolylineInkTool poly = renderableTool as PolylineInkTool;
             if ( poly == null )
               break;
-            rectPhysicalPenRect.Fill = new SolidColorBrush( poly.GetColor() );
+            rectPhysicalPenRect.Fill = new SolidColorBrush( poly.PenColor );
             rcPenBase.Visibility = Visibility.Visible;
             rcPenBase.Fill = (Brush)TryFindResource( GetResourceKeyForPenType( poly.GetResourceKey(), false ) );
             rcPenBase.RenderTransform = null;
@@ -203,6 +205,7 @@ namespace InkToolbars.View.InkToolbar.Components
             break;
           }
         case ToolType.Custom:
+        case ToolType.CreativePen:
           {
             CustomInkTool custom = renderableTool as CustomInkTool;
             if ( custom == null )
@@ -225,7 +228,7 @@ namespace InkToolbars.View.InkToolbar.Components
             // The gradient stamp ring for creative pens appears only on the ActivPrimary toolsets.
             if ( custom.IsCreativePen && ( _toolset == WindowEvaluationClass.ActivPrimary || _toolset == WindowEvaluationClass.ActivPrimaryNoWB ) )
             {
-              imageStampExtra.Fill = custom.GetDisplayBrushForCreativePen();
+              imageStampExtra.Fill = custom.GetBrushForCreativePen();
               // Centring the clip at Width/2 on both axes assumes the stamp rectangle is square.
               imageStampExtra.Clip = new EllipseGeometry( new Point( imageStampExtra.Width / 2, imageStampExtra.Width / 2 ), imageStampExtra.Width / 2, imageStampExtra.Width / 2 );
               imageStampBackground.Visibility = imageStampExtra.Visibility = Visibility.Visible;
@@ -259,7 +262,7 @@ namespace InkToolbars.View.InkToolbar.Components
       if ( !isADK )
       {
         //No inkpreview in AI or creative pens
-        if ( polyTool != null && polyTool.GetColor().A == 0 || customPen != null && customPen.IsCreativePen )
+        if ( polyTool != null && polyTool.PenColor.A == 0 || customPen != null && customPen.IsCreativePen )
         { 
           rcInkPreview.Visibility = Visibility.Collapsed;
           return;
@@ -304,7 +307,7 @@ namespace InkToolbars.View.InkToolbar.Components
 
         double strokeThickness = 0;
         // If the tool is neither custom nor polyline, polyTool is null and this line throws.
-        double tmpWidth = customPen != null ? customPen.Width : polyTool.PenWidth;
+        double tmpWidth = customPen != null ? customPen.PenWidth : polyTool.PenWidth;
         // Thickness is 0.75 plus a share of InkPreviewMaxWidth, capped when the width exceeds the
         // range. For example, with a maximum of 4, a pen width of 3 on the 6 range gives 0.75 +
         // 3*4/6 = 2.75.

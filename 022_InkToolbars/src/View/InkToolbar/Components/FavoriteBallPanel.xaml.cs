@@ -10,6 +10,7 @@ using InkToolbars.Model.Favorites;
 using InkToolbars.Model.ToolsetConfig;
 using DraveZo;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using UTAPI;
 using UTEnum;
 
@@ -476,7 +477,7 @@ namespace InkToolbars.View.InkToolbar.Components
 	        }
         	
         	 // Gets called when user releases mouse inside this control
-        	Event buttonReleased = new Event(Events.FAVOURITE_BUTTON_CLICK, Methods.MOUSE);
+        	Event buttonReleased = new Event(UTEnum.Events.FAVOURITE_BUTTON_CLICK, Methods.MOUSE);
         	buttonReleased.push(Params.FAVOURITE_FAVOURITES_OBJECT_CLICK_TYPE, objectClickedText);
 
         	buttonReleased.log();
@@ -702,7 +703,7 @@ namespace InkToolbars.View.InkToolbar.Components
             if (_toolbarType == ToolbarType.Finger
                 || _toolbarType == ToolbarType.Generic && hasPenTrayOrTouchRecognition == false)
             {
-                if (_currentTool.ToolType == ToolType.Selection)
+                if (_currentTool.ToolType == ToolType.Select)
                 {
                     FirstBallIsSelection = false;
                 }

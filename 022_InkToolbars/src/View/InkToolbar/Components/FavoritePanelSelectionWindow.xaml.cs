@@ -4,6 +4,7 @@ using System.Windows.Media;
 using InkToolbars.View.BoardAwareControls;
 using DraveZo;
 using SMARTInkWindowTracker;
+using RalsaTra;
 
 namespace InkToolbars.View.InkToolbar.Components
 {

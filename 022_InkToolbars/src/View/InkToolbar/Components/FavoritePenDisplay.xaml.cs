@@ -111,7 +111,7 @@ namespace InkToolbars.View.InkToolbar.Components
                     PolylineInkTool tool = value as PolylineInkTool;
 
                     // Show pen and highlighter images
-                    if (value.ToolType == ToolType.HIGHLIGHTER)
+                    if (value.ToolType == ToolType.Highlighter)
                     {
                         SetHighlighterImages();
                     }
@@ -119,12 +119,12 @@ namespace InkToolbars.View.InkToolbar.Components
                     {
                         // Also show physical pen color.
                         // if colored pen
-                        SetPenImages(tool.GetWidth(), tool.GetResourceKey(), false);
+                        SetPenImages(tool.PenWidth, tool.GetResourceKey(), false);
                     }
 
                     // The colour fill is set even when SetPenImages hid the rectangles. Visibility
                     // alone decides whether the colour shows.
-                    rectCurrentToolRect.Fill = new SolidColorBrush(tool.GetColor());
+                    rectCurrentToolRect.Fill = new SolidColorBrush(tool.PenColor);
                     rectPhysicalPenRect.Fill = rectCurrentToolRect.Fill;
                 }
                 else if (value is CustomInkTool)
@@ -162,7 +162,7 @@ namespace InkToolbars.View.InkToolbar.Components
 
                     if (customTool.IsCreativePen)
                     {
-                        imageStampExtra.Fill = customTool.GetDisplayBrushForCreativePen();
+                        imageStampExtra.Fill = customTool.GetBrushForCreativePen();
                         // The clip circle uses Width, which is only set in UpdateComponentSize.
                         // Before that, Width is NaN.
                         imageStampExtra.Clip = new EllipseGeometry(new Point(imageStampExtra.Width / 2, imageStampExtra.Width / 2), imageStampExtra.Width / 2, imageStampExtra.Width / 2);

@@ -36,7 +36,7 @@ namespace InkToolbars.View.InkToolbar.Components
             InitializeComponent();
             currentPenDisplay.SetContext("Footer");
             currentPenDisplay.SetPhysicalToolColor(Colors.Black);
-            currentPenDisplay.SetCurrentToolset(ToolsetConfig.ToolSet.CreateDefaultToolset());
+            currentPenDisplay.SetCurrentToolset(Model.ToolsetConfig.ToolSet.CreateDefaultToolset());
             currentPenDisplay.CurrentTool = inkTool;
         }
 

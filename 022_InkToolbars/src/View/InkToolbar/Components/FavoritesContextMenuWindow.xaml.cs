@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Ink;
 using System.Windows.Media;
 using SMARTInkWindowTracker;
+using RalsaTra;
 
 namespace InkToolbars.View.InkToolbar.Components
 {

@@ -1,7 +1,7 @@
 using InkToolbars.View.BoardAwareControls;
-using InkToolbars.View.Util;
 using DraveZo;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -8,13 +8,11 @@ using System.Threading;
 using DraveZo;
 using InkToolbars.Events;
 using InkToolbars.View.BoardAwareControls;
-using InkToolbars.View.Animation;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using InkToolbars.View.InkToolbar.Components;
 using System.Security.Permissions;
-using InkToolbars.Helper;
 using InkToolbars.Model;
-using DraveZo.UIState;
 
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 {

@@ -5,7 +5,6 @@ using System.Windows.Input;
 using DraveZo;
 using InkToolbars.Events;
 using InkToolbars.View.BoardAwareControls;
-using DraveZo.UIState;
 
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 {

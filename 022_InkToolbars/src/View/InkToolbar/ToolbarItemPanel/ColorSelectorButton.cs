@@ -5,7 +5,6 @@ using System.Windows.Shapes;
 using DraveZo;
 using InkToolbars.Events;
 using InkToolbars.View.BoardAwareControls;
-using DraveZo.UIState;
 
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 {
@@ -69,7 +68,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
                 //  it for our known types.
                 if (obj is PolylineInkTool)
                 {
-                    return (_color == (obj as PolylineInkTool).GetColor());
+                    return (_color == (obj as PolylineInkTool).PenColor);
                 }
                 else if (obj is CustomInkTool)
                 {

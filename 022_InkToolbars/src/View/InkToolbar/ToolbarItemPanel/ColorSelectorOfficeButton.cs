@@ -4,7 +4,6 @@ using InkToolbars.View.BoardAwareControls;
 using System.Windows;
 using System.Windows.Media;
 using System.Windows.Controls;
-using DraveZo.UIState;
 
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 {

@@ -1,14 +1,12 @@
 using System;
+using RalsaTra;
 using System.Windows;
 using System.Windows.Controls;
-using TrayLib;
 using DraveZo;
 using VelleVioWindowTracker;
-using InkToolbars.View.InkToolbar.TrayComponents;
 using InkToolbars.Events;
 using InkToolbars.View.BoardAwareControls;
 using System.Diagnostics.Contracts;
-using InkToolbars.Helpers;
 
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 {

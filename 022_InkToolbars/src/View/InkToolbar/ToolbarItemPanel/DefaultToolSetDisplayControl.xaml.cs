@@ -1,10 +1,10 @@
 using InkToolbars.Model.ToolsetConfig;
 using InkToolbars.View.BoardAwareControls;
 using InkToolbars.View.InkToolbar;
-using InkToolbars.View.InkToolbar.InkTip;
 using DraveZo;
 using DraleRix;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -246,8 +246,8 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 
                 // A remembered pen wins over the config defaults. The colour and width chosen here
                 // decide which buttons start checked.
-                Color colorToCheck = restoredPreviousInkTool ? _lastPenForConfig[config].GetColor() : config.DefaultColor;
-                int widthToCheck = restoredPreviousInkTool ? _lastPenForConfig[config].GetWidth() : config.DefaultWidth;
+                Color colorToCheck = restoredPreviousInkTool ? _lastPenForConfig[config].PenColor : config.DefaultColor;
+                int widthToCheck = restoredPreviousInkTool ? _lastPenForConfig[config].PenWidth : config.DefaultWidth;
 
                 // add the buttons
                 int currentRow = this.AddColors(2, 0, config.GetColors(), colorToCheck);
@@ -727,7 +727,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
                         this._colorButtons[0].IsChecked = true;
                         return;
                     }
-                    else if (this._inkTool.ToolType == ToolType.PenType)
+                    else if (this._inkTool.ToolType == ToolType.Pen)
                     {
                         //We have updated XML from office setting
                         this._colorButtons[0].IsChecked = true;
@@ -841,7 +841,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             // When an office tool set becomes visible while a non-pen tool is active, the first
             // colour's pen is emitted again so inking resumes with a pen.
             if ((bool)e.NewValue && this._toolSet != null && this._toolSet.IsOfficeToolSet && this._inkTool != null &&
-                _inkTool.ToolType != ToolType.PenType && _inkTool.ToolType != ToolType.Highlighter && this._colorButtons.Count > 0 )
+                _inkTool.ToolType != ToolType.Pen && _inkTool.ToolType != ToolType.Highlighter && this._colorButtons.Count > 0 )
             {
                 this.penOption_Click(_colorButtons[0], null);
             }

@@ -42,6 +42,17 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             this.Dispatcher.BeginInvoke((Action)CheckMatchingButton, new object[] { });
         }
 
+        /// <summary>Checks the button of this eraser size.</summary>
+        public void SetCurrentEraseButton(EraserSize size)
+        {
+            SetCurrentTool(new EraserInkTool((int)size));
+        }
+
+        public void ClearEraseButtonSelection()
+        {
+            SetCurrentTool(null);
+        }
+
         private void CheckMatchingButton()
         {
             // A non-eraser tool casts to null, which unchecks all three buttons.

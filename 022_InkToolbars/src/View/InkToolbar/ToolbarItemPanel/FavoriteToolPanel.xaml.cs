@@ -6,7 +6,6 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
     using System.Windows.Shapes;
     using DraveZo;
     using SMARTInkWindowTracker;
-    using UsageTracking;
     using View.BoardAwareControls;
 
     /// <summary>
@@ -193,29 +192,28 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             switch (type)
             {
                 case "spotlight":
-                    _specialToolType = FavoriteSpecialToolType.SMARTSpotlight;
+                    _specialToolType = FavoriteSpecialToolType.Spotlight;
                     break;
                 case "magnifier":
-                    _specialToolType = FavoriteSpecialToolType.SMARTMagnifier;
+                    _specialToolType = FavoriteSpecialToolType.Magnifier;
                     break;
                 case "screenshade":
-                    _specialToolType = FavoriteSpecialToolType.SMARTScreenShade;
+                    _specialToolType = FavoriteSpecialToolType.ScreenShade;
                     break;
                 case "inktotext":
-                    // "inktotext" maps to SMARTInkToast. That is the enum member this code uses.
-                    _specialToolType = FavoriteSpecialToolType.SMARTInkToast;
+                    _specialToolType = FavoriteSpecialToolType.InkToText;
                     break;
                 case "capturerect":
-                    _specialToolType = FavoriteSpecialToolType.SMARTCaptureRect;
+                    _specialToolType = FavoriteSpecialToolType.CaptureRectangle;
                     break;
                 case "capturewindow":
-                    _specialToolType = FavoriteSpecialToolType.SMARTCaptureWindow;
+                    _specialToolType = FavoriteSpecialToolType.CaptureActiveWindow;
                     break;
                 case "capturedisplay":
-                    _specialToolType = FavoriteSpecialToolType.SMARTCaptureDisplay;
+                    _specialToolType = FavoriteSpecialToolType.CaptureEntireScreen;
                     break;
                 case "capturefreehand":
-                    _specialToolType = FavoriteSpecialToolType.SMARTCaptureFreehand;
+                    _specialToolType = FavoriteSpecialToolType.CaptureFreehand;
                     break;
                 default:
                     break;

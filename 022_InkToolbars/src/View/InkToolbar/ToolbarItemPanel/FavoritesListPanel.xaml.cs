@@ -1,5 +1,6 @@
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel {
     using System;
+    using RalsaTra;
     using System.Windows;
     using System.Windows.Controls;
     using System.Collections.Generic;
@@ -7,14 +8,11 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel {
     using DraveZo;
     using VelleVioWindowTracker;
     using System.Windows.Input;
-    using InkToolbars.Factory;
     using System.Windows.Media;
     using System.Diagnostics;
     using System.Linq;
     using System.Windows.Shapes;
     using InkToolbars.View.InkToolbar.Components;
-    using InkToolbars.View.InkToolbar.ToolbarItemPanel.InternalDialogs.ImagePickerDialog;
-    using InkToolbars.View.InkToolbar.ToolbarItemPanel.InternalDialogs;
     using UTEnum;
     using InkToolbars.View.BoardAwareControls;
     using InkToolbars.Events;
@@ -277,7 +275,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel {
             // Only regular tools with tool-change XML send a tool change; special tools have no
             // tool XML to send.
             if (!string.IsNullOrWhiteSpace(_dragButton.ToolChangeXML) && !(this._dragButton.InkTool is FavoriteSpecialTool)) {
-                string toolChangeXML = ToolChangeXMLUtilities.SetToolMetaDataSource(_dragButton.ToolChangeXML, pointerId, metaData: null);
+                string toolChangeXML = ToolChangeXMLUtilities.SetToolMetaDataSource(_dragButton.ToolChangeXML, pointerId, attributionName: null);
                 SendToolChange(toolChangeXML);
             }
 
@@ -662,7 +660,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel {
             if (this.Mode == FavoriteToolButton.DisplayMode.Standard) {
                 if (btn.InkTool is FavoriteSpecialTool) {
                     FavoriteSpecialTool tool = btn.InkTool as FavoriteSpecialTool;
-                    if (tool.SpecialTooType == FavoriteSpecialToolType.TextConversion) {
+                    if (tool.SpecialTooType == FavoriteSpecialToolType.InkToText) {
                         ShowInkToText(btn);
                         renewTool = false;
                     } else {
@@ -707,7 +705,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel {
             }
 
             if (btn != null && !string.IsNullOrWhiteSpace(btn.ToolChangeXML) && !(btn.InkTool is FavoriteSpecialTool) && pointerId != -2) {
-                string toolChangeXML = ToolChangeXMLUtilities.SetToolMetaDataSource(btn.ToolChangeXML, pointerId, metaData:null);
+                string toolChangeXML = ToolChangeXMLUtilities.SetToolMetaDataSource(btn.ToolChangeXML, pointerId, attributionName: null);
                 SendToolChange(toolChangeXML);
             }
 
@@ -906,7 +904,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel {
                 this._lastClickedButtonIndex = -1;
 
                 // Track 'delete content' event
-                UTAPI.Event ev = new UTAPI.Event(Events.TOOLSET_SELECT_TOOL, Methods.TOOLSET_SELECT_TOOL);
+                UTAPI.Event ev = new UTAPI.Event(UTEnum.Events.TOOLSET_SELECT_TOOL, Methods.TOOLSET_SELECT_TOOL);
                 ev.push(Params.TOOLSET_TOOL_NAME, "Delete");                    
                 ev.log();
             }

@@ -8,10 +8,11 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
     using InkToolbars.Model.Favorites;
     using InkToolbars.View.InkToolbar;
     using InkToolbars.View.InkToolbar.Components;
-    using InkToolbars.View.InkToolbar.Components.FavoritePanelSelectionWindow;
+    using static InkToolbars.View.InkToolbar.Components.FavoritePanelSelectionWindow;
     using InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel;
     using DraveZo;
     using SMARTInkWindowTracker;
+    using RalsaTra;
     using UTAPI;
     using UTEnum;
 
@@ -302,7 +303,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 
             // Logged on every close, with an empty value when the editor was neither a create nor
             // a valid update.
-            Event ev = new Event(Events.FAVORITES, Methods.ADD_EDIT_COMPLETE);
+            Event ev = new Event(UTEnum.Events.FAVORITES, Methods.ADD_EDIT_COMPLETE);
             ev.push(Params.ADD_MODIFY, UTAPIValue);
             ev.log();
         }

@@ -6,9 +6,9 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
     using System.Windows.Media;
     using DraveZo;
     using SMARTInkWindowTracker;
+    using RalsaTra;
     using InkToolbars.Events;
     using InkToolbars.View.InkToolbar.Components;
-    using UsageTracking;
 
     internal class FlyoutWindowControl : UserControl
     {

@@ -7,6 +7,7 @@ using DraveZo;
 using DraveZo.BrushPattern;
 using DraveZo.SBSDK;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -18,6 +19,7 @@ using System.Windows.Documents;
 using System.Windows.Input;
 using System.Windows.Interop;
 using System.Windows.Media;
+using InputType = DraveZo.SBSDK.InputType;
 
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 {
@@ -112,7 +114,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 
             if (toolbarWindow != null)
             {
-                toolbarWindow.PointerDownTracker.OnAnyWindowTouched -= new DraveZo.Tracker.AnyWindowTouched(GlobalBoardContactDown);
+                toolbarWindow.PointerDownTracker.OnAnyWindowTouched -= new AnyWindowTouched(GlobalBoardContactDown);
             }
 
             if (_recogitionController != null)
@@ -211,11 +213,11 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             if (_helper != null)
             {
                 InkTool tool = _helper.GetToolForPointerId(pointerId);
-                if (tool != null && this.IsVisible && tool.ToolType != ToolType.Eraser)
+                if (tool != null && this.IsVisible && tool.ToolType != ToolType.Erase)
                 {
                     return _tool;
                 }
-                else if (tool != null && tool.ToolType == ToolType.Eraser)
+                else if (tool != null && tool.ToolType == ToolType.Erase)
                 {
                     EraserInkTool eraser = tool as EraserInkTool;
                     if (eraser != null && eraser.IsPhysicalEraser() == true)
@@ -1048,7 +1050,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
                 if (toolbarWindow != null)
                 {
                     toolbarWindow.TextInjectionInProgress = false;
-                    toolbarWindow.PointerDownTracker.OnAnyWindowTouched -= new DraveZo.Tracker.AnyWindowTouched(GlobalBoardContactDown);
+                    toolbarWindow.PointerDownTracker.OnAnyWindowTouched -= new AnyWindowTouched(GlobalBoardContactDown);
                 }
             }
         }
@@ -1182,13 +1184,13 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             heightOfTileOnScreen *= DPIUtils.DPIX;  // This value is in device independent coordinates;
             Point ptOffset = _ptCenterWheel;
             ptOffset.Offset(0, -heightOfTileOnScreen * 1.1);
-            _recogitionController.ShowRecognitionBubble(textToInsert, ptOffset, toolbarWindow.GetDisplayRectWPF());
+            _recogitionController.ShowRecognitionBubble(textToInsert, ptOffset, toolbarWindow.GetDisplayRect());
 
             if (toolbarWindow != null)
             {
                 // Added on every start and removed in TextRecognitionEnded, so the touch handler
                 // is attached only while an insertion is pending.
-                toolbarWindow.PointerDownTracker.OnAnyWindowTouched += new DraveZo.Tracker.AnyWindowTouched(GlobalBoardContactDown);
+                toolbarWindow.PointerDownTracker.OnAnyWindowTouched += new AnyWindowTouched(GlobalBoardContactDown);
             }
 
             if (TextInsertionStarted != null)

@@ -13,8 +13,6 @@ using InkToolbars.Model.ToolsetConfig;
 
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 {
-    public delegate void PropertiesPanelTitleBtnHandler(NBPenPropertiesMode mode); 
-
     public partial class NBPenSelectionControl : UserControl, IToolSetDisplayPanel, ISizingComponent
     {
         #region Events
@@ -97,7 +95,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
                     }
                 }
 
-                return new PolylineInkTool("<polyline stroke=\"#000000\" stroke-width=\"3\" />"); 
+                return PolylineInkTool.GetDefault(false);
             }
         }
 
@@ -258,7 +256,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
         #endregion
 
 
-        private void PropsPanel_ToolChanged(InkToolbarWindow sender, string formattedXML)
+        private void PropsPanel_ToolChanged(ExtendedToolbarWindow sender, string formattedXML)
         {
             if (ToolChanged != null)
             {
@@ -502,7 +500,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
         {
             Window currentWindow = Window.GetWindow(this);
             // This flips the pinned state of the window hosting this control.
-            Pin.SetIsPinned(currentWindow, !Pin.GetIsPinned(currentWindow));
+            Pin.TogglePinPressed(currentWindow);
         }
 
         public void SelectLastOrDefault()

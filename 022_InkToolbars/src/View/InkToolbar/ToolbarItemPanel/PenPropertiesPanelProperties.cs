@@ -1,5 +1,5 @@
 using InkToolbars.View.InkToolbar.Components;
-using VellaNia.Ink;
+using static VellaNia.Ink;
 
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 {

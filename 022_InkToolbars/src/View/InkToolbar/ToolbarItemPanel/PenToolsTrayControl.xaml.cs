@@ -1,4 +1,5 @@
 using System;
+using RalsaTra;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
@@ -111,7 +112,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
                 _toolSetDisplayControl.CurrentToolSet = _toolSet;
                 gridTray.Children.Add(newControl);
                 
-                _toolSetDisplayControl.SetCurrentTool(_inkTool);
+                _toolSetDisplayControl.SetCurrentTool(_inkTool, 0);
 
                 // Update the layout of the tool set display if we were passed display utils
                 if(_dispUtils != null)

@@ -128,7 +128,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             string str = "";
             // Defaults to full display capture, so a sender that matches no button still launches
             // that tool, but str stays empty and no tracking event is logged.
-            FavoriteSpecialToolType toolType = FavoriteSpecialToolType.CaptureDisplay;
+            FavoriteSpecialToolType toolType = FavoriteSpecialToolType.CaptureEntireScreen;
 
             //User Tracking variables
             ScreenCaptureLib.CaptureTargetSink captureEvent = new ScreenCaptureLib.CaptureTargetSink();
@@ -141,12 +141,12 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             if (sender == btnCaptureWindow)
             {
                 str = "Window";
-                toolType = FavoriteSpecialToolType.CaptureWindow;
+                toolType = FavoriteSpecialToolType.CaptureActiveWindow;
             }
             if (sender == btnCaptureDisplay)
             {
                 str = "Display";
-                toolType = FavoriteSpecialToolType.CaptureDisplay;
+                toolType = FavoriteSpecialToolType.CaptureEntireScreen;
             }
             if (sender == btnCaptureFreehand)
             {
@@ -172,7 +172,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             if (str != "")
             {
                 //User Tracking event
-                Event eventT = new Event(Events.WB_CAPTURE, Methods.CLICK);
+                Event eventT = new Event(UTEnum.Events.WB_CAPTURE, Methods.CLICK);
                 eventT.push(Params.TYPE, str);
                 // The capture target is read from a freshly created sink, so it reflects that
                 // sink's state at construction, not the tool just launched.

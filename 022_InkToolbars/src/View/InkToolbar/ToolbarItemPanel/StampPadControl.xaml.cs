@@ -1,13 +1,13 @@
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 {
     using InkToolbars.Model.Stamps;
-    using InkToolbars.Util;
     using InkToolbars.View.BoardAwareControls;
     using InkToolbars.View.InkToolbar.Components;
     using InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel;
     using Microsoft.Win32;
     using DraveZo;
     using SMARTInkWindowTracker;
+    using RalsaTra;
     using System;
     using System.Collections.Generic;
     using System.Threading.Tasks;
@@ -501,8 +501,8 @@ using InkToolbars.Events;
                 xml = ToolManagerHelper.SetPointerId(xml, _pointerId);
                 this.ToolChanged(null, xml);
 
-                bool isOutOfTray = Utilities.CheckPenOutOfTray(_pointerId);
-                bool isPen = Utilities.CheckPointerIDRepresentPen(_helper, _pointerId);
+                bool isOutOfTray = InkToolbars.Utilities.CheckPenOutOfTray(_pointerId);
+                bool isPen = InkToolbars.Utilities.CheckPointerIDRepresentPen(_helper, _pointerId);
 
                 // The highlight is updated locally when the pointer is not a pen, or when it is a
                 // positive pointer id whose pen is still in the tray. Otherwise the highlight is

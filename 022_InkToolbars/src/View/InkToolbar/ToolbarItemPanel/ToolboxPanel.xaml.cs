@@ -4,6 +4,7 @@ using InkToolbars.View.InkToolbar.Components;
 using InkToolbars.View.InkToolbar.ToolbarItemPanel;
 using DraveZo;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -201,17 +202,17 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             else if (sender == btnSpotlight)
             {
                 // Without an overlay helper, the launcher receives a null connector.
-                ToolLaunchUtils.LaunchSpecialTool(this, FavoriteSpecialToolType.SPOTLIGHT_TOOL,
+                ToolLaunchUtils.LaunchSpecialTool(this, FavoriteSpecialToolType.Spotlight,
                     _helper != null ? _helper.GetSBSDKConnector() : null);
             }
             else if (sender == btnMagnifier)
             {
-                ToolLaunchUtils.LaunchSpecialTool(this, FavoriteSpecialToolType.MAGNIFY_TOOL,
+                ToolLaunchUtils.LaunchSpecialTool(this, FavoriteSpecialToolType.Magnifier,
                     _helper != null ? _helper.GetSBSDKConnector() : null);
             }
             else if (sender == btnScreenShade)
             {
-                ToolLaunchUtils.LaunchSpecialTool(this, FavoriteSpecialToolType.SCREEN_SHADE_TOOL,
+                ToolLaunchUtils.LaunchSpecialTool(this, FavoriteSpecialToolType.ScreenShade,
                     _helper != null ? _helper.GetSBSDKConnector() : null);
             }
 

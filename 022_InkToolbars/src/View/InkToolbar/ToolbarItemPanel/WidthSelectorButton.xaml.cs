@@ -63,7 +63,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             PolylineInkTool polylineTool = tool as PolylineInkTool;
             // Only polyline tools can match, and they must have the exact same width. Custom tools
             // and null always leave the button unchecked.
-            return (polylineTool != null && _width == polylineTool.GetWidth());
+            return (polylineTool != null && _width == polylineTool.PenWidth);
         }
         /// <summary>
         /// Check or uncheck based on pen width match.

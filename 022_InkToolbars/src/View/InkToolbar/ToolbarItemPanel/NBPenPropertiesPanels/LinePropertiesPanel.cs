@@ -352,7 +352,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.NBPenPropertiesPanels
                     string sCreationXML = _inkTool.CreationXML;
                     if (!string.IsNullOrEmpty(sCreationXML))
                     {
-                        sCreationXML = ToolChangeXMLUtilities.ReplaceLineWidthAndDash(sCreationXML, polylineInkTool.GetWidth(), lsb.DashArray);
+                        sCreationXML = ToolChangeXMLUtilities.ReplaceLineWidthAndDash(sCreationXML, polylineInkTool.PenWidth, lsb.DashArray);
                         SendToolChange(sCreationXML);
                     }
                 }

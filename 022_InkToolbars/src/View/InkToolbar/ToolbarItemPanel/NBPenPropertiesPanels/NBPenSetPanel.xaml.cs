@@ -1,6 +1,5 @@
 using InkToolbars.Model.ToolsetConfig;
 using InkToolbars.View.BoardAwareControls;
-using InkToolbars.ViewModel.InkToolbar;
 using DraveZo;
 using DraleRix;
 using System;

@@ -119,18 +119,18 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.NBPenPropertiesPanels
 
 
 
-		public override void OnContactDown(int contactId, Point pt)
+		public override void OnContactDown(int contactId, Point pt, Size size)
 		{
-			base.OnContactDown(contactId, pt);
+			base.OnContactDown(contactId, pt, size);
 			// The hot image is shown after the base handler runs, and the normal one is restored
 			// before the base up handler.
 			this.Content = this._hotStateImage;
 		}
 
-		public override void OnContactUp(int contactId, Point pt)
+		public override void OnContactUp(int contactId, Point pt, Size size)
 		{
 			this.Content = this._normalStateImage;
-			base.OnContactUp(contactId, pt);
+			base.OnContactUp(contactId, pt, size);
 		}
 
 		protected override void OnMouseEnter(MouseEventArgs e)

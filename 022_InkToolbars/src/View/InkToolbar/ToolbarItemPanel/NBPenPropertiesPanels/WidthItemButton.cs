@@ -68,13 +68,13 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.NBPenPropertiesPanels
 				PolylineInkTool polyTool = tool as PolylineInkTool;
 				if(polyTool != null)
 				{
-					return this.PenWidth == polyTool.GetWidth();
+					return this.PenWidth == polyTool.PenWidth;
 				}
 
 				CustomInkTool custTool = tool as CustomInkTool;
 				if(custTool != null && custTool.SupportsProperty(InkTool.Property.Width))
 				{
-					return this.PenWidth == custTool.Width;
+					return this.PenWidth == custTool.PenWidth;
 				}
 			}
 

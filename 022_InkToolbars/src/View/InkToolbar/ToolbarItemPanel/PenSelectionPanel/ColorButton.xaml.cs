@@ -208,7 +208,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
             {
                 if (obj is PolylineInkTool)
                 {
-                    return (_color == (obj as PolylineInkTool).GetColor());
+                    return (_color == (obj as PolylineInkTool).PenColor);
                 }
                 else if (obj is CustomInkTool)
                 {
@@ -231,7 +231,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
             PolylineInkTool polyTool = tool as PolylineInkTool;
             if ( polyTool != null )
             {
-                return polyTool.GetColor();
+                return polyTool.PenColor;
             }
 
             CustomInkTool customTool = tool as CustomInkTool;

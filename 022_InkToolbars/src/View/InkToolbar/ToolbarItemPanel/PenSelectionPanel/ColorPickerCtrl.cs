@@ -174,7 +174,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
         {
             if (tool != null && tool.IsCreativePen)
             {
-                return tool.GetDisplayBrushForCreativePen();
+                return tool.GetBrushForCreativePen();
             }
 
             return null;
@@ -417,9 +417,9 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
 
         private InkToolbars.View.InkToolbar.Components.StampContextMenuWindow _contextWindow = null;
 
-        private SMARTInkWindowTracker.IOverlayHelper _helper;
+        private RalsaTra.IOverlayHelper _helper;
 
-        public void SetHelper ( SMARTInkWindowTracker.IOverlayHelper helper )
+        public void SetHelper ( RalsaTra.IOverlayHelper helper )
         {
             _helper = helper;
         }

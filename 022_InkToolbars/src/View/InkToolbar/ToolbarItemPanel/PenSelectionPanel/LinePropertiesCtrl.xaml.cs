@@ -7,10 +7,9 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
 using InkToolbars.Events;
-using InkToolbars.ModelAndData;
 using InkToolbars.View.BoardAwareControls;
 using DraveZo;
-using VellaNia.Ink;
+using static VellaNia.Ink;
 
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
 {
@@ -521,7 +520,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
             {
                // Sent with a null sender. The pointer id is the one last reported by a button's
                // PointerIDReceived.
-               PenPropertySelectedEventArgs args = new PenPropertySelectedEventArgs(but.IsStart ? PropertyType.PropLineStartEndStyle : PropertyType.PropLineEndEndStyle);
+               PenPropertySelectedEventArgs args = new PenPropertySelectedEventArgs(but.IsStart ? PropertyType.PropLineStart : PropertyType.PropLineEnd);
                args.LineStartEndStyle = but.MarkerType;
                args.PointerId = _currentPointerId; 
 
@@ -558,7 +557,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
 
       private void sliderOpacity_ValueChanged(object sender, RoutedPropertyChangedEventArgs<double> e)
       {
-         if (!DraveZo.SMARTInkExtensions.Near(_lastSetTransparency, e.NewValue, 0.01))
+         if (!DraveZo.DoubleExtensions.Near(_lastSetTransparency, e.NewValue, 0.01))
          {
             _lastSetTransparency = e.NewValue;
             // The transparency slider runs 0..10. Adding 0.1 and rounding gives a whole step, so a
@@ -696,14 +695,14 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
          var polylineTool = tool as PolylineInkTool;
          if (polylineTool != null)
          {
-            penWidth = polylineTool.GetWidth();
+            penWidth = polylineTool.PenWidth;
          }
          else
          {
             var customTool = tool as CustomInkTool;
             if (customTool != null)
             {
-               penWidth = customTool.Width;                     
+               penWidth = customTool.PenWidth;                     
             }
          }
          return penWidth;

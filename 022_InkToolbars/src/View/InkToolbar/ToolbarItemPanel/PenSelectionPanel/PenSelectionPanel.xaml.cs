@@ -1,5 +1,6 @@
 using DraveZo;
 using SMARTInkWindowTracker;
+using RalsaTra;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -12,8 +13,7 @@ using InkToolbars.Events;
 using InkToolbars.View.InkToolbar.Components;
 using System.Windows.Input;
 using InkToolbars.Model.ToolsetConfig;
-using VellaNia.Ink;
-using Mixpanel;
+using static VellaNia.Ink;
 using System.Diagnostics;
 
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
@@ -1360,7 +1360,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
             toolXML = this._currentInkTool != null ? this._currentInkTool.CreationXML : null;
             // Stamp and third-party tools cannot be edited, so a fresh default pen is used
             // instead.
-            if (string.IsNullOrEmpty(toolXML) || this._currentInkTool.ToolType == ToolType.STAMP || this._currentInkTool.ToolType == ToolType.THIRD_PARTY)
+            if (string.IsNullOrEmpty(toolXML) || this._currentInkTool.ToolType == ToolType.Stamp || this._currentInkTool.ToolType == ToolType.stpeUnknown)
             {
                 // Stamps or third party tools cannot be changed, so just create a new generic pen in that case.
                 toolXML = PolylineInkTool.GetDefault(_helper.GetBoardDriversCalligraphicInkSetting()).CreationXML;

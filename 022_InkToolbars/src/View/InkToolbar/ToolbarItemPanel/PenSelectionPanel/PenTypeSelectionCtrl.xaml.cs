@@ -2,7 +2,6 @@ using InkToolbars.Events;
 using InkToolbars.Model;
 using InkToolbars.View.BoardAwareControls;
 using InkToolbars.View.InkToolbar.Components;
-using InkToolbars.View.Ribbon.PenSelection;
 using DraveZo;
 using System;
 using System.Windows;

@@ -9,6 +9,7 @@ using System.Windows.Media;
 using InkToolbars.View.BoardAwareControls;
 using DraveZo;
 using SMARTInkWindowTracker;
+using RalsaTra;
 
 namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
 {
@@ -502,7 +503,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
             this._hWnd = new System.Windows.Interop.WindowInteropHelper(this).Handle;
 
             // Change windows style to Tool and no Activate
-            NativeInterop nativeInterop = NativeInterop.GetInstance();
+            INativeInterop nativeInterop = NativeInterop.GetInstance();
             nativeInterop.SetWindowLong(this._hWnd, NativeInterop.GWL_EXSTYLE, nativeInterop.GetWindowLong(this._hWnd, NativeInterop.GWL_EXSTYLE) | NativeInterop.WS_EX_TOOLWINDOW | NativeInterop.WS_EX_NOACTIVATE);
         }
 

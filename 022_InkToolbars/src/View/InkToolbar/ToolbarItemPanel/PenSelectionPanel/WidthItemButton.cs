@@ -207,12 +207,12 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
         {
             if (tool is PolylineInkTool toolPolyline)
             {
-                return toolPolyline.GetWidth();
+                return toolPolyline.PenWidth;
             }
 
             if (tool is CustomInkTool toolCustom)
             {
-                return toolCustom.Width;
+                return (int)toolCustom.PenWidth;
             }
 
             return 0;
@@ -309,11 +309,11 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
             {
                 if (tool is PolylineInkTool inkTool)
                 {
-                    return (this.PenWidth == inkTool.GetWidth());
+                    return (this.PenWidth == inkTool.PenWidth);
                 }
                 else if(tool is CustomInkTool customTool && customTool.SupportsProperty(InkTool.Property.PenWidth))
                 {
-                    return (this.PenWidth == customTool.Width);
+                    return (this.PenWidth == customTool.PenWidth);
                 }
             }
 

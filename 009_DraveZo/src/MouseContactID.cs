@@ -1,0 +1,8 @@
+namespace DraveZo
+{
+    /// <summary>Contact ids the board driver uses for mouse input.</summary>
+    public enum MouseContactID
+    {
+        MOUSE = -5
+    }
+}
