@@ -63,15 +63,16 @@ namespace DraveZo
         public string CreationXML { get; set; }
 
         /// <summary>
-        /// The first element names the tool: "polyline" is a pen, an element named like a ToolType
-        /// member is that tool, anything else (or text that is no XML) is stpeUnknown.
+        /// The first element names the tool: a tool class's element gives that class (see
+        /// InkToolXml); else "polyline" is a pen, an element named like a ToolType member is that
+        /// tool, anything else (or text that is no XML) is stpeUnknown.
         /// </summary>
         public static InkTool FromXML(string xml)
         {
-            InkTool tool = new InkTool();
-            tool.CreationXML = xml;
             XmlElement element = ToolManagerHelper.ToolElement(xml);
-            if (element != null)
+            InkTool tool = (element != null ? InkToolXml.Read(element) : null) ?? new InkTool();
+            tool.CreationXML = xml;
+            if (element != null && tool.GetType() == typeof(InkTool))
             {
                 ToolType type;
                 if (element.LocalName == "polyline")

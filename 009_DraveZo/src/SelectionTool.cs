@@ -9,5 +9,11 @@ namespace DraveZo
         {
             ToolType = ToolType.Select;
         }
+
+        /// <summary>The driver's name for the selection tool.</summary>
+        public override string ToXML()
+        {
+            return CreationXML ?? "<no_tool />";
+        }
     }
 }

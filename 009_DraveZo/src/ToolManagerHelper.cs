@@ -163,7 +163,7 @@ namespace DraveZo
             int w;
             if (int.TryParse(tool.GetAttribute("stroke-width"), NumberStyles.Integer, CultureInfo.InvariantCulture, out w))
                 width = w;
-            isHighlighter = tool.GetAttribute("hilighter") == "1";
+            isHighlighter = tool.GetAttribute("hilighter") == "1" || tool.GetAttribute("hilighter") == "true";
         }
 
         public static string SetPointerId(string toolChangeXML, int pointerId)

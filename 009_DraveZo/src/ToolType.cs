@@ -10,8 +10,9 @@ namespace DraveZo
         stpePen,
         Rewards,
         SB3_8,
-        Pen,
-        Highlighter,
+        /// <summary>The driver's pen (a polyline) and a PolylineInkTool pen are one value.</summary>
+        Pen = stpePen,
+        Highlighter = SB3_8 + 1,
         CreativePen,
         Custom,
         Erase,

@@ -770,7 +770,7 @@ namespace InkToolbars
                     }
                     if (!this._pointerIdToXPositionMap[e.BoardId].ContainsKey(e.PointerId))
                     {
-                        var rectBoardPointer = this._helper.GetSBSDKConnector().GetBoardRectFromPointerId(e.BoardId);
+                        var rectBoardPointer = this._helper.GetSBSDKConnector().GetBoardRectFromPointerId(e.PointerId);
                         // An X past the board's right edge is replaced with the board's horizontal
                         // center. Example: with Left 0 and Right 1920, the stored value becomes
                         // 960.

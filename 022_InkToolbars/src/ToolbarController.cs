@@ -214,7 +214,7 @@ namespace InkToolbars
         {
             // Runs on the dispatcher and reposition is re-posted there when called from another
             // thread.
-            if (Dispatcher.CurrentDispatcher.CheckAccess())
+            if (_dispatcher.CheckAccess())
             {
                 _positionStorage.ResetAllPositions();
                 foreach (IToolbarWindow win in _toolbarMapper.AllToolbars)
@@ -259,7 +259,7 @@ namespace InkToolbars
             }
             else
             {
-                Dispatcher.CurrentDispatcher.BeginInvoke(new Action(ResetToolbarPositions));
+                _dispatcher.BeginInvoke(new Action(ResetToolbarPositions));
             }
         }
 

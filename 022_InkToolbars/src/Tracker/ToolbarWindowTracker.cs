@@ -125,13 +125,11 @@ namespace InkToolbars.Tracker
             {
                 if (!Utils.ExcludeWindow(item, boardRect) && winodws[item] >= TRACKER_THRESHOLD)
                 {
-                    // maxCount is overwritten even when the count is not larger, so the result
-                    // depends on key order rather than on the true maximum.
                     if (winodws[item] > maxCount)
                     {
                         retWin = item;
+                        maxCount = winodws[item];
                     }
-                    maxCount = winodws[item];
                 }
             }
 

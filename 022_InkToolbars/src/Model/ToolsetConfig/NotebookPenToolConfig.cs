@@ -205,9 +205,7 @@ namespace InkToolbars.Model.ToolsetConfig
                                                        };
 
         /// <summary>
-        /// Indexed the same way but has only eight entries, so a penTypeIndex for the last type
-        /// goes out of range when building file names. The spellings must match the image files on
-        /// disk as they stand.
+        /// Indexed the same way. The spellings must match the image files on disk as they stand.
         /// </summary>
         static string[] _presetPreviewImagePrefix = new string[]{
                                                                  "pen",
@@ -217,7 +215,8 @@ namespace InkToolbars.Model.ToolsetConfig
                                                                  "highlihter",
                                                                  "textpen",
                                                                  "crayonpen",
-                                                                 "paintbrush"
+                                                                 "paintbrush",
+                                                                 "shape"
                                                                 };
 
         const string _presetPreviewImageFormat = "{0}_command_image_{1}.png";

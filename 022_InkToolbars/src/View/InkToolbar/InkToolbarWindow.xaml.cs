@@ -144,6 +144,7 @@ namespace InkToolbars.View.InkToolbar
             // the connector.
             _showAttributionToolbarItem = Settings.GetSettingsBool(null, "AttributionVisible") || connector.IsAttributionEnabled();
 
+            WireToolbarItems();
             SetToolbarItems();
             _idleManagerInstance.RegisterForIdleStateChanges(this, InteractionStateChanged);
             _snapshotTimer.Tick += _snapshotTimer_Tick;
@@ -838,7 +839,7 @@ namespace InkToolbars.View.InkToolbar
                      (InteractionState == InteractionState.Extended &&
                       trayControl.ToolbarItem == toolbarItem && bIsToggle != false))
             {
-                if (!isAnimating && toolbarItem.ClickAction == null)
+                if (!isAnimating && (toolbarItem == null || toolbarItem.ClickAction == null))
                 {
                     CheckIfNeedDockToolbar();
                 }
@@ -1105,6 +1106,63 @@ namespace InkToolbars.View.InkToolbar
 
 
         #region Item Selection
+        /// <summary>
+        /// Connects the wheel and the tray panels to this window: the wheel's item, exit and help
+        /// events, each panel's tool changes and resize requests, and for every ToolbarItem its
+        /// tray panel (the panel nested in it in the XAML), its three wheel icons and its click
+        /// action. Icons are rectangles filled with the brushes of
+        /// ImageResources/wheel_images.xaml under "wheel_{name}", "wheel_{name}_red" and
+        /// "wheel_{name}_hot".
+        /// </summary>
+        private void WireToolbarItems()
+        {
+            Resources.MergedDictionaries.Add(XAMLHelpers.GetDictionaryAbsolute("InkToolbars", "ImageResources/wheel_images.xaml"));
+
+            wheelControl.ToolbarItemSelected += wheelControl_ToolbarItemSelected;
+            wheelControl.ToolbarExit += wheelControl_ToolbarExit;
+            wheelControl.ToolbarHelp += wheelControl_ToolbarHelp;
+
+            pensPanel.ToolChanged += control_ToolChanged;
+            favesPanel.ToolChanged += control_ToolChanged;
+
+            pensPanel.NeedToolbarWindowResized += ToolbarSizeChanged;
+            favesPanel.NeedToolbarWindowResized += ToolbarSizeChanged;
+            attributionPanel.NeedToolbarWindowResized += ToolbarSizeChanged;
+            convertToTextPanel.NeedToolbarWindowResized += ToolbarSizeChanged;
+
+            SetUpToolbarItem(pensToolbarItem, "pens", DoPenPanelClick);
+            SetUpToolbarItem(inkToTextItem, "ink_to_text", null);
+            SetUpToolbarItem(captureToolbarItem, "capture", DoCaptureClick);
+            SetUpToolbarItem(attributionToolbarItem, "attribution", null);
+            SetUpToolbarItem(selectionToolbarItem, "selection", DoSelectionClick);
+            SetUpToolbarItem(fingerToolbarItem, "finger", DoSelectionClick);
+            SetUpToolbarItem(eraserToolbarItem, "eraser", DoEraserClick);
+            SetUpToolbarItem(favoriteToolbarItem, "favorites", null);
+        }
+
+        private void SetUpToolbarItem(ToolbarItem item, string iconName, Action clickAction)
+        {
+            // The nested panel leaves the item so the tray can host it.
+            var panel = item.Children.OfType<IToolbarItemPanel>().FirstOrDefault();
+            if (panel != null)
+            {
+                item.Children.Remove((UIElement)panel);
+                item.TrayPanel = panel;
+            }
+
+            item.WheelIcon = CreateWheelIcon("wheel_" + iconName, null);
+            item.WheelIconRed = CreateWheelIcon("wheel_" + iconName, "_red");
+            item.WheelIconPressed = CreateWheelIcon("wheel_" + iconName, "_hot");
+            item.ClickAction = clickAction;
+        }
+
+        /// <summary>A variant whose brush is missing falls back to the plain icon.</summary>
+        private FrameworkElement CreateWheelIcon(string resourceKey, string variant)
+        {
+            var brush = (variant == null ? null : TryFindResource(resourceKey + variant) as Brush) ?? TryFindResource(resourceKey) as Brush;
+            return new Rectangle { Fill = brush };
+        }
+
         internal void SetToolbarItems()
         {
             List<ToolbarItem> toolbarItems = new List<ToolbarItem>();

@@ -75,6 +75,10 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 
             _flyoutControl = new FlyoutWindowControl();
             _flyoutControl.NeedToolbarWindowResized += new ToolbarWindowResizingHandler(_flyoutControl_NeedToolbarWindowResized);
+
+            // Taps on the names reach the names grid; taps on the add button reach the outer grid.
+            attributionNamesGrid.Click += attributionNamesGrid_Click;
+            attributionGrid.Click += attributionNamesGrid_Click;
         }
 
         /// <summary>
@@ -226,11 +230,13 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
         {
             BoardGridClickEventArgs bgArgs = e as BoardGridClickEventArgs;
 
-            Point clickPoint = bgArgs.Location;
+            // The location is in the raising grid's space; each hit test gets it in its own grid's.
+            UIElement source = sender as UIElement ?? attributionNamesGrid;
+            Point clickPoint = source.TranslatePoint(bgArgs.Location, attributionNamesGrid);
 
             // All three hit tests are tried on the same click; a click on a delete button inside
             // an entry may also select that entry after it has been removed.
-            AddButton addButton = HitAddButton(clickPoint);
+            AddButton addButton = HitAddButton(source.TranslatePoint(bgArgs.Location, attributionGrid));
             if (addButton != null)
             {
                 this._inkToTextControl.ResetTIP();

@@ -28,6 +28,10 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
         public EraserPanel()
         {
             InitializeComponent();
+
+            this.eraserButtonSmall.Click += EraserButton_Click;
+            this.eraserButtonMedium.Click += EraserButton_Click;
+            this.eraserButtonLarge.Click += EraserButton_Click;
         }
 
         /// <summary>

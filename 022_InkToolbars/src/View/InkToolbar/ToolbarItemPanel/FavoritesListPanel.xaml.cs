@@ -869,6 +869,11 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel {
                 _contextWindow.Button = btn;
 
                 _contextWindow.Owner = Window.GetWindow(this); //now there is a window with no owner, which is important for keyboard processing
+                if (_contextWindow.Owner != null) {
+                    // The menu closes when the toolbar window moves away from it.
+                    _contextWindow.Owner.LocationChanged -= FavoritesListPanel_LocationChanged;
+                    _contextWindow.Owner.LocationChanged += FavoritesListPanel_LocationChanged;
+                }
                 _contextWindow.UpdateComponentSize(_dispUtils, _size);
                 _contextWindow.Closed += _contextWindow_Closed;
                 _contextWindow.Show();

@@ -69,6 +69,14 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             this.stampsPanel.PanelCloseButtonClicked += new PenSelectionDialogClosedHandler(pensPanel_PanelCloseButtonClicked);
             this.stampsPanel.ToolChanged += new ToolbarToolSelectedWithXMLHandler(stampsPanel_ToolChanged);
             this.toolsPanel.PanelCloseButtonClicked += new PenSelectionDialogClosedHandler(pensPanel_PanelCloseButtonClicked);
+
+            // A favourite picked in the list and an edit made in the pen editor go out as this
+            // panel's tool change; each sub-panel's resize request goes to the host window.
+            this.favoritesList.ToolChanged += new ToolbarToolSelectedWithXMLHandler(NBPenProperties_ToolChanged);
+            this.pensPanel.ToolChanged += new ToolbarToolSelectedWithXMLHandler(NBPenProperties_ToolChanged);
+            this.favoritesList.NeedToolbarWindowResized += new ToolbarWindowResizingHandler(ToolbarSizeChanged);
+            this.pensPanel.NeedToolbarWindowResized += new ToolbarWindowResizingHandler(ToolbarSizeChanged);
+            this.stampsPanel.NeedPopoutWindowResized += new ToolbarWindowResizingHandler(ToolbarSizeChanged);
         }
 
         #region Stamp methods

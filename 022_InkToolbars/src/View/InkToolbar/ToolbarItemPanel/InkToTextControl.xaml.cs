@@ -91,6 +91,9 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             MarkerInkLayer.InkFinished += MarkerInkLayer_InkFinished;
             MarkerInkLayer.InkPointAdded = InkPointAdded;
             MarkerInkLayer.TheFirstStroke += MarkerInkLayer_TheFirstStroke;
+            TextInputKeyboardImg.Click += TextInputKeyboardImg_Click;
+            TextInputClearImg.Click += TextInputClearImg_Click;
+            TextInputAcceptImg.Click += TextInputAcceptImg_Click;
             Tips.Text = StringConstants.STR_TIP_TIPS;
             // These handlers are attached to the shared static instance and are never detached
             // here. The control therefore stays reachable from it.

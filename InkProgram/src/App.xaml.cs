@@ -1,0 +1,120 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Pipes;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows;
+using System.Windows.Interop;
+using DraleRix;
+using DraveZo;
+using InkToolbars;
+using SnapShot;
+
+namespace InkProgram
+{
+    /// <summary>
+    /// The ink program: connects to the boards, creates the overlay manager and the toolbars, and
+    /// shuts them down on exit. One instance runs; a second one hands its command line to it and
+    /// ends. Commands: /capture [Rectangle|Window|Display|Freehand] [display] opens the capture
+    /// window, /note opens a note at the mouse pointer.
+    /// </summary>
+    public partial class App : Application, ISingleInstanceApp
+    {
+        private const string InstanceName = "InkProgram.SingleInstance";
+
+        private Mutex _instanceMutex;
+        private Window _eventWindow;
+        private SBSDKConnector _connector;
+        private OverlayManager _overlayManager;
+        private ToolbarController _toolbarController;
+        private FullScreenToolbarController _fullScreenToolbarController;
+
+        private void Application_Startup(object sender, StartupEventArgs e)
+        {
+            bool firstInstance;
+            _instanceMutex = new Mutex(true, InstanceName, out firstInstance);
+            if (!firstInstance)
+            {
+                SendToFirstInstance(e.Args);
+                Shutdown();
+                return;
+            }
+
+            Logger.Init("InkProgram", string.Join(" ", e.Args));
+            MainThreadInvoker.Init();
+            DPIUtils.Init();
+
+            // The board driver reports to a window of this program; it is never shown.
+            _eventWindow = new Window { ShowInTaskbar = false, WindowStyle = WindowStyle.None, Width = 0, Height = 0 };
+            IntPtr hWndEvents = new WindowInteropHelper(_eventWindow).EnsureHandle();
+            _connector = new SBSDKConnector();
+            _connector.Init(hWndEvents);
+
+            _overlayManager = new OverlayManager(_connector);
+            _toolbarController = new ToolbarController(_overlayManager);
+            _fullScreenToolbarController = new FullScreenToolbarController(_overlayManager, _toolbarController);
+            _toolbarController.SetFullScreenController(_fullScreenToolbarController);
+            _overlayManager.Start(_toolbarController);
+            _connector.Ready = true;
+
+            Task.Run(() => ListenToOtherInstances());
+            SignalExternalCommandLineArgs(e.Args);
+        }
+
+        private void Application_Exit(object sender, ExitEventArgs e)
+        {
+            if (_overlayManager == null)
+                return;
+            _overlayManager.Shutdown();
+            _fullScreenToolbarController.Shutdown();
+            _toolbarController.Shutdown();
+            _connector.Shutdown();
+            _instanceMutex.ReleaseMutex();
+        }
+
+        /// <summary>Runs the command line of this or a later instance.</summary>
+        public Task<bool> SignalExternalCommandLineArgs(IList<string> args)
+        {
+            if (args.Count > 0 && string.Equals(args[0], "/capture", StringComparison.OrdinalIgnoreCase))
+            {
+                ScreenCaptureLib.CaptureType captureType;
+                Properties[SnapShotWindow.CaptureType] = args.Count > 1 && Enum.TryParse(args[1], true, out captureType) ? (object)captureType : null;
+                Properties["DisplayId"] = args.Count > 2 ? args[2] : null;
+                new SnapShotWindow().Show();
+            }
+            else if (args.Count > 0 && string.Equals(args[0], "/note", StringComparison.OrdinalIgnoreCase))
+            {
+                _overlayManager.OpenNote(-5, NativeInteropHelpers.GetMouseLocationEx());
+            }
+            return Task.FromResult(true);
+        }
+
+        private static void SendToFirstInstance(string[] args)
+        {
+            using (NamedPipeClientStream pipe = new NamedPipeClientStream(".", InstanceName, PipeDirection.Out))
+            {
+                pipe.Connect(5000);
+                using (StreamWriter writer = new StreamWriter(pipe))
+                {
+                    writer.Write(string.Join("\n", args));
+                }
+            }
+        }
+
+        /// <summary>Takes the command lines of later instances, one per connection.</summary>
+        private void ListenToOtherInstances()
+        {
+            while (true)
+            {
+                using (NamedPipeServerStream pipe = new NamedPipeServerStream(InstanceName, PipeDirection.In))
+                {
+                    pipe.WaitForConnection();
+                    string text = new StreamReader(pipe).ReadToEnd();
+                    string[] args = text.Length == 0 ? new string[0] : text.Split('\n');
+                    Dispatcher.BeginInvoke(new Action(() => SignalExternalCommandLineArgs(args)));
+                }
+            }
+        }
+    }
+}
