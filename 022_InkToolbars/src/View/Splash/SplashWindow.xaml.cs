@@ -728,6 +728,14 @@ namespace InkToolbars.View.Splash
                     // ignored. Not a big deal if we can't clean up old versions
                 }
             }
+            try
+            {
+                Directory.Delete(dir);
+            }
+            catch (Exception)
+            {
+                rVal = false;
+            }
             return rVal;
         }
 

@@ -185,6 +185,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.NBPenPropertiesPanels
             {
                 colorSelectorGrid.Children.Remove(csb);
             }
+            _colourSwatches.Clear();
         }
 
         void CreateColourUI()
@@ -206,8 +207,6 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.NBPenPropertiesPanels
                 Grid.SetRow(csb, nCurrentRow);
                 Grid.SetColumn(csb, nCurrentCol);
 
-                // _colourSwatches is never cleared, so after several resizes it still holds the
-                // removed buttons and CheckMatchingColour also visits them.
                 _colourSwatches.Add(csb);
                 colorSelectorGrid.Children.Add(csb);
 
