@@ -8,6 +8,7 @@ using DraveZo;
 using RalsaTra;
 using SMARTInkWindowTracker;
 using VellaNia;
+using VellaNia.Events;
 
 namespace InkProgram
 {
@@ -29,6 +30,7 @@ namespace InkProgram
         private DefaultOverlayWindow _window;
         private IBrowserOverlayWrapper _wrapper;
         private IntPtr _overlayHandle;
+        private IProcessInfo _process;
         private bool _closed;
 
         /// <summary>The plug-in instance the manager asks for overlays.</summary>
@@ -69,7 +71,10 @@ namespace InkProgram
                 overlay._window.SetTouchMonitor(touchMonitor);
             }
 
+            overlay._process = processInfo;
             overlay._window.Closed += (s, e) => overlay._closed = true;
+            overlay._window.TurnOffInkRequested += overlay.Window_TurnOffInkRequested;
+            overlay._window.WindowCaptureTriggered += overlay.Window_WindowCaptureTriggered;
             overlay._window.ShowActivated = false;
             WindowInteropHelper interop = new WindowInteropHelper(overlay._window);
             interop.Owner = overlay._target;
@@ -81,6 +86,30 @@ namespace InkProgram
             SBSDKConnector connector = helper.GetSBSDKConnector();
             connector.RegisterWindows(overlay._window.EventConsumer, new[] { overlay._overlayHandle.ToInt32(), overlay._target.ToInt32() });
             return overlay;
+        }
+
+        /// <summary>
+        /// The overlay menu's turn-off: for the whole application (IsTrue) the process joins the
+        /// user's exclusion list and its overlays close; otherwise only this window's overlay closes.
+        /// </summary>
+        private void Window_TurnOffInkRequested(object sender, TurnOffInkRequestEventArgs e)
+        {
+            if (e.IsTrue)
+            {
+                NullOverlay.UserAddProcessToNullOverlayList(_process);
+                _helper.RemoveOverlaysByRequest(_process);
+            }
+            else
+            {
+                Close();
+            }
+        }
+
+        /// <summary>The overlay menu's capture: the window under the overlay, with its ink.</summary>
+        private async void Window_WindowCaptureTriggered(object sender, EventArgs e)
+        {
+            System.Windows.Rect rect = NativeInteropHelpers.GetWindowRectEx(_target);
+            await ScreenCaptureLib.ScreenCapture.CaptureRectangle(rect, _helper.GetSBSDKConnector(), ScreenCaptureLib.CaptureTarget.Notebook);
         }
 
         private static IntPtr FindChild(IntPtr hWnd, string className)
