@@ -209,7 +209,9 @@ namespace SnapShot
             object sender, EventArgs e)
         {
             // This matches the Initialize call in the constructor, so the library is shut down
-            // once this window closes, including after an automatic freehand capture.
+            // once this window closes, including after an automatic freehand capture. A closed
+            // window can no longer be shown or hidden, so later captures must not reach it.
+            ScreenCapture.ScreenCaptureStateChanged -= ScreenCapture_ScreenCaptureStateChanged;
             ScreenCapture.Shutdown();
         }
 

@@ -163,40 +163,31 @@ namespace VellaNia
             return point;
         }
         /// <summary>
-        /// Reads a single stroke as an editing gesture from its shape: a flat line is a removal, an
-        /// upright line a space, a stroke that starts and ends low with its top between them a
-        /// caret, a stroke that ends where it started a replacement; anything else is none.
+        /// Reads the strokes as an editing gesture through the shape engine: an ellipse is a
+        /// replacement, a flat line a removal, an upright line a space, and a three-point polyline
+        /// whose middle point is its top a caret; anything else, or no engine, is none.
         /// </summary>
         public EInkGesture RecognizeInkGesture(List<InkBase> strokes)
         {
-            if (strokes == null || strokes.Count != 1 || strokes[0].Points.Count < 2)
+            object shape = RecognizeShapeFromStrokes(strokes);
+            if (shape is EllipseFromHWR)
+            {
+                return EInkGesture.EInkG_ReplaceSymbol;
+            }
+            PolyLineFromHWR line = shape as PolyLineFromHWR;
+            if (line == null || line.Points == null || line.Points.Count < 2)
             {
                 return EInkGesture.EInkG_None;
             }
-            var points = strokes[0].Points;
-            double left = points.Min(p => p.X), right = points.Max(p => p.X);
-            double top = points.Min(p => p.Y), bottom = points.Max(p => p.Y);
-            double w = right - left, h = bottom - top;
-            var start = points[0];
-            var end = points[points.Count - 1];
-            var peak = points.First(p => p.Y == top);
-
-            if (h <= 0.25 * w)
-            {
-                return EInkGesture.EInkG_RemoveSymbol;
-            }
-            if (w <= 0.25 * h)
-            {
-                return EInkGesture.EInkG_InsertSpace;
-            }
-            if (start.Y > top + 0.66 * h && end.Y > top + 0.66 * h &&
-                peak.X > Math.Min(start.X, end.X) && peak.X < Math.Max(start.X, end.X))
+            var points = line.Points;
+            if (points.Count == 3 && points[1].Y < points[0].Y && points[1].Y < points[2].Y)
             {
                 return EInkGesture.EInkG_CaretSymbol;
             }
-            if (Math.Sqrt((end.X - start.X) * (end.X - start.X) + (end.Y - start.Y) * (end.Y - start.Y)) <= 0.25 * Math.Max(w, h))
+            if (points.Count == 2)
             {
-                return EInkGesture.EInkG_ReplaceSymbol;
+                double dx = Math.Abs(points[1].X - points[0].X), dy = Math.Abs(points[1].Y - points[0].Y);
+                return dx >= dy ? EInkGesture.EInkG_RemoveSymbol : EInkGesture.EInkG_InsertSpace;
             }
             return EInkGesture.EInkG_None;
         }

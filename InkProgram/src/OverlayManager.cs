@@ -55,6 +55,8 @@ namespace InkProgram
             monitor.WindowLocationChanged += Monitor_WindowLocationChanged;
             monitor.WindowDestroyed += Monitor_WindowDestroyed;
             _connector.OnToolChange += Connector_OnToolChange;
+            MouseHook.GlobalMouseDown += MouseHook_GlobalMouseDown;
+            ScreenCaptureLib.ScreenCapture.ScreenCaptureStateChanged += ScreenCapture_ScreenCaptureStateChanged;
         }
 
         /// <summary>Closes every overlay and note and stops following windows.</summary>
@@ -65,6 +67,8 @@ namespace InkProgram
             monitor.WindowLocationChanged -= Monitor_WindowLocationChanged;
             monitor.WindowDestroyed -= Monitor_WindowDestroyed;
             _connector.OnToolChange -= Connector_OnToolChange;
+            MouseHook.GlobalMouseDown -= MouseHook_GlobalMouseDown;
+            ScreenCaptureLib.ScreenCapture.ScreenCaptureStateChanged -= ScreenCapture_ScreenCaptureStateChanged;
             foreach (IOverlay overlay in _overlays.Values)
                 overlay.Close();
             _overlays.Clear();
@@ -133,6 +137,20 @@ namespace InkProgram
             }));
         }
 
+        /// <summary>Every mouse down closes the overlays' open menus and marks a Convert to Text click.</summary>
+        private void MouseHook_GlobalMouseDown(object sender, GlobalMouseEventArgs e)
+        {
+            foreach (WindowOverlay overlay in _overlays.Values.OfType<WindowOverlay>())
+                overlay.GlobalMouseDown(e.MousePoint);
+        }
+
+        /// <summary>While a capture runs the overlays' menus are hidden.</summary>
+        private void ScreenCapture_ScreenCaptureStateChanged(object sender, ScreenCaptureLib.ScreenCaptureStateEventArgs e)
+        {
+            foreach (WindowOverlay overlay in _overlays.Values.OfType<WindowOverlay>())
+                overlay.CaptureStateChanged(e.CaptureState == ScreenCaptureLib.ScreenCaptureState.CAPTURE_STARTING);
+        }
+
         public IOverlay GetOverlayForWindow(IntPtr hWnd)
         {
             IOverlay overlay;
@@ -168,7 +186,7 @@ namespace InkProgram
         public void RemoveOverlaysByRequest(IProcessInfo process)
         {
             NullOverlay.Reinitialize();
-            ProcessInfo match = new ProcessInfo(process.ProcessName, process.WindowName);
+            ProcessInfo match = new ProcessInfo(process.ProcessName, ProcessInfo.IsModernApp(process) ? process.WindowName : null);
             foreach (IntPtr hWnd in _processes.Where(p => match.Matches(p.Value)).Select(p => p.Key).ToList())
             {
                 _overlays[hWnd].Close();

@@ -69,12 +69,14 @@ namespace InkProgram
             {
                 overlay._window = new DefaultOverlayWindow(toolSource, toolChanger);
                 overlay._window.SetTouchMonitor(touchMonitor);
+                overlay._window.SpotlightMagnifierTriggered += overlay.Window_SpotlightMagnifierTriggered;
             }
 
             overlay._process = processInfo;
             overlay._window.Closed += (s, e) => overlay._closed = true;
             overlay._window.TurnOffInkRequested += overlay.Window_TurnOffInkRequested;
             overlay._window.WindowCaptureTriggered += overlay.Window_WindowCaptureTriggered;
+            overlay._window.VisibleInkStateChanged += (s, e) => helper.OverlayInkStateChanged(overlay._target, e.HasVisibleInk);
             overlay._window.ShowActivated = false;
             WindowInteropHelper interop = new WindowInteropHelper(overlay._window);
             interop.Owner = overlay._target;
@@ -110,6 +112,34 @@ namespace InkProgram
         {
             System.Windows.Rect rect = NativeInteropHelpers.GetWindowRectEx(_target);
             await ScreenCaptureLib.ScreenCapture.CaptureRectangle(rect, _helper.GetSBSDKConnector(), ScreenCaptureLib.CaptureTarget.Notebook);
+        }
+
+        /// <summary>The magic pen's circle or rectangle: a spotlight or magnifier over that area, as 028's wrappers do.</summary>
+        private void Window_SpotlightMagnifierTriggered(object sender, SpotlightMagnifierTriggeredEventArgs e)
+        {
+            SBSDKConnector connector = _helper.GetSBSDKConnector();
+            if (e.IsSpotlight)
+                new SpotlightLib.SpotlightWindow(e.DisplayNum, e.TargetRectScreen, connector, e.PenColor).Show();
+            else
+                new SpotlightLib.MagnifyWindow(e.DisplayNum, e.TargetRectScreen, connector, e.PenColor).Show();
+        }
+
+        /// <summary>A mouse down anywhere (screen pixels), for the overlay's menus.</summary>
+        public void GlobalMouseDown(System.Windows.Point pt)
+        {
+            if (!_closed)
+                _window.GlobalMouseDown(pt, false);
+        }
+
+        /// <summary>A capture started or ended: the overlay menu hides meanwhile.</summary>
+        public void CaptureStateChanged(bool starting)
+        {
+            if (_closed)
+                return;
+            if (starting)
+                _window.CaptureStarting();
+            else
+                _window.CaptureEnded();
         }
 
         private static IntPtr FindChild(IntPtr hWnd, string className)
