@@ -1,4 +1,5 @@
 using System;
+using Microsoft.Win32;
 using System.Collections.Generic;
 using System.IO;
 using System.IO.Pipes;
@@ -17,7 +18,8 @@ namespace InkProgram
     /// The ink program: connects to the boards, creates the overlay manager and the toolbars, and
     /// shuts them down on exit. One instance runs; a second one hands its command line to it and
     /// ends. Commands: /capture [Rectangle|Window|Display|Freehand] [display] opens the capture
-    /// window, /note opens a note at the mouse pointer.
+    /// window, /note opens a note at the mouse pointer, /toggletoolbar [board] toggles the pen
+    /// toolbar of that board's display, /showtoolbars and /hidetoolbars show or hide all of them.
     /// </summary>
     public partial class App : Application, ISingleInstanceApp
     {
@@ -57,6 +59,9 @@ namespace InkProgram
             _toolbarController.SetFullScreenController(_fullScreenToolbarController);
             _overlayManager.Start(_toolbarController);
             _connector.Ready = true;
+            _toolbarController.CheckNoBoardsAttached();
+            SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
 
             Task.Run(() => ListenToOtherInstances());
             SignalExternalCommandLineArgs(e.Args);
@@ -66,6 +71,8 @@ namespace InkProgram
         {
             if (_overlayManager == null)
                 return;
+            SystemEvents.DisplaySettingsChanging -= SystemEvents_DisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= SystemEvents_DisplaySettingsChanged;
             _overlayManager.Shutdown();
             _fullScreenToolbarController.Shutdown();
             _toolbarController.Shutdown();
@@ -87,7 +94,29 @@ namespace InkProgram
             {
                 _overlayManager.OpenNote(-5, NativeInteropHelpers.GetMouseLocationEx());
             }
+            else if (args.Count > 0 && string.Equals(args[0], "/toggletoolbar", StringComparison.OrdinalIgnoreCase))
+            {
+                int boardId;
+                if (args.Count > 1 && int.TryParse(args[1], out boardId))
+                    CommandLineProperty.BoardNumber = boardId;
+                _toolbarController.OnToggleToolbarVisibility(ToolbarType.Generic);
+            }
+            else if (args.Count > 0 && (string.Equals(args[0], "/showtoolbars", StringComparison.OrdinalIgnoreCase)
+                || string.Equals(args[0], "/hidetoolbars", StringComparison.OrdinalIgnoreCase)))
+            {
+                _toolbarController.OnSetToolbarVisibility(ToolbarType.Generic, string.Equals(args[0], "/showtoolbars", StringComparison.OrdinalIgnoreCase), true);
+            }
             return Task.FromResult(true);
+        }
+
+        private void SystemEvents_DisplaySettingsChanging(object sender, EventArgs e)
+        {
+            _toolbarController.DisplaySettingsChanging();
+        }
+
+        private void SystemEvents_DisplaySettingsChanged(object sender, EventArgs e)
+        {
+            _toolbarController.DisplaySettingsChanged();
         }
 
         private static void SendToFirstInstance(string[] args)

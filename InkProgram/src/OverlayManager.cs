@@ -40,6 +40,7 @@ namespace InkProgram
         private readonly Dictionary<string, ForegroundWindowEventArgs> _foreground = new Dictionary<string, ForegroundWindowEventArgs>();
         private readonly Dictionary<Action<int, int, IntPtr, Point, ToolbarWindowInfo>, AnyWindowTouched> _listeners = new Dictionary<Action<int, int, IntPtr, Point, ToolbarWindowInfo>, AnyWindowTouched>();
         private ToolbarController _toolbars;
+        private bool _officeRunning;
 
         public OverlayManager(SBSDKConnector connector)
         {
@@ -83,6 +84,11 @@ namespace InkProgram
         private void Monitor_NonInkForegroundWindow(object sender, ForegroundWindowEventArgs e)
         {
             _foreground[e.DisplayId ?? ""] = e;
+            if (_officeRunning != IsAddinEnabledOfficeRunning())
+            {
+                _officeRunning = !_officeRunning;
+                _toolbars.OfficeRunningStateChanged();
+            }
             IntPtr hWnd = e.ForegroundWindow;
             if (_overlays.ContainsKey(hWnd) || IsShellWindow(hWnd))
                 return;

@@ -25,7 +25,7 @@ namespace InkToolbars.View.InkToolbar
         public ExtendedToolbarWindow(string displayId, ToolbarType toolbarType, ToolbarController toolbarController,
                                      IOverlayHelper helper, IdleManager idleManager, PointerDownWindowTracker pointerDownTracker,
                                      ToolbarMapper toolbarMapper)
-            : base(displayId, toolbarType, toolbarController, helper, idleManager, pointerDownTracker, null, toolbarMapper)
+            : base(displayId, toolbarType, toolbarController, helper, idleManager, pointerDownTracker, new ScreenCaptureProvider(helper.GetSBSDKConnector()), toolbarMapper)
         {
             _controller = toolbarController;
             CountRemainingUntilForeground = -1;
