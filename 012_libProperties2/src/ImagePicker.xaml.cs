@@ -35,14 +35,10 @@ namespace libProperties2
             InitializeComponent();
         }
 
-        /// <summary>
-        /// The setter does nothing, so the command comes only through the dependency property
-        /// binding.
-        /// </summary>
-        public ICommand OnClick { get { return (ICommand)GetValue(OnClickProperty); } set { } }
-        public string ImagePath { get; set; }
-        public double ImageSize { get; set; }
-        public string ClickText { get; set; }
+        public ICommand OnClick { get { return (ICommand)GetValue(OnClickProperty); } set { SetValue(OnClickProperty, value); } }
+        public string ImagePath { get { return (string)GetValue(ImagePathProperty); } set { SetValue(ImagePathProperty, value); } }
+        public double ImageSize { get { return (double)GetValue(ImageSizeProperty); } set { SetValue(ImageSizeProperty, value); } }
+        public string ClickText { get { return (string)GetValue(ClickTextProperty); } set { SetValue(ClickTextProperty, value); } }
 
         private static object ImageSizeCoerceValueCallback(DependencyObject d, object basevalue)
         {

@@ -8,7 +8,7 @@ namespace libProperties2
 	public partial class ThicknessSelector : UserControl
 	{
 		/// <summary>
-		/// Constructs the empty grid control; the thickness views are elsewhere.
+		/// Lists the widths of its ThicknessSelectorViewModel DataContext and binds the chosen index.
 		/// </summary>
 		public ThicknessSelector()
 		{
