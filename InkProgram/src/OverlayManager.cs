@@ -187,11 +187,10 @@ namespace InkProgram
         /// <summary>
         /// Drops the overlays of the process (after it was added to or removed from the excluded
         /// programs); the next time one of its windows comes to the front it gets the overlay the
-        /// reloaded exclusion list gives.
+        /// exclusion list gives.
         /// </summary>
         public void RemoveOverlaysByRequest(IProcessInfo process)
         {
-            NullOverlay.Reinitialize();
             ProcessInfo match = new ProcessInfo(process.ProcessName, ProcessInfo.IsModernApp(process) ? process.WindowName : null);
             foreach (IntPtr hWnd in _processes.Where(p => match.Matches(p.Value)).Select(p => p.Key).ToList())
             {

@@ -98,7 +98,10 @@ namespace InkProgram
         {
             if (e.IsTrue)
             {
-                NullOverlay.UserAddProcessToNullOverlayList(_process);
+                // A saved add is read back from the per-user file; a corporate install keeps it in
+                // memory only, which a reload would drop.
+                if (NullOverlay.UserAddProcessToNullOverlayList(_process))
+                    NullOverlay.Reinitialize();
                 _helper.RemoveOverlaysByRequest(_process);
             }
             else
