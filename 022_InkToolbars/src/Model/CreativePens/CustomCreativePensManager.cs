@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Xml;
 using DraveZo;
 
 namespace InkToolbars.Model.CreativePens
@@ -95,48 +94,12 @@ namespace InkToolbars.Model.CreativePens
 
         private void Load()
         {
-            if (!File.Exists(_filePath))
-            {
-                return;
-            }
-            try
-            {
-                XmlDocument doc = new XmlDocument();
-                doc.XmlResolver = null;
-                doc.Load(_filePath);
-                foreach (XmlNode node in doc.DocumentElement.ChildNodes)
-                {
-                    CustomInkTool tool = node is XmlElement ? InkTool.FromXML(node.OuterXml) as CustomInkTool : null;
-                    if (tool != null)
-                    {
-                        _pens.Add(tool);
-                    }
-                }
-            }
-            catch (Exception e)
-            {
-                Logger.LogException("CustomCreativePensManager:Load", e);
-            }
+            _pens.AddRange(ToolListFile.Load(_filePath, xml => InkTool.FromXML(xml) as CustomInkTool, "CustomCreativePensManager:Load"));
         }
 
         private void Save()
         {
-            try
-            {
-                using (StreamWriter file = new StreamWriter(_filePath))
-                {
-                    file.WriteLine("<CreativePens>");
-                    foreach (CustomInkTool pen in _pens)
-                    {
-                        file.WriteLine(pen.ToXML());
-                    }
-                    file.WriteLine("</CreativePens>");
-                }
-            }
-            catch (Exception e)
-            {
-                Logger.LogException("CustomCreativePensManager:Save", e);
-            }
+            ToolListFile.Save(_filePath, "CreativePens", _pens, "CustomCreativePensManager:Save");
         }
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Xml;
 using DraveZo;
 
 namespace InkToolbars.Model.Favorites
@@ -80,52 +79,12 @@ namespace InkToolbars.Model.Favorites
 
         private void Load()
         {
-            _favorites.Clear();
-            if (!File.Exists(_filePath))
-            {
-                return;
-            }
-            try
-            {
-                XmlDocument doc = new XmlDocument();
-                doc.XmlResolver = null;
-                doc.Load(_filePath);
-                foreach (XmlNode node in doc.DocumentElement.ChildNodes)
-                {
-                    if (node is XmlElement)
-                    {
-                        InkTool tool = FavoriteSpecialTool.FromXML(node.OuterXml) ?? InkTool.FromXML(node.OuterXml);
-                        if (tool != null)
-                        {
-                            _favorites.Add(tool);
-                        }
-                    }
-                }
-            }
-            catch (Exception e)
-            {
-                Logger.LogException("FavoriteToolsManager:Load", e);
-            }
+            _favorites = ToolListFile.Load(_filePath, xml => FavoriteSpecialTool.FromXML(xml) ?? InkTool.FromXML(xml), "FavoriteToolsManager:Load");
         }
 
         private void Save()
         {
-            try
-            {
-                using (StreamWriter file = new StreamWriter(_filePath))
-                {
-                    file.WriteLine("<Favorites>");
-                    foreach (InkTool tool in _favorites)
-                    {
-                        file.WriteLine(tool.ToXML());
-                    }
-                    file.WriteLine("</Favorites>");
-                }
-            }
-            catch (Exception e)
-            {
-                Logger.LogException("FavoriteToolsManager:Save", e);
-            }
+            ToolListFile.Save(_filePath, "Favorites", _favorites, "FavoriteToolsManager:Save");
         }
     }
 }
