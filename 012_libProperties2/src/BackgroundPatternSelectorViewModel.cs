@@ -1,10 +1,35 @@
+using System.Windows.Media;
+
 namespace libProperties2
 {
 	/// <summary>
-	/// Pattern fill option of the fill group, with the captions of its two colour pickers.
+	/// Pattern fill option of the fill group, with the captions of its two colour pickers. The
+	/// host gets both colours and the pattern index (0..52 of TextureStyleChooser) when the option
+	/// is checked, and on each pattern chosen while it is checked.
 	/// </summary>
-	public class BackgroundPatternSelectorViewModel : ElementViewModelBase
+	public class BackgroundPatternSelectorViewModel : ToggleViewModel
 	{
+		public Color ForegroundColor { get; set; } = Colors.Black;
+		public Color BackgroundColor { get; set; } = Colors.White;
+
+		private int _selectedIndex;
+		public int SelectedIndex
+		{
+			get { return _selectedIndex; }
+			set
+			{
+				if (_selectedIndex != value)
+				{
+					_selectedIndex = value;
+					OnPropertyChanged("SelectedIndex");
+					if (IsChecked)
+					{
+						NotebookWrapper.OnPropertyChanged(ControlId, ForegroundColor, BackgroundColor, SelectedIndex);
+					}
+				}
+			}
+		}
+
 		private string _foregroundColorString;
 		public string ForegroundColorString
 		{
@@ -33,8 +58,12 @@ namespace libProperties2
 			}
 		}
 
-		public BackgroundPatternSelectorViewModel(uint controlId, INotebookWrapper wrapper) : base(wrapper, controlId)
+		public BackgroundPatternSelectorViewModel(uint controlId, INotebookWrapper wrapper) : base(controlId, wrapper)
 		{
+			OnValueChanged = new CommandDelegate(command =>
+			{
+				NotebookWrapper.OnPropertyChanged(ControlId, ForegroundColor, BackgroundColor, SelectedIndex);
+			});
 		}
 	}
 }

@@ -22,7 +22,7 @@ namespace libProperties2
 		/// Valid range is 0..PATTERNS_NUM-1; any other value throws in the changed callback when
 		/// the child is indexed.
 		/// </summary>
-		static readonly DependencyProperty SelectedItemIndexProperty = DependencyProperty.Register(
+		public static readonly DependencyProperty SelectedItemIndexProperty = DependencyProperty.Register(
 			"SelectedItemIndex", typeof(int), typeof(TextureStyleChooser), new FrameworkPropertyMetadata(0)
 			{ 
 				BindsTwoWayByDefault = true, 

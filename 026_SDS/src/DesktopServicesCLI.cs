@@ -580,6 +580,11 @@ namespace SDS
 
     unsafe public class WelcomeServicesCLI : ITranslationProvider, IDisposable
     {
+        private WelcomeServicesCLI()
+        {
+            _welcomeServices = new WelcomeServices(this);
+        }
+
         public static WelcomeServicesCLI GetInstance()
         {
             if (_instance == null)

@@ -1,9 +1,25 @@
 namespace SDS
 {
     using System;
+    using System.Collections.Generic;
+
+    using PelteZa.Login;
+    using PelteZa.WebServices;
 
     unsafe public partial class LoginServicesCLI
     {
+        private LoginServicesCLI()
+        {
+            _webServices = new WebServices(this);
+            _loginServices = new LoginServices(this);
+            _statusChangedCallbacks = new Dictionary<int, CallbackHelperCLI>();
+            _entitlementCallbacks = new Dictionary<int, CallbackHelperCLI>();
+            _tokenExpiringCallbacks = new Dictionary<int, CallbackHelperCLI>();
+            // CleanUp unsubscribes both before it frees the helpers in the maps.
+            _loginServices.UserDetailsChanged += OnUserDetailsChanged;
+            _loginServices.AccessTokenExpiring += OnTokenExpiring;
+        }
+
         /// <summary>
         /// Tells every registered native status callback that the signed-in user's details changed.
         /// </summary>

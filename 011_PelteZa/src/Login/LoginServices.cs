@@ -5,6 +5,10 @@ namespace PelteZa.Login
 {
     public class LoginServices
     {
+        public LoginServices(ITranslationProvider translationProvider)
+        {
+        }
+
         public event EventHandler UserDetailsChanged;
         public event EventHandler AccessTokenExpiring;
 

@@ -5,6 +5,10 @@ namespace PelteZa.Welcome
 {
     public class WelcomeServices
     {
+        public WelcomeServices(ITranslationProvider translationProvider)
+        {
+        }
+
         public void SetDialogOwner(IntPtr owner)
         {
         }

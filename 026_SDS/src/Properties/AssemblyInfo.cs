@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests call SetParentHWND, which only the native client reaches.
+[assembly: InternalsVisibleTo("Tests")]
