@@ -57,6 +57,8 @@ namespace DraveZo
             pen.FadeTime = ReadDouble(element, "fade", pen.FadeTime);
             if (element.GetAttribute("textpen") == "1")
                 pen.PenType = PenTypes.TextPen;
+            if (element.GetAttribute("shaperecognition") == "1")
+                pen.PenType = PenTypes.ShapeRecognition;
             if (element.HasAttribute("stroke-dasharray"))
             {
                 pen.DashArray = new List<double>();

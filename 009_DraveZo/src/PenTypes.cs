@@ -18,16 +18,8 @@ namespace DraveZo
         Paintbrush1,
         // Names the pen toolbar also compares a tool's pen type with.
         Undefined,
-        BallpointPen,
-        Pencil,
         HIGHLIGHTER_PEN,
         ADVANCED_DRY_ERASER,
-        Erasehighlights,
-        Rectangle,
-        Oval,
-        Pentagon,
-        Hexagon,
-        Starnoteblack,
-        Starnotebluered
+        Rectangle
     }
 }

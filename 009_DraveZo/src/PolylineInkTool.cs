@@ -131,8 +131,8 @@ namespace DraveZo
 
         /// <summary>
         /// The pen as a polyline element, e.g. &lt;polyline stroke="#FF0000" stroke-width="3" /&gt;,
-        /// with the highlighter, calligraphy, text pen, opacity, dash, marker and fade attributes
-        /// it needs.
+        /// with the highlighter, calligraphy, text pen, shape pen, opacity, dash, marker and fade
+        /// attributes it needs.
         /// </summary>
         public override string ToXML()
         {
@@ -145,6 +145,8 @@ namespace DraveZo
                 xml.Append(" class=\"calligraphicink\"");
             if (IsEditingPen)
                 xml.Append(" textpen=\"1\"");
+            if (IsShapeRecognitionPen)
+                xml.Append(" shaperecognition=\"1\"");
             if (Opacity != 1.0)
                 xml.AppendFormat(inv, " opacity=\"{0:0.00}\"", Opacity);
             if (DashArray != null && DashArray.Count > 0)

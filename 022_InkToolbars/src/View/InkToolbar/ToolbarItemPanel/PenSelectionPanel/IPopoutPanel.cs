@@ -7,7 +7,8 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
 
     public enum PenSelectionDialogMode { Selecting, Creating, Editing }
 
-    public enum PenSelectionDialogCloseAction { Cancel, Create, Update, AddAccept, EditAccept, AddMarkerOrStampAsFavorite, EditMarkerOrStampFavorite }
+    /// <summary>How an editor closed; the pen and stamp editors' names for adding and replacing equal Create and Update.</summary>
+    public enum PenSelectionDialogCloseAction { Cancel, Create, Update, AddAccept = Create, EditAccept = Update, AddMarkerOrStampAsFavorite = Create, EditMarkerOrStampFavorite = Update }
 
     public delegate void PenSelectionDialogClosedHandler(object sender, PenSelectionDialogClosedEventArgs e);
 

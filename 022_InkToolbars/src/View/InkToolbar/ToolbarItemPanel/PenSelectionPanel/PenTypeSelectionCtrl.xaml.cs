@@ -143,15 +143,15 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
 
                 switch (Pens.AllTools[i].PenType)
                 {
-                    case PenTypes.BallpointPen:
+                    case PenTypes.Pen:
                         Grid.SetColumn(button, 1);
                         Grid.SetRow(button, 2);
                         break;
-                    case PenTypes.Hexagon:
+                    case PenTypes.Calligraphic:
                         Grid.SetColumn(button, 1);
                         Grid.SetRow(button, 3);
                         break;
-                    case PenTypes.Starnoteblack:
+                    case PenTypes.Creative:
                         Grid.SetColumn(button, 1);
                         Grid.SetRow(button, 4);
                         break;
@@ -159,23 +159,23 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
                         Grid.SetColumn(button, 3);
                         Grid.SetRow(button, 2);
                         break;
-                    case PenTypes.Pentagon:
+                    case PenTypes.Magic:
                         Grid.SetColumn(button, 3);
                         Grid.SetRow(button, 3);
                         break;
-                    case PenTypes.Starnotebluered:
+                    case PenTypes.TextPen:
                         Grid.SetColumn(button, 3);
                         Grid.SetRow(button, 4);
                         break;
-                    case PenTypes.Pencil:
+                    case PenTypes.Crayon:
                         Grid.SetColumn(button, 4);
                         Grid.SetRow(button, 2);
                         break;
-                    case PenTypes.Oval:
+                    case PenTypes.Paintbrush:
                         Grid.SetColumn(button, 4);
                         Grid.SetRow(button, 3);
                         break;
-                    case PenTypes.Erasehighlights:
+                    case PenTypes.ShapeRecognition:
                         Grid.SetColumn(button, 4);
                         Grid.SetRow(button, 4);
                         break;
