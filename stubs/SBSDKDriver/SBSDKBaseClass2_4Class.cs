@@ -1,5 +1,12 @@
 // Stands in for the board driver's COM class (SBSDKBaseClass2_4 of the interop library). The
-// driver is a device: this one reports no board attached and raises no event by itself.
+// driver is a device: this one stands for one attached board, board 1, over the primary display;
+// every pointer is on it. It answers no per-board query by event, so the board reads as having no
+// pen tray, no touch recognition, no pen id, not HID-only, model and width unknown. A tool given
+// with SBSDKSetToolXMLStr is kept, returned by SBSDKGetXMLToolStr and reported back at once with
+// OnXMLToolChange for the board (again on SBSDKSendToolChanges) while XML tool changes are asked
+// for. It raises no contacts: ink comes from Windows' own mouse and stylus input. With the
+// environment variable SBSDKDRIVER_NO_BOARD set (not empty) it reports no board, and tools on board 0.
+using System;
 using SBSDKComWrapperLib;
 
 namespace SBSDKDriver
@@ -18,6 +25,16 @@ namespace SBSDKDriver
         public event _ISBSDKBaseClass2_4PrivateEvents_OnGetDeviceIsHIDOnlyEventHandler OnGetDeviceIsHIDOnly;
         public event _ISBSDKBaseClass2_4PrivateEvents_OnGetIntHardwareParameterEventHandler OnGetIntHardwareParameter;
 
+        private readonly int _board = string.IsNullOrEmpty(Environment.GetEnvironmentVariable("SBSDKDRIVER_NO_BOARD")) ? 1 : 0;
+        private bool _sendXMLToolChanges;
+        private string _toolXml;
+
+        private void ReportTool()
+        {
+            if (_sendXMLToolChanges && _toolXml != null)
+                OnXMLToolChange?.Invoke(_board, _toolXml);
+        }
+
         public void SBSDKAttach(int hWnd, bool bSendXMLAnnotations) { }
         public void SBSDKAttachWithMsgWnd(int hWnd, bool bSendXMLAnnotations, int hWndProcessData) { }
         public void SBSDKDetach(int hWnd) { }
@@ -29,22 +46,22 @@ namespace SBSDKDriver
         public void SBSDKGetToolFillColor(int iPointerID, out int red, out int green, out int blue) { red = 0; green = 0; blue = 0; }
         public float SBSDKGetToolFillOpacity(int iPointerID) { return 0; }
         public int SBSDKGetToolWidth(int iPointerID) { return 0; }
-        public bool SBSDKIsABoardConnected() { return false; }
-        public int SBSDKGetConnectedBoardCount() { return 0; }
-        public int SBSDKGetBoardCount() { return 0; }
+        public bool SBSDKIsABoardConnected() { return _board != 0; }
+        public int SBSDKGetConnectedBoardCount() { return _board; }
+        public int SBSDKGetBoardCount() { return _board; }
         public bool SBSDKIsBoardProjected(int iPointerID) { return false; }
-        public int SBSDKGetBoardNumberFromPointerID(int iPointerID) { return 0; }
+        public int SBSDKGetBoardNumberFromPointerID(int iPointerID) { return _board; }
         public bool SBSDKGetSoftwareVersion(out int iMajor, out int iMinor, out int iUpdate, out int iBuild) { iMajor = 0; iMinor = 0; iUpdate = 0; iBuild = 0; return false; }
-        public int SBSDKGetCurrentBoard() { return 0; }
+        public int SBSDKGetCurrentBoard() { return _board; }
         public void SBSDKGetCurrentTool() { }
         public void SBSDKSetSendMouseEvents(int hAttachedWnd, _SBCSDK_MOUSE_EVENT_FLAG iTools, int iPointerID) { }
-        public void SBSDKSetSendXMLToolChanges(bool bSendXMLToolChanges) { }
-        public string SBSDKGetXMLToolStr(int iPointerID) { return null; }
-        public _SBCSDK_BOARD_STATUS SBSDKGetBoardStatus(int iBoardNumber) { return _SBCSDK_BOARD_STATUS.SBCSDK_BOARD_STATUS_DETACHED; }
+        public void SBSDKSetSendXMLToolChanges(bool bSendXMLToolChanges) { _sendXMLToolChanges = bSendXMLToolChanges; }
+        public string SBSDKGetXMLToolStr(int iPointerID) { return _toolXml; }
+        public _SBCSDK_BOARD_STATUS SBSDKGetBoardStatus(int iBoardNumber) { return iBoardNumber == 1 && _board == 1 ? _SBCSDK_BOARD_STATUS.SBCSDK_BOARD_STATUS_ATTACHED : _SBCSDK_BOARD_STATUS.SBCSDK_BOARD_STATUS_DETACHED; }
         public bool SBSDKIsConnected() { return false; }
         public void SBSDKGetMultiPointerMode(int iBoardNumber) { }
         public void SBSDKSetMultiPointerMode(int iBoardNumber, bool bOn) { }
-        public void SBSDKSetToolXMLStr(string bstrXMLTool) { }
+        public void SBSDKSetToolXMLStr(string bstrXMLTool) { _toolXml = bstrXMLTool; ReportTool(); }
         public void SBSDKRegisterProjectedWindowByName(string bstrWindowTitle, bool bSendXMLAnnotations) { }
         public _SBCSDK_PEN_TRAY_TOOL SBSDKGetPenTrayToolType(int iPointerID) { return default(_SBCSDK_PEN_TRAY_TOOL); }
         public void SBSDKRegisterDataMonitor() { }
@@ -61,7 +78,11 @@ namespace SBSDKDriver
         public int SBSDKGetAttachedWndCount() { return 0; }
         public int SBSDKGetAttachedWndAtIndex(int index) { return 0; }
         public void SBSDKSendXMLAnnotation(int uRemoteId, string bstrXMLAnnot) { }
-        public void SBSDKGetBoardOrientRect(int iBoardNumber, out int x, out int y, out int width, out int height) { x = 0; y = 0; width = 0; height = 0; }
+        public void SBSDKGetBoardOrientRect(int iBoardNumber, out int x, out int y, out int width, out int height)
+        {
+            var r = SBSDKGetBoardStatus(iBoardNumber) == _SBCSDK_BOARD_STATUS.SBCSDK_BOARD_STATUS_ATTACHED ? System.Windows.Forms.Screen.PrimaryScreen.Bounds : System.Drawing.Rectangle.Empty;
+            x = r.X; y = r.Y; width = r.Width; height = r.Height;
+        }
         public void SBSDKSetToReceiveProximityData(int iBoardNumber, bool bOn) { }
         public void SBSDKGetBoardDoubleSetting(_SBCSDK_GET_BOARD_DOUBLE_SETTING iSetting, int iBoardNumber, out double dValue) { dValue = 0; }
         public void SBSDKGetPenTrayToolTypeEx(int iPointerID, out _SBCSDK_PEN_TRAY_TOOL iPenTrayTool) { iPenTrayTool = default(_SBCSDK_PEN_TRAY_TOOL); }
@@ -74,6 +95,6 @@ namespace SBSDKDriver
         public void SBSDKSetMute(int iBoardNumber, _SBCSDK_MUTE_DEVICE iDevice, bool bOn) { }
         public void SBSDKGetBoardModelNumber(int iBoardNumber, out byte bModelNumber) { bModelNumber = 0; }
         public void SBSDKGetPenTrayExists(int iBoardNumber) { }
-        public void SBSDKSendToolChanges(_SBCSDK_TOOL_CHANGE_TYPE iSendToolChanges) { }
+        public void SBSDKSendToolChanges(_SBCSDK_TOOL_CHANGE_TYPE iSendToolChanges) { ReportTool(); }
     }
 }
