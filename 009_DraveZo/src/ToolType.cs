@@ -10,18 +10,20 @@ namespace DraveZo
         stpePen,
         Rewards,
         SB3_8,
-        /// <summary>The driver's pen (a polyline) and a PolylineInkTool pen are one value.</summary>
+        /// <summary>
+        /// The driver's pen (a polyline) and a PolylineInkTool pen are one value; ToolXml, a pen
+        /// given by tool change XML, is that value too.
+        /// </summary>
         Pen = stpePen,
+        ToolXml = stpePen,
         Highlighter = SB3_8 + 1,
         CreativePen,
         Custom,
         Erase,
+        /// <summary>A pen put back into its tray (pen tray events) and the eraser are one value.</summary>
+        ToolStart = Erase,
         Select,
         Stamp,
-        /// <summary>A pen taken from the tray starts with its tray tool.</summary>
-        ToolStart,
-        /// <summary>A tool given only as tool change XML.</summary>
-        ToolXml,
         /// <summary>A command entry of a tool set (no drawing tool).</summary>
         Spotlight
     }

@@ -34,6 +34,8 @@ namespace InkToolbars
         public static extern IntPtr FindWindow(string sClassName, string sWindowName);
 
         public event EventHandler ToolbarMappingUpdated;
+        /// <summary>Raised after each pass that shows each display the toolbars it should have.</summary>
+        public event EventHandler ToolbarsShown;
 
         private IOverlayHelper _helper;
         private ToolbarSize _toolbarSize;
@@ -386,6 +388,10 @@ namespace InkToolbars
 
             // The connector is marked ready only after a full pass over all displays.
             _helper.GetSBSDKConnector().Ready = true;
+            if (ToolbarsShown != null)
+            {
+                ToolbarsShown(this, EventArgs.Empty);
+            }
         }
 
         private void UpdateToolbarSizingAndLayout(string displayId)

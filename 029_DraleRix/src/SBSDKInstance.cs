@@ -295,12 +295,15 @@ namespace DraleRix
         }
 
         /// <summary>
-        /// Sends the tool to the driver and keeps it as the board's last tool.
+        /// Sends the tool to the driver, naming the board in its tool_meta_data board_id (none for
+        /// board 0, no particular board), and keeps it as the board's last tool.
         /// </summary>
         public void SetSBSDKToolFromXML(int boardNum, string xmlTool)
         {
             if (string.IsNullOrEmpty(xmlTool))
                 return;
+            xmlTool = boardNum > 0 ? ToolManagerHelper.SetToolMetaDataAttribute(xmlTool, "board_id", boardNum.ToString())
+                : ToolManagerHelper.RemoveToolMetaDataAttribute(xmlTool, "board_id");
             lock (_lastToolForBoard)
                 _lastToolForBoard[boardNum] = xmlTool;
             _sbsdk.SBSDKSetToolXMLStr(xmlTool);
@@ -342,8 +345,9 @@ namespace DraleRix
         }
 
         /// <summary>
-        /// The driver's tool XML, read back by InkTool.FromXML: a polyline for a pen, else an
-        /// element named after the tool; tool_meta_data names the input it is for.
+        /// The driver's tool XML, read back by InkTool.FromXML: a polyline for a pen, "erase" for
+        /// the eraser, else an element named after the tool; the tool_meta_data mode is the contact
+        /// kind the readers know ("pen", "eraser", "finger"; none for InputType.None).
         /// </summary>
         internal static string ToolXml(InputType inputType, ToolType tool, int width, Color color, bool isHighlighter)
         {
@@ -351,8 +355,11 @@ namespace DraleRix
             if (tool == ToolType.stpePen)
                 element = string.Format("<polyline stroke-width=\"{0}\" stroke=\"#{1:X2}{2:X2}{3:X2}\"{4}/>", width, color.R, color.G, color.B, isHighlighter ? " hilighter=\"true\"" : "");
             else
-                element = string.Format("<{0} stroke-width=\"{1}\"/>", tool, width);
-            return element + string.Format("<tool_meta_data mode=\"{0}\" source=\"SMARTInk\"/><meta source=\"SMARTInk\"/>", inputType.ToString().ToLowerInvariant());
+                element = string.Format("<{0} stroke-width=\"{1}\"/>", tool == ToolType.Erase ? "erase" : tool.ToString(), width);
+            string mode = inputType == InputType.Pen || inputType == InputType.HIDPen ? "pen"
+                : inputType == InputType.Eraser || inputType == InputType.HIDEraser ? "eraser"
+                : inputType == InputType.None ? "" : "finger";
+            return element + string.Format("<tool_meta_data mode=\"{0}\" source=\"SMARTInk\"/><meta source=\"SMARTInk\"/>", mode);
         }
 
         private static string SetToolMetaData(string xmlTool, int pointerId, string attributionName)

@@ -153,7 +153,8 @@ namespace DraleRix
             if (_boardInfo != null)
                 _boardInfo.SetPenUp(e.BoardId, e.PointerId, outOfTray);
             var command = outOfTray ? PenTrayEventArgs.TBCommand.COMMAND_PEN_UP : PenTrayEventArgs.TBCommand.COMMAND_PEN_DOWN;
-            OnPenTrayEvent?.Invoke(this, new PenTrayEventArgs(e.BoardId, e.PointerId, tool.ToolType, command, outOfTray, 0, _sbsdk.GetPenHWColorFromPointerId(e.PointerId), isContactToolChange));
+            // A pen put back reports ToolStart; the tray gives no position, so the toolbar goes to the centre (-1).
+            OnPenTrayEvent?.Invoke(this, new PenTrayEventArgs(e.BoardId, e.PointerId, outOfTray ? tool.ToolType : ToolType.ToolStart, command, outOfTray, -1, _sbsdk.GetPenHWColorFromPointerId(e.PointerId), isContactToolChange));
         }
     }
 }

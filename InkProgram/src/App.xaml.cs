@@ -19,7 +19,9 @@ namespace InkProgram
     /// shuts them down on exit. One instance runs; a second one hands its command line to it and
     /// ends. Commands: /capture [Rectangle|Window|Display|Freehand] [display] opens the capture
     /// window, /note opens a note at the mouse pointer, /toggletoolbar [board] toggles the pen
-    /// toolbar of that board's display, /showtoolbars and /hidetoolbars show or hide all of them.
+    /// toolbar of that board's display, /showtoolbars and /hidetoolbars show or hide all of them,
+    /// -hidefinger (the finger toolbar's close) hides the finger toolbars. The first start's
+    /// command runs after the toolbars' start-up pass, which would otherwise undo it.
     /// </summary>
     public partial class App : Application, ISingleInstanceApp
     {
@@ -57,14 +59,16 @@ namespace InkProgram
             _toolbarController = new ToolbarController(_overlayManager);
             _fullScreenToolbarController = new FullScreenToolbarController(_overlayManager, _toolbarController);
             _toolbarController.SetFullScreenController(_fullScreenToolbarController);
-            _overlayManager.Start(_toolbarController);
+            _overlayManager.Start(_toolbarController, _fullScreenToolbarController);
             _connector.Ready = true;
             _toolbarController.CheckNoBoardsAttached();
             SystemEvents.DisplaySettingsChanging += SystemEvents_DisplaySettingsChanging;
             SystemEvents.DisplaySettingsChanged += SystemEvents_DisplaySettingsChanged;
 
             Task.Run(() => ListenToOtherInstances());
-            SignalExternalCommandLineArgs(e.Args);
+            EventHandler runArgs = null;
+            runArgs = (s, a) => { _toolbarController.ToolbarsShown -= runArgs; SignalExternalCommandLineArgs(e.Args); };
+            _toolbarController.ToolbarsShown += runArgs;
         }
 
         private void Application_Exit(object sender, ExitEventArgs e)
@@ -105,6 +109,10 @@ namespace InkProgram
                 || string.Equals(args[0], "/hidetoolbars", StringComparison.OrdinalIgnoreCase)))
             {
                 _toolbarController.OnSetToolbarVisibility(ToolbarType.Generic, string.Equals(args[0], "/showtoolbars", StringComparison.OrdinalIgnoreCase), true);
+            }
+            else if (args.Count > 0 && string.Equals(args[0], "-hidefinger", StringComparison.OrdinalIgnoreCase))
+            {
+                _toolbarController.OnSetToolbarVisibility(ToolbarType.Finger, false, true);
             }
             return Task.FromResult(true);
         }

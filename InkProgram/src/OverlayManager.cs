@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Media;
 using BelnoRex;
@@ -30,6 +31,9 @@ namespace InkProgram
     {
         private static readonly string[] OfficeProcesses = { "excel", "winword", "powerpnt" };
 
+        [DllImport("user32.dll")]
+        private static extern IntPtr GetForegroundWindow();
+
         private readonly SBSDKConnector _connector;
         private readonly PrivilegedAccessClient _privilegedAccessClient = new PrivilegedAccessClient();
         private readonly BrushPatternMap _brushPatternMap = new BrushPatternMap();
@@ -39,7 +43,9 @@ namespace InkProgram
         private readonly Dictionary<IntPtr, SMARTNote> _notes = new Dictionary<IntPtr, SMARTNote>();
         private readonly Dictionary<string, ForegroundWindowEventArgs> _foreground = new Dictionary<string, ForegroundWindowEventArgs>();
         private readonly Dictionary<Action<int, int, IntPtr, Point, ToolbarWindowInfo>, AnyWindowTouched> _listeners = new Dictionary<Action<int, int, IntPtr, Point, ToolbarWindowInfo>, AnyWindowTouched>();
+        private readonly Dictionary<IntPtr, int> _slideShows = new Dictionary<IntPtr, int>();
         private ToolbarController _toolbars;
+        private FullScreenToolbarController _fullScreen;
         private bool _officeRunning;
 
         public OverlayManager(SBSDKConnector connector)
@@ -47,10 +53,14 @@ namespace InkProgram
             _connector = connector;
         }
 
-        /// <summary>Starts following windows; the toolbars take the pointer-down reports.</summary>
-        public void Start(ToolbarController toolbars)
+        /// <summary>
+        /// Starts following windows, from the one in front now; the toolbars take the pointer-down
+        /// reports, the full-screen toolbars the slide shows.
+        /// </summary>
+        public void Start(ToolbarController toolbars, FullScreenToolbarController fullScreen)
         {
             _toolbars = toolbars;
+            _fullScreen = fullScreen;
             WindowMonitor monitor = WindowMonitor.GetInstance();
             monitor.NonInkForegroundWindow += Monitor_NonInkForegroundWindow;
             monitor.WindowLocationChanged += Monitor_WindowLocationChanged;
@@ -58,6 +68,9 @@ namespace InkProgram
             _connector.OnToolChange += Connector_OnToolChange;
             MouseHook.GlobalMouseDown += MouseHook_GlobalMouseDown;
             ScreenCaptureLib.ScreenCapture.ScreenCaptureStateChanged += ScreenCapture_ScreenCaptureStateChanged;
+            IntPtr front = GetForegroundWindow();
+            if (front != IntPtr.Zero)
+                Monitor_NonInkForegroundWindow(monitor, new ForegroundWindowEventArgs { DisplayId = DisplayMapper.MapRectToDisplay(NativeInteropHelpers.GetWindowRectEx(front, null)), ForegroundWindow = front });
         }
 
         /// <summary>Closes every overlay and note and stops following windows.</summary>
@@ -90,6 +103,8 @@ namespace InkProgram
                 _toolbars.OfficeRunningStateChanged();
             }
             IntPtr hWnd = e.ForegroundWindow;
+            if (e.IsPPTPresentationModeWindow && !_slideShows.ContainsKey(hWnd))
+                StartSlideShow(hWnd, e.DisplayId);
             if (_overlays.ContainsKey(hWnd) || IsShellWindow(hWnd))
                 return;
 
@@ -106,6 +121,19 @@ namespace InkProgram
                     break;
                 }
             }
+        }
+
+        /// <summary>
+        /// A slide show came to the front: the full-screen toolbar of its display follows it (the
+        /// program learns no page numbers) until the window goes.
+        /// </summary>
+        private void StartSlideShow(IntPtr hWnd, string displayId)
+        {
+            List<int> boards = BoardInfo.GetInstance().WindowLocation(DisplayMapper.GetScreenBoundsForDisplay(displayId));
+            if (boards.Count == 0 || !_fullScreen.SetFullScreenState(hWnd, boards[0], true))
+                return;
+            _slideShows[hWnd] = boards[0];
+            _fullScreen.SetFullScreenInfo(hWnd, boards[0], 0, -1);
         }
 
         /// <summary>The desktop and the taskbar get no overlay.</summary>
@@ -125,6 +153,9 @@ namespace InkProgram
 
         private void Monitor_WindowDestroyed(IntPtr hWnd)
         {
+            int board;
+            if (_slideShows.TryGetValue(hWnd, out board) && _slideShows.Remove(hWnd))
+                _fullScreen.SetFullScreenState(hWnd, board, false);
             IOverlay overlay;
             if (_overlays.TryGetValue(hWnd, out overlay))
             {
@@ -308,9 +339,14 @@ namespace InkProgram
             _connector.SetSBSDKToolFromXML(boardNum, xmlTool);
         }
 
-        /// <summary>The overlays ink through the board's tools; a pointer has no tool of its own here.</summary>
+        /// <summary>
+        /// Gives the rest of the pointer's contact its own tool (pointer_id in the tool XML), e.g. the
+        /// select tool that lets a contact on an overlay through to the window below.
+        /// </summary>
         public void SetToolForInputStream(int pointerId, ToolType tool, int width = 0, Color color = new Color(), bool isHighlighter = false)
         {
+            _connector.SetSBSDKToolFromXML(_connector.GetBoardIdFromPointerId(pointerId), ToolManagerHelper.SetPointerId(
+                ToolManagerHelper.SetSourceAsSMARTInk(InkTool.FromProperties(tool, width, color, false).ToXML()), pointerId));
         }
 
         public bool GetBoardDriversCalligraphicInkSetting()

@@ -1,6 +1,7 @@
 // Stand-in for SMARTInkWindowTracker.WindowMonitor of the maker's window tracker library: follows
 // the foreground window of each display through a WinEvent hook and classes it by its process
-// (Office programs as EvalMSO, anything else as NotOffice). The hook is set on the thread that
+// (Office programs as EvalMSO, anything else as NotOffice); a full-screen window is a slide show for
+// the presentation program, else a full-screen tool window. The hook is set on the thread that
 // first asks for the instance, which needs a message loop (the toolbars' UI thread).
 using System;
 using System.Collections.Generic;
@@ -141,7 +142,7 @@ namespace SMARTInkWindowTracker
                 DisplayId = info.szDevice,
                 ForegroundWindow = hWnd,
                 EvaluationClass = Array.IndexOf(OfficeProcesses, processName) >= 0 ? WindowEvaluationClass.EvalMSO : WindowEvaluationClass.NotOffice,
-                IsFullScreenToolWindow = fullScreen,
+                IsFullScreenToolWindow = fullScreen && processName != "powerpnt",
                 IsPPTPresentationModeWindow = fullScreen && processName == "powerpnt"
             };
             SetTemporaryForegroundWindowForDisplay(e.DisplayId, hWnd);

@@ -94,6 +94,17 @@ namespace Tests.DraleRix
             _driver.Verify(d => d.SBSDKDetach(7), Times.AtLeastOnce());
         }
 
+        [Fact]
+        public void ToolSentForABoardNamesThatBoard()
+        {
+            _connector.Init(new IntPtr(1));
+            _connector.SetSBSDKToolFromXML(2, "<no_tool /><tool_meta_data board_id=\"1\" />");
+            _connector.SetSBSDKToolFromXML(0, "<no_tool /><tool_meta_data board_id=\"1\" />");
+
+            _driver.Verify(d => d.SBSDKSetToolXMLStr(It.Is<string>(x => ToolManagerHelper.GetToolMetaDataAttribute(x, "board_id") == "2")));
+            _driver.Verify(d => d.SBSDKSetToolXMLStr(It.Is<string>(x => ToolManagerHelper.GetToolMetaDataAttribute(x, "board_id") == "")));
+        }
+
         /// <summary>
         /// Board 1: 640 by 480 pixels at the origin (inside any test screen), widthCM wide.
         /// </summary>

@@ -3,8 +3,11 @@ using System.Windows;
 
 namespace InkToolbars.View.BoardAwareControls
 {
-    /// <summary>State of a toolbar or panel as the idle manager and the wheel drive it.</summary>
-    public enum InteractionState { Hidden, Idle, Active, Extended, Docked, Stationary, Favorites, PanelHidden }
+    /// <summary>
+    /// State of a toolbar or panel as the idle manager and the wheel drive it. Docked is the
+    /// controller's name for a toolbar that is not shown: one value with Hidden.
+    /// </summary>
+    public enum InteractionState { Hidden, Idle, Active, Extended, Stationary, Favorites, PanelHidden, Docked = Hidden }
 
     /// <summary>Edges of a display; several can be near at once.</summary>
     [Flags]
