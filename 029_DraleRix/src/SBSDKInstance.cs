@@ -18,7 +18,7 @@ namespace DraleRix
     public class SBSDKInstance
     {
         /// <summary>
-        /// Makes the driver object. The driver is a device; the stand-in reports no board.
+        /// Makes the driver object. The driver is a device; the stand-in stands for one board (see stubs/SBSDKDriver).
         /// </summary>
         internal static Func<SBSDKBaseClass2_4> CreateDriver = () => new SBSDKDriver.SBSDKBaseClass2_4Class();
 

@@ -69,12 +69,21 @@ namespace DraleRix
             return tool != null && ToolManagerHelper.IsToolChangeFromSMARTInk(tool.CreationXML);
         }
 
+        /// <summary>
+        /// Pointers of no board contact (the mouse -5, none 0 or -1) share one tool: the last one
+        /// given for any of them, e.g. a pen the toolbar sent.
+        /// </summary>
+        private static int ToolKey(int pointerId)
+        {
+            return pointerId > 0 ? pointerId : 0;
+        }
+
         public InkTool GetTool(int pointerId)
         {
             lock (_tools)
             {
                 InkTool tool;
-                return _tools.TryGetValue(pointerId, out tool) ? tool : null;
+                return _tools.TryGetValue(ToolKey(pointerId), out tool) ? tool : null;
             }
         }
 
@@ -125,7 +134,7 @@ namespace DraleRix
             var midStream = XmlAnnotHelper.LoadToolChange(xmlTool).SelectSingleNode("/SMARTToolChange/tool_meta_data/@mid_stream");
             bool isContactToolChange = midStream != null && midStream.Value == "true";
             lock (_tools)
-                _tools[e.PointerId] = tool;
+                _tools[ToolKey(e.PointerId)] = tool;
             OnToolChange?.Invoke(this, new ToolChangedExEventArgs(e.BoardId, e.PointerId, tool, fromSoftware, fromSMARTInk, isContactToolChange));
 
             // Only the board's hardware speaks for its pen tray.
