@@ -22,7 +22,7 @@ namespace DraveZo
             return image == null ? null : new StampInkTool(image) { FilePath = filePath };
         }
 
-        /// <summary>The picture in the file, fully read so the file is not kept open; null on failure.</summary>
+        /// <summary>The picture in the file as the TransformedBitmap the ink layer places, fully read so the file is not kept open; null on failure.</summary>
         internal static ImageSource LoadImage(string filePath)
         {
             try
@@ -33,7 +33,9 @@ namespace DraveZo
                 image.UriSource = new System.Uri(filePath, System.UriKind.Absolute);
                 image.EndInit();
                 image.Freeze();
-                return image;
+                System.Windows.Media.Imaging.TransformedBitmap stamp = new System.Windows.Media.Imaging.TransformedBitmap(image, Transform.Identity);
+                stamp.Freeze();
+                return stamp;
             }
             catch (System.Exception)
             {

@@ -14,7 +14,8 @@ namespace DraveZo
         Pen = stpePen,
         Highlighter = SB3_8 + 1,
         CreativePen,
-        Custom,
+        /// <summary>A pen drawn with a pattern (CustomInkTool) is one value with CreativePen.</summary>
+        Custom = CreativePen,
         Erase,
         Select,
         Stamp,

@@ -22,6 +22,11 @@ namespace VellaNia
             this.AttachedWindowPtr = IntPtr.Zero;
             // Read once here; changing the setting needs a new OverlayMenu to take effect.
             clearOnHoldEnabled = Settings.GetSettingsBool(null, "EnableClearInkOnPressAndHold", null, false);
+            // A board contact held on the menu button raises PressAndHold.
+            TouchAndHoldGestureDetector holdDetector = new TouchAndHoldGestureDetector((s, e) => PressAndHold(0, e.StartPoint, Size.Empty));
+            overlayMenuButton.ContactDown += (id, pt, size) => holdDetector.onTouchStart(pt);
+            overlayMenuButton.ContactMove += (id, pt, size) => holdDetector.onTouchMove(pt);
+            overlayMenuButton.ContactUp += (id, pt, size) => holdDetector.onTouchEnd(pt);
         }
 
         public bool IsForNote { get; set; }

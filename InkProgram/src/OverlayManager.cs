@@ -41,6 +41,7 @@ namespace InkProgram
         private readonly Dictionary<Action<int, int, IntPtr, Point, ToolbarWindowInfo>, AnyWindowTouched> _listeners = new Dictionary<Action<int, int, IntPtr, Point, ToolbarWindowInfo>, AnyWindowTouched>();
         private ToolbarController _toolbars;
         private bool _officeRunning;
+        private InkTool _currentTool;
 
         public OverlayManager(SBSDKConnector connector)
         {
@@ -102,6 +103,7 @@ namespace InkProgram
                 {
                     _overlays[hWnd] = overlay;
                     _processes[hWnd] = processInfo;
+                    (overlay as WindowOverlay)?.SetTool(_currentTool);
                     Logger.Log(LogLevel.Info, "OverlayManager", "{0} for {1} ({2})", overlay.GetOverlayInfo().Identifier, processInfo.ProcessName, hWnd);
                     break;
                 }
@@ -138,6 +140,7 @@ namespace InkProgram
         {
             MainThreadInvoker.BeginInvoke(new Action(() =>
             {
+                _currentTool = e.Tool;
                 foreach (WindowOverlay overlay in _overlays.Values.OfType<WindowOverlay>())
                     overlay.SetTool(e.Tool);
             }));

@@ -137,7 +137,6 @@ namespace InkToolbars.View.InkToolbar.Components
                     case ToolType.Highlighter:
                     case ToolType.Pen:
                     case ToolType.Custom:
-                    case ToolType.CreativePen:
                         SetInkPreviewProperties(tool, "InkPreviewPath");
                         return;
                     default:
@@ -174,7 +173,6 @@ namespace InkToolbars.View.InkToolbar.Components
                         rcPenBase.RenderTransform = null;
                         break;
                     case ToolType.Custom:
-                    case ToolType.CreativePen:
                             var customTool = tool as CustomInkTool;
                             if (customTool != null)
                             {

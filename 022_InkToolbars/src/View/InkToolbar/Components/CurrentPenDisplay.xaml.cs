@@ -140,7 +140,6 @@ namespace InkToolbars.View.InkToolbar.Components
       switch ( tool.ToolType )
       {
         case ToolType.Custom:
-        case ToolType.CreativePen:
         case ToolType.Pen:
         case ToolType.Highlighter:
           SetInkPreviewProperties( tool, "InkPreviewPath" );
@@ -205,7 +204,6 @@ namespace InkToolbars.View.InkToolbar.Components
             break;
           }
         case ToolType.Custom:
-        case ToolType.CreativePen:
           {
             CustomInkTool custom = renderableTool as CustomInkTool;
             if ( custom == null )
