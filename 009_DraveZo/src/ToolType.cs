@@ -18,7 +18,8 @@ namespace DraveZo
         ToolXml = stpePen,
         Highlighter = SB3_8 + 1,
         CreativePen,
-        Custom,
+        /// <summary>A pen drawn with a pattern (CustomInkTool) is one value with CreativePen.</summary>
+        Custom = CreativePen,
         Erase,
         /// <summary>A pen put back into its tray (pen tray events) and the eraser are one value.</summary>
         ToolStart = Erase,

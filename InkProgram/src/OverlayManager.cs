@@ -47,6 +47,7 @@ namespace InkProgram
         private ToolbarController _toolbars;
         private FullScreenToolbarController _fullScreen;
         private bool _officeRunning;
+        private InkTool _currentTool;
 
         public OverlayManager(SBSDKConnector connector)
         {
@@ -117,6 +118,7 @@ namespace InkProgram
                 {
                     _overlays[hWnd] = overlay;
                     _processes[hWnd] = processInfo;
+                    (overlay as WindowOverlay)?.SetTool(_currentTool);
                     Logger.Log(LogLevel.Info, "OverlayManager", "{0} for {1} ({2})", overlay.GetOverlayInfo().Identifier, processInfo.ProcessName, hWnd);
                     break;
                 }
@@ -169,6 +171,7 @@ namespace InkProgram
         {
             MainThreadInvoker.BeginInvoke(new Action(() =>
             {
+                _currentTool = e.Tool;
                 foreach (WindowOverlay overlay in _overlays.Values.OfType<WindowOverlay>())
                     overlay.SetTool(e.Tool);
             }));
