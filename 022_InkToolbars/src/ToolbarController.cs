@@ -1941,7 +1941,7 @@ namespace InkToolbars
                     }
                 }
             }
-            else if (e.Tool != null && e.Tool.ToolType == ToolType.ToolXml)
+            if (e.Tool != null && e.Tool.ToolType == ToolType.ToolXml)
             {
                 // Change the pen drawing attributes in the Acetate layer for boards not support touch
                 // board, or SP624, to synchronize the current color.

@@ -71,7 +71,8 @@ namespace DraleRix
 
         /// <summary>
         /// Pointers of no board contact (the mouse -5, none 0 or -1) share one tool: the last one
-        /// given for any of them, e.g. a pen the toolbar sent.
+        /// given for any of them, e.g. a pen the toolbar sent. A pointer with no tool of its own
+        /// (a stylus or touch that Windows reports) draws with that one too.
         /// </summary>
         private static int ToolKey(int pointerId)
         {
@@ -83,7 +84,7 @@ namespace DraleRix
             lock (_tools)
             {
                 InkTool tool;
-                return _tools.TryGetValue(ToolKey(pointerId), out tool) ? tool : null;
+                return _tools.TryGetValue(ToolKey(pointerId), out tool) || _tools.TryGetValue(0, out tool) ? tool : null;
             }
         }
 
