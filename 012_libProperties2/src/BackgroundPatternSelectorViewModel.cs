@@ -9,8 +9,41 @@ namespace libProperties2
 	/// </summary>
 	public class BackgroundPatternSelectorViewModel : ToggleViewModel
 	{
-		public Color ForegroundColor { get; set; } = Colors.Black;
-		public Color BackgroundColor { get; set; } = Colors.White;
+		private Color _foregroundColor = Colors.Black;
+		public Color ForegroundColor
+		{
+			get { return _foregroundColor; }
+			set
+			{
+				if (!_foregroundColor.Equals(value))
+				{
+					_foregroundColor = value;
+					OnPropertyChanged("ForegroundColor");
+					if (IsChecked)
+					{
+						NotebookWrapper.OnPropertyChanged(ControlId, ForegroundColor, BackgroundColor, SelectedIndex);
+					}
+				}
+			}
+		}
+
+		private Color _backgroundColor = Colors.White;
+		public Color BackgroundColor
+		{
+			get { return _backgroundColor; }
+			set
+			{
+				if (!_backgroundColor.Equals(value))
+				{
+					_backgroundColor = value;
+					OnPropertyChanged("BackgroundColor");
+					if (IsChecked)
+					{
+						NotebookWrapper.OnPropertyChanged(ControlId, ForegroundColor, BackgroundColor, SelectedIndex);
+					}
+				}
+			}
+		}
 
 		private int _selectedIndex;
 		public int SelectedIndex
