@@ -144,9 +144,9 @@ namespace RalsaTra
             }
             
             // Read before File.Create truncates the file, so the existing entries can be written
-            // back. A missing or unreadable file gives an empty list, and the new file then holds
-            // only this entry.
-            List<ProcessInfo> processConfig = ReadCurrentConfig(exePath);
+            // back. A missing file gives an empty list, and the new file then holds only this
+            // entry. An unreadable file throws, and the file is left as it is.
+            List<ProcessInfo> processConfig = ReadCurrentConfig(exePath, true);
 
             // File.Create fails if the folder does not exist, for example on the first per-user
             // save.
@@ -202,6 +202,11 @@ namespace RalsaTra
 
         private static List<ProcessInfo> ReadCurrentConfig(string configFile)
         {
+            return ReadCurrentConfig(configFile, false);
+        }
+
+        private static List<ProcessInfo> ReadCurrentConfig(string configFile, bool rethrow)
+        {
             List<ProcessInfo> processInfoConfig = new List<ProcessInfo>();
 
             XmlDocument doc = new XmlDocument();
@@ -223,7 +228,7 @@ namespace RalsaTra
                     } else {
                         ReadVersion1_0Config(doc, ref processInfoConfig);
                     }
-                } catch (Exception) { }
+                } catch (Exception) { if (rethrow) throw; }
             }
             return processInfoConfig;
         }
@@ -311,9 +316,8 @@ namespace RalsaTra
             foreach (ProcessInfo pi in _candidateProcesses) {
                 if (pi.Matches(processInfo)) {
                     // A TeacherTools window gets a NullOverlay only when its title contains "SMART
-                    // Response". The null check runs first, but WindowName is not checked before
-                    // Contains.
-                    if (((processInfo.ProcessName == null) || (!processInfo.ProcessName.Equals("TeacherTools"))) || (processInfo.WindowName.Contains("SMART Response"))) {
+                    // Response". The null checks run first, so a window with no title is declined.
+                    if (((processInfo.ProcessName == null) || (!processInfo.ProcessName.Equals("TeacherTools"))) || (processInfo.WindowName != null && processInfo.WindowName.Contains("SMART Response"))) {
                         // Only Use NullOverlay if the TT window is the tear buddy.  
                         // If it's not, there is something else needing to be worked on. For now, use Tablet Overlay
                         return new NullOverlay();

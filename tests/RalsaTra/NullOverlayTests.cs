@@ -66,6 +66,7 @@ namespace Tests.RalsaTra
             Assert.IsType<NullOverlay>(Create("TeacherTools", "SMART Response"));
             // TeacherTools is listed, yet only its response window is left without ink.
             Assert.Null(Create("TeacherTools", "Teacher Tools"));
+            Assert.Null(Create("TeacherTools", null));
             Assert.Null(Create("notepad"));
         }
 
@@ -86,6 +87,15 @@ namespace Tests.RalsaTra
             Assert.IsType<NullOverlay>(Create("ApplicationFrameHost", "Calculator"));
             Assert.Null(Create("ApplicationFrameHost", "Mail"));
             Assert.IsType<NullOverlay>(Create("TeacherTools", "SMART Response"));
+        }
+
+        [Fact]
+        public void UnreadableUserFileIsLeftAsItIsOnAdd()
+        {
+            File.WriteAllText(NullOverlay.GetPersonalConfigPath(), "<broken");
+
+            Assert.False(NullOverlay.UserAddProcessToNullOverlayList(new ProcessInfo("notepad")));
+            Assert.Equal("<broken", File.ReadAllText(NullOverlay.GetPersonalConfigPath()));
         }
 
         [Fact]
