@@ -12,9 +12,11 @@ namespace Microsoft.Office.Core
     [TypeIdentifier]
     public interface IRibbonUI
     {
+        void _VtblGap1_4();
+
         /// <summary>
-        /// Only ActivateTabMso is declared, so the vtable slot it binds to depends on this
-        /// declaration matching the COM interface.
+        /// The gap above stands for Invalidate, InvalidateControl, InvalidateControlMso and
+        /// ActivateTab, so ActivateTabMso binds to its own vtable slot.
         /// </summary>
         [MethodImpl(MethodImplOptions.InternalCall, MethodCodeType = MethodCodeType.Runtime)]
         [DispId(5)]
