@@ -246,7 +246,7 @@ namespace ViewerSBSDKUtilities
         /// <summary>
         /// Splits the segment into evenly spaced points, about one every 10 pixels with at least
         /// 10, or 2 points when the length is 10 or less. For a 250 pixel line that is 25 points,
-        /// 10 pixels apart.
+        /// roughly 10 pixels apart, ending exactly on the end point.
         /// </summary>
         private List<Point> PopulateLine(Point ptStart, Point ptEnd)
         {
@@ -255,11 +255,11 @@ namespace ViewerSBSDKUtilities
             double dy = ptEnd.Y - ptStart.Y;
             double dist = Math.Sqrt(dx * dx + dy * dy);
             int numPoints = dist > 10 ? Math.Max(10, (int)dist / 10) : 2;
-            double dxStep = dx / numPoints;
-            double dyStep = dy / numPoints;
+            double dxStep = dx / (numPoints - 1);
+            double dyStep = dy / (numPoints - 1);
 
-            // The end point itself is never added; the last point is one step short of it, and for
-            // equal points all entries equal the start.
+            // The last point lands on the end point, and for equal points all entries equal the
+            // start.
             for (int i = 0; i < numPoints; ++i)
             {
                 points.Add(new Point(ptStart.X + i * dxStep, ptStart.Y + i * dyStep));
