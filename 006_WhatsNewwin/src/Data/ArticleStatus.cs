@@ -67,6 +67,7 @@ namespace WhatsNew.win.Data
                 {
                     articlesStatusList.Add(new ReadArticle { Guid = pair.Key, IsNew = pair.Value.IsNew, Displayed = pair.Value.Displayed });
                 }
+                Directory.CreateDirectory(Path.GetDirectoryName(path));
                 using (var fs = new FileStream(path, FileMode.Create))
                 {
                     var serializer = new XmlSerializer(typeof(ArticleArray));

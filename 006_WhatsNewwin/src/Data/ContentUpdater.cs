@@ -105,6 +105,8 @@ namespace WhatsNew.win.Data
             if (jsonFile == null)
                 return;
 
+            Directory.CreateDirectory(Path.GetDirectoryName(jsonFile));
+
             // The file is written before the registry date, so a failed write leaves the old date
             // and the next check still asks for a reload.
             using (var sw = new StreamWriter(jsonFile))
