@@ -73,7 +73,6 @@ namespace MixpanelUsage
         private IDictionary<string, object> createSuperProperties()
         {
                 IDictionary<string, object> dict = new Dictionary<string, object>();
-                UserId = string.Empty;
                 DistinctId = UserId;
 
                 dict.Add("distinct_id", DistinctId);
@@ -107,11 +106,12 @@ namespace MixpanelUsage
         public string GetCId()
         {
             string cid = string.Empty;
+            RegistryKey key = null;
 
             try
             {
                 //read cid from registry
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(CUST_EXP_KEY);
+                key = Registry.CurrentUser.OpenSubKey(CUST_EXP_KEY);
                 // A stored cid is reused so the same installation reports the same client ID
                 // across runs; a new GUID is written only when none exists.
                 if (key != null && key.GetValue(CID_VALUE) != null)
@@ -129,6 +129,7 @@ namespace MixpanelUsage
                     {
                         // The first OpenSubKey call returned a read-only handle, so the key is
                         // reopened writable before SetValue.
+                        key.Close();
                         key = Registry.CurrentUser.OpenSubKey(CUST_EXP_KEY, true); //open it with write permission
                     }
                     if (key != null)
@@ -142,6 +143,13 @@ namespace MixpanelUsage
                 // On a registry failure the returned cid may be an unsaved GUID or empty, and a
                 // new ID may be generated next run.
                 Logger.LogException("SDSUtils:GetCid: can't write cid to registry ",e);
+            }
+            finally
+            {
+                if (key != null)
+                {
+                    key.Close();
+                }
             }
 
             return cid;
@@ -274,10 +282,11 @@ namespace MixpanelUsage
         public static bool IsUsageTrackingEnabled()
         {
             bool enabled = false;
+            RegistryKey key = null;
             try
             {
                 //read the client side option setting (enabled or disabled)
-                RegistryKey key = Registry.CurrentUser.OpenSubKey(CUST_EXP_KEY);
+                key = Registry.CurrentUser.OpenSubKey(CUST_EXP_KEY);
                 if (key != null && key.GetValue(PARTICIPATE) != null)
                 {
                     // The cast assumes a DWORD; a value of another type throws and is caught
@@ -296,6 +305,13 @@ namespace MixpanelUsage
             catch (Exception e)
             {
                 Logger.LogException("MixpanelUtiles: Participate: can't get the value of Participate",e);
+            }
+            finally
+            {
+                if (key != null)
+                {
+                    key.Close();
+                }
             }
 
             return enabled;
