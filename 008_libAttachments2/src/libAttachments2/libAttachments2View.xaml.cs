@@ -137,7 +137,7 @@ namespace libAttachments2
 
                         Width = width;
                         Height = height;
-                        listView.Height = height - LIST_VIEW_BOTTOM_MARGIN;
+                        listView.Height = Math.Max(0, height - LIST_VIEW_BOTTOM_MARGIN);
 
                         m_viewModel.ListViewNameWidth = (int) (width * LIST_VIEW_NAME_COLUM_WIDTH);
                         m_viewModel.ListViewSizeWidth = (int) (width * LIST_VIEW_SIZE_COLUM_WIDTH);
@@ -603,6 +603,8 @@ namespace libAttachments2
                 //  Just set to minimum widths.
                 ColumnFilename.Width = LIST_VIEW_NAME_COLUM_MINWIDTH;
                 ColumnFilesize.Width = LIST_VIEW_SIZE_COLUM_MINWIDTH;
+                e.Handled = true;
+                return;
             }
 
             if (projNameWidth <= LIST_VIEW_NAME_COLUM_MINWIDTH)
