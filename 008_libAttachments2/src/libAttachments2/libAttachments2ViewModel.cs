@@ -556,9 +556,11 @@ namespace libAttachments2
             foreach (object item in selectedItems)
             {
                 libAttachments2View.ListItem listItem = item as libAttachments2View.ListItem;
-                // Throws KeyNotFoundException if a selected row has no cached key, and
+                // Skips a selected row that has no cached key, and throws
                 // NullReferenceException if an entry is not a ListItem.
-                ids.Add(_attachmentItems[KeyFromListItem(listItem)]);
+                string id;
+                if (_attachmentItems.TryGetValue(KeyFromListItem(listItem), out id))
+                    ids.Add(id);
             }
             _wrapper.OnCopyCommand(ids);
         }
