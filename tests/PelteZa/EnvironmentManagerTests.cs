@@ -61,6 +61,7 @@ namespace Tests.PelteZa
         [InlineData(" ", "uat", WebServicesEnvironment.UAT)]
         [InlineData(null, "2", WebServicesEnvironment.PREPROD)]
         [InlineData("bogus", "DEV", WebServicesEnvironment.PROD)]
+        [InlineData(null, "9", WebServicesEnvironment.PROD)]
         [InlineData(null, null, WebServicesEnvironment.PROD)]
         public void UserThenMachineElseProd(string user, string machine, WebServicesEnvironment expected)
         {

@@ -55,7 +55,8 @@ namespace PelteZa.SystemServices
             // Parsing is case-insensitive by upper-casing first, so "preprod" maps to PREPROD; a
             // numeric string such as "2" also parses.
             if (!string.IsNullOrWhiteSpace(env) &&
-                Enum.TryParse(env.ToUpperInvariant(), out result))
+                Enum.TryParse(env.ToUpperInvariant(), out result) &&
+                Enum.IsDefined(typeof(WebServicesEnvironment), result))
             {
                 _currentEnv = result;
             }
