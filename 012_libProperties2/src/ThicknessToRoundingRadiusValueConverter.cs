@@ -27,10 +27,10 @@ namespace libProperties2 {
 
 		/// <summary>
 		/// Adds the binding parameter parsed as a float, e.g. value 2 with parameter "1.5" gives
-		/// 3.5. Parsing uses the current thread culture, not the culture argument.
+		/// 3.5. Parsing uses the invariant culture, not the culture argument.
 		/// </summary>
 		public object Convert(object value, Type targetType, object parameter, CultureInfo culture) {
-			float modifier = float.Parse(parameter.ToString());
+			float modifier = float.Parse(System.Convert.ToString(parameter, CultureInfo.InvariantCulture), CultureInfo.InvariantCulture);
 			return ((float)value) + modifier;
 		}
 
