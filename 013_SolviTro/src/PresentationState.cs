@@ -204,9 +204,10 @@ namespace SolviTro
                 Drawing.Annotations.Clear();
                 Drawing.SlideShapeAnimation.Clear();
             }
-            // Throws if the lightweight constructor was used, since that one never creates the
-            // timer.
-            m_stateMatchingTimer.Stop();
+            // The lightweight constructor never creates the timer, so there is nothing to stop
+            // in that case.
+            if (m_stateMatchingTimer != null)
+                m_stateMatchingTimer.Stop();
         }
 
 
@@ -349,7 +350,7 @@ namespace SolviTro
             Rect newLocation = CalculatePresentationWindowLocation();
             _geometry.Rect = newLocation;
  
-            if (Visuals.Acetate.IsVisible)
+            if (Visuals != null && Visuals.Acetate.IsVisible)
             {
                 var loc = Geometry;
 
@@ -551,9 +552,9 @@ namespace SolviTro
                 int slideCount = GetSlideCount();
                 if (slideIndex == -1)
                 {
-                    // When the show is finished (-1), the stored index becomes the slide count,
-                    // the last slide.
-                    slideIndex = slideCount;
+                    // When the show is finished (-1), the stored index becomes 0 so later ticks
+                    // reach the end-of-show branch.
+                    slideIndex = 0;
                 }
                 m_currentSlideIndex = slideIndex;
                 m_currentSlideClickIndex = clickIndex;
