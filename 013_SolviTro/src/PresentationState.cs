@@ -350,7 +350,7 @@ namespace SolviTro
             Rect newLocation = CalculatePresentationWindowLocation();
             _geometry.Rect = newLocation;
  
-            if (Visuals != null && Visuals.Acetate.IsVisible)
+            if (Visuals != null && Visuals.Acetate != null && Visuals.Acetate.IsVisible)
             {
                 var loc = Geometry;
 

@@ -79,10 +79,13 @@ namespace SolviTro
             {
                 // A handler added after the overlay has loaded is called right away, so late
                 // subscribers still get the load notification.
-                _loadedEvent += value;
-                if (_bAcetateLoaded)
+                lock (_syncLoadedHandler)
                 {
-                    _loadedEvent(this, null);
+                    _loadedEvent += value;
+                    if (_bAcetateLoaded)
+                    {
+                        value(this, null);
+                    }
                 }
             }
             remove
@@ -203,7 +206,10 @@ namespace SolviTro
             transform.Translate(-prevGeometry.TopLeft.X, -prevGeometry.TopLeft.Y);
             transform.Scale(geo.Scale / prevGeometry.Scale, geo.Scale / prevGeometry.Scale);
             transform.Translate(geo.TopLeft.X, geo.TopLeft.Y);
-            Acetate.TransformAnnotations(transform);
+            if (_acetate != null)
+            {
+                Acetate.TransformAnnotations(transform);
+            }
         }
 
         internal void AddStroke(Stroke stroke)
@@ -242,10 +248,13 @@ namespace SolviTro
         {
             // Converts host coordinates to overlay units. The int casts truncate, so 301 / 1.5
             // gives 200.
-            _acetate.SetWindowPosition((int)(rect.Left / PowerPointGeometry.dpiX),
-                                       (int)(rect.Top / PowerPointGeometry.dpiY),
-                                       (int)(rect.Width / PowerPointGeometry.dpiX),
-                                       (int)(rect.Height / PowerPointGeometry.dpiY), false);
+            if (_acetate != null)
+            {
+                _acetate.SetWindowPosition((int)(rect.Left / PowerPointGeometry.dpiX),
+                                           (int)(rect.Top / PowerPointGeometry.dpiY),
+                                           (int)(rect.Width / PowerPointGeometry.dpiX),
+                                           (int)(rect.Height / PowerPointGeometry.dpiY), false);
+            }
         }
 
         internal void ClearInk()
