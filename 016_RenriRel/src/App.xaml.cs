@@ -88,16 +88,19 @@ namespace RenriRel
                     // The 32-bit view is used on both hives, so a 64-bit process reads the same
                     // location as a 32-bit one. LocalMachine is tried first, and CurrentUser is
                     // used when that key is missing or opening it throws.
-                    reg = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32).OpenSubKey(CUST_EXP_KEY);
+                    using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32))
+                        reg = baseKey.OpenSubKey(CUST_EXP_KEY);
                 }
                 catch { }
 
                 if (reg == null)
                 {
-                    reg = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry32).OpenSubKey(CUST_EXP_KEY);
+                    using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.CurrentUser, RegistryView.Registry32))
+                        reg = baseKey.OpenSubKey(CUST_EXP_KEY);
                 }
                 
                 if (reg != null)
+                using (reg)
                 {
                     // The cast throws when Participate is not an integer. The outer catch then
                     // leaves isOptedIn null. Only the value 1 opts in, and any other integer opts
