@@ -346,6 +346,7 @@ namespace RenriRel
                 LogExitMessage("Close was cancelled");
                 // Cancelling keeps the window open, and Closed does not fire.
                 e.Cancel = true;
+                return;
             }
             else if (App.isCaptureTemporaryFile && closeResult != MessageBoxResult.Cancel)
             {
