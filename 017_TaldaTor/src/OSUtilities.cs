@@ -201,9 +201,7 @@ namespace DraveZo
 
             // WMI caption text is used instead of the version number. First() throws if the query
             // returns no objects.
-            object caption =
-                new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem").Get().OfType<ManagementObject>().
-                Select(x => x.GetPropertyValue("Caption")).First();
+            object caption = GetOsCaption();
             // A substring match on the caption; "Windows 10" does not occur inside "Windows 11"
             // captions.
             _isWin10 = (caption.ToString().Contains(OS_WIN10));
@@ -218,12 +216,30 @@ namespace DraveZo
                 return _isWin11.Value;
             }
 
-            object caption =
-                new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem").Get().OfType<ManagementObject>().
-                Select(x => x.GetPropertyValue("Caption")).First();
+            object caption = GetOsCaption();
             _isWin11 = (caption.ToString().Contains(OS_WIN11));
 
             return (_isWin11 == null) ? false : _isWin11.Value;
+        }
+
+        private static object GetOsCaption()
+        {
+            using (var searcher = new ManagementObjectSearcher("SELECT * FROM Win32_OperatingSystem"))
+            using (var results = searcher.Get())
+            {
+                var objects = results.OfType<ManagementObject>().ToList();
+                try
+                {
+                    return objects.Select(x => x.GetPropertyValue("Caption")).First();
+                }
+                finally
+                {
+                    foreach (var obj in objects)
+                    {
+                        obj.Dispose();
+                    }
+                }
+            }
         }
 
         /// <summary>
