@@ -89,6 +89,23 @@ namespace DraveZo
             }
         }
 
+        private bool TrySetValue(RegistryKey key, string valueName, object value)
+        {
+            try
+            {
+                if (key != null && valueName != null && value != null)
+                {
+                    key.SetValue(valueName, value);
+                    return true;
+                }
+            }
+            catch (Exception)
+            {
+            }
+
+            return false;
+        }
+
         private object GetValue(RegistryKey key, string valueName)
         {
             object retVal = null;
@@ -142,9 +159,18 @@ namespace DraveZo
                 RegistryKey rootKey = GetRootKey(hive, rootKeyPath, true);
                 if ((rootKey == null) && (bCreateIfNoPresent))
                 {
-                    // The fallback always creates the key under HKCU, even for an HKLM request,
+                    // The fallback creates the key in the requested hive (HKLM in its 32-bit view),
                     // and with no try/catch of its own that failure lands in the outer catch.
-                    rootKey = Registry.CurrentUser.CreateSubKey(rootKeyPath);
+                    if (hive == RegistryHive.LocalMachine)
+                    {
+                        RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry32);
+                        rootKey = baseKey.CreateSubKey(rootKeyPath);
+                        baseKey.Close();
+                    }
+                    else
+                    {
+                        rootKey = Registry.CurrentUser.CreateSubKey(rootKeyPath);
+                    }
                 }
 
                 if (rootKey != null)
@@ -155,22 +181,22 @@ namespace DraveZo
                         key = CreateKey(rootKey, subKeyPath);
                     }
 
+                    bool bWritten = false;
                     if (key != null)
                     {
-                        SetValue(key, valueName, obj);
+                        bWritten = TrySetValue(key, valueName, obj);
                         key.Close();
                     }
                     else
                     {
                         // If the subkey cannot be opened or created, the value is written to the
                         // root key instead.
-                        SetValue(rootKey, valueName, obj);
+                        bWritten = TrySetValue(rootKey, valueName, obj);
                     }
 
                     rootKey.Close();
-                    // Reported as success even when SetValue swallowed an error or skipped a null
-                    // value.
-                    bSuccess = true;
+                    // Reported as success only when the value was actually written.
+                    bSuccess = bWritten;
                 }
 
             }
@@ -237,14 +263,17 @@ namespace DraveZo
                         //A key is not guaranteed as part of the settings.
                         if (key != null)
                         {
-                            // The subkey opened here is not closed, and neither is the root key.
+                            // The subkey opened here is closed after reading, and so is the root key.
                             retVal = GetValues(key);
+                            key.Close();
                         }
                     }
                     else //Read all values in the root key
                     {
                         retVal = GetValues(rootKey);
                     }
+
+                    rootKey.Close();
                 }
 
             }
