@@ -87,6 +87,7 @@ namespace SBSDKUtilities
                 // _hwnd is non-zero only while a fading notice is on screen. It is cleared on
                 // close, so a zero Handle means no fade is in progress.
                 _hwnd = (new WindowInteropHelper(this)).Handle;
+                this.Closed += (s, args) => _hwnd = IntPtr.Zero;
                 // The notice stays fully visible for 5 seconds, then fades to transparent over 1
                 // second and closes when the fade completes.
                 DoubleAnimation fadeAnimation = new DoubleAnimation(0, new Duration(TimeSpan.FromSeconds(1)));
