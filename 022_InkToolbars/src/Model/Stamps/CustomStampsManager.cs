@@ -37,8 +37,8 @@ namespace InkToolbars.Model.Stamps
         }
 
         /// <summary>
-        /// forceCreateNew replaces the shared instance but leaves the old one subscribed to its
-        /// file system. Creation is not locked, so parallel first calls may each build an instance.
+        /// forceCreateNew replaces the shared instance and detaches the old one from its
+        /// file system events. Creation is not locked, so parallel first calls may each build an instance.
         /// </summary>
         public static CustomStampsManager GetInstance(IFileSystem fs = null, bool forceCreateNew = false)
         {
@@ -46,6 +46,12 @@ namespace InkToolbars.Model.Stamps
             if (_instance == null || forceCreateNew)
             {
                 IFileSystem fileSystem = fs != null ? fs : new DefaultFileSystem();
+                if (_instance != null)
+                {
+                    _instance._fileSystem.Changed -= _instance._fileSystem_Changed;
+                    _instance._fileSystem.Renamed -= _instance._fileSystem_Renamed;
+                    _instance._fileSystem.StopMonitoringForChanges();
+                }
                 _instance = new CustomStampsManager(fileSystem);
                 _instance.Init();
             }
@@ -168,13 +174,13 @@ namespace InkToolbars.Model.Stamps
 
         private void UpdateStampsFromFile()
         {
-            // We need to reset our cache of StampInk tools from disk first
+            // We need to reset our cache of StampInk tools from disk
 
             lock(this._lockObject)
             {
-                _stamps.Clear();
-                // With a null stream, doc.Load throws into the catch below and the list stays
-                // empty.
+                List<StampInkTool> loaded = new List<StampInkTool>();
+                // With a null stream, doc.Load throws into the catch below and the list keeps
+                // its previous contents.
                 using (Stream fromFile = _fileSystem.GetStampsAsStreamForReading())
                 {
                     XmlDocument doc = new XmlDocument();
@@ -194,10 +200,12 @@ namespace InkToolbars.Model.Stamps
                                 InkTool newTool = InkTool.FromXML(nodeXml);
                                 if (newTool is StampInkTool)
                                 {
-                                    _stamps.Add(newTool as StampInkTool);
+                                    loaded.Add(newTool as StampInkTool);
                                 }
                             }
                         }
+                        _stamps.Clear();
+                        _stamps.AddRange(loaded);
                     }
                     catch (Exception) { }
 
