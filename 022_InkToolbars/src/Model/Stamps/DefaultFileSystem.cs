@@ -72,6 +72,7 @@ namespace InkToolbars.Model.Stamps
             }
             catch (Exception)
             {
+                throw;
             }
             return null;
         }
@@ -111,8 +112,9 @@ namespace InkToolbars.Model.Stamps
                 _watcher.Created -= OnChanged;
                 _watcher.Deleted -= OnChanged;
                 _watcher.Renamed -= OnRenamed;
-                // The watcher is not disabled or disposed here, so a watcher that was not
-                // collected can still raise events that no longer go anywhere.
+                // Disable and release the watcher so it raises no further events.
+                _watcher.EnableRaisingEvents = false;
+                _watcher.Dispose();
                 _watcher = null;
                 return true;
             }
@@ -168,7 +170,7 @@ namespace InkToolbars.Model.Stamps
                 try
                 {
                     string newFile = GetStampsFilename();
-                    // Moving fails if the target exists or its directory is missing; the exception
+                    // Moving fails if the target exists; the exception
                     // is swallowed and the old file stays.
                     File.Move(filePath, newFile);
                     // Delete the old directory if and only if it is empty 
