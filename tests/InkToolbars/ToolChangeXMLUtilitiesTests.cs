@@ -30,6 +30,7 @@ namespace Tests.InkToolbars
             Assert.Equal("<polyline stroke=\"#FF0000\" opacity=\"0.5\" stroke-width=\"2\" />",
                 ToolChangeXMLUtilities.ReplaceOpacity("<polyline stroke=\"#FF0000\" stroke-width=\"2\" />", 0.5));
             Assert.Null(ToolChangeXMLUtilities.ReplaceOpacity("<eraser width=\"2\" />", 0.5));
+            Assert.Null(ToolChangeXMLUtilities.ReplaceLineWidthAndDash("<eraser width=\"2\" />", 3, new List<double> { 1 }));
         }
 
         [Fact]

@@ -99,6 +99,10 @@ namespace InkToolbars.Model.ToolsetConfig
                 }
                 xmlOut = ReplaceProperty(toolXML, "stroke-dasharray", dashArrayStr);
             }
+            if (null == xmlOut)
+            {
+                return null;
+            }
 
             // only report the first stroke-width to work properly with power points animation from smart notebook
             return ReplaceFirstProperty(xmlOut, "stroke-width", lineThickness.ToString("F2", CultureInfo.InvariantCulture));
