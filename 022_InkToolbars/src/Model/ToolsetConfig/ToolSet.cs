@@ -228,8 +228,14 @@ namespace InkToolbars.Model.ToolsetConfig
 
             foreach (string appName in officeAppNames)
             {
-                // Each lookup returns Process objects that are not disposed here.
-                if (Process.GetProcessesByName(appName).Length > 0)
+                // Each lookup returns Process objects that are disposed once counted.
+                Process[] processes = Process.GetProcessesByName(appName);
+                bool found = processes.Length > 0;
+                foreach (Process process in processes)
+                {
+                    process.Dispose();
+                }
+                if (found)
                 {
                     fOfficeRunning = true;
                     break;
