@@ -182,7 +182,8 @@ namespace InkToolbars.View.BoardAwareControls
                 {
                     // Cleared before the final value is set so that setting it raises
                     // ValueChanged.
-                    _boardDragInProgress = false;
+                    if (info.currentAction == ContactAction.TrackMove)
+                        _boardDragInProgress = false;
                     // see if we moved enough to disable clicks
                     if (PointHelper.GetDistance(info.PtStart, pt) > 7.0)
                     {
