@@ -181,7 +181,7 @@ namespace InkToolbars.View.BoardAwareControls
                     info.ptStartScroll = this.TranslatePoint(pt, ctl);
                     DraveZo.DragState dragInfo = GetDragState(contactId);
                     if (dragInfo != null)
-                        dragInfo.StartDrag(this.PointToScreen(pt), 13.45);
+                        dragInfo.StartDrag(this.PointToScreen(pt), _pxPerCM);
                     _enableWindowDragOriginalValue = EnableWindowDrag;
                     EnableWindowDrag = false;
                 }
@@ -259,6 +259,8 @@ namespace InkToolbars.View.BoardAwareControls
             {
                 Point ptCtlCurrent = this.TranslatePoint(pt, ctl);
                 ContactStateInfo info = _contacts.ContainsKey(contactId) ? _contacts[contactId] : null;
+                if (info != null)
+                    EnableWindowDrag = _enableWindowDragOriginalValue;
                 if (info != null && info.currentAction == ContactAction.scrolling)
                 {
                     double resultV_Offset = 0;
