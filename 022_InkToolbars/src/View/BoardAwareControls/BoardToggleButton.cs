@@ -254,6 +254,8 @@ namespace InkToolbars.View.BoardAwareControls
             {
                 Point ptCtlCurrent = this.TranslatePoint(pt, ctl);
                 ContactStateInfo info = _contacts[contactId];
+                if (info.currentAction == ContactAction.undefined)
+                    EnableWindowDrag = _enableWindowDragOriginalValue;
                 if (info.currentAction == ContactAction.scrolling)
                 {
                     // An axis with scrolling disabled stays at 0. Inertia never moves that axis,
