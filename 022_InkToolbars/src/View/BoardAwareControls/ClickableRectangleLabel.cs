@@ -241,7 +241,7 @@ namespace InkToolbars.View.BoardAwareControls
             // it first.
             base.OnMouseDown(e);
 
-            if (EnableWindowDrag)
+            if (EnableWindowDrag && EnableMouseDrag)
             {
                 // Dragging needs a parent Window; without one the press is still a contact but
                 // nothing moves.
