@@ -243,7 +243,7 @@ namespace InkToolbars.View.BoardAwareControls
 
                 // Checked last, so on a working area too narrow for both it is Left that is
                 // reported.
-                if (window.Left < (workingRectangle.Left + DistanceCloseToEdge) && !window.IsDocked)
+                if (window.Left < (workingRectangle.Left - fOffsetLeft + DistanceCloseToEdge) && !window.IsDocked)
                 {
                     edge = ScreenEdge.Left;
                     if (window.Left < workingRectangle.Left - fOffsetLeft)
