@@ -178,11 +178,17 @@ namespace InkToolbars.View.Dialogs
 		}
 
 		/// <summary>
-		/// Each new value is appended to the inner grid, and earlier content is not removed, so
-		/// setting this more than once stacks the elements. Null adds nothing.
+		/// Each new value is appended to the inner grid after the earlier content is removed, so
+		/// setting this more than once replaces the element. Null adds nothing.
 		/// </summary>
 		protected virtual void OnCentralContentChanged(DependencyPropertyChangedEventArgs args)
 		{
+			UIElement oldElement = args.OldValue as UIElement;
+			if (oldElement != null)
+			{
+				g.Children.Remove(oldElement);
+			}
+
 			UIElement element = args.NewValue as UIElement;
             if(element != null)
             {
