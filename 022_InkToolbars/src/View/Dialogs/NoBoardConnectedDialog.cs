@@ -61,8 +61,11 @@ namespace InkToolbars.View.Dialogs
                 }
 
                 // Centres on the working area. For example, a working area from 0 to 1920 and a
-                // dialog width of 400 give Left = 960 - 200 = 760. No DPI division is applied
-                // here, unlike NoFingerDialog.
+                // dialog width of 400 give Left = 960 - 200 = 760. The working area is first
+                // converted from pixels to device-independent units.
+                System.Windows.PresentationSource source = System.Windows.PresentationSource.FromVisual(_instance);
+                if (null != source && null != source.CompositionTarget)
+                    screenRect.Transform(source.CompositionTarget.TransformFromDevice);
                 _instance.Left = (screenRect.Left + screenRect.Width / 2) - _instance.ActualWidth / 2;
                 _instance.Top = (screenRect.Top + screenRect.Height / 2) - _instance.ActualHeight / 2;
                 
