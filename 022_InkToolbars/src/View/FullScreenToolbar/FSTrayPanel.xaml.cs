@@ -43,6 +43,7 @@ namespace InkToolbars.View.FullScreenToolbar
         private Storyboard _activeTrayOpacityAnimation;
         private Storyboard _trayArrivalAnimation;
         private Storyboard _trayDepartureAnimation;
+        private EventHandler _departureCompletedHandlers;
 
         #endregion
 
@@ -153,7 +154,10 @@ namespace InkToolbars.View.FullScreenToolbar
                 // The full-screen toolset is rebuilt on every resize so it reflects the boards
                 // currently on the window.
                 ToolSet tools = ToolSet.CreatePPTFullScreenToolSet(bIsPointerDisabled);
-                (_currentComponent.TrayPanel as PenToolsTrayControl).SetCurrentToolset(tools);
+                if (_currentComponent.TrayPanel is PenToolsTrayControl)
+                {
+                    (_currentComponent.TrayPanel as PenToolsTrayControl).SetCurrentToolset(tools);
+                }
 
                 if (_currentComponent.TrayPanel is PenToolsTrayControl)
                 {//hide title in Full Screen
@@ -169,7 +173,7 @@ namespace InkToolbars.View.FullScreenToolbar
                                 ((double)_dispUtils.GetResource(_size, "doubleShadowWidthNormal")));
 
             // The animations are recreated after the shadow setup; handlers attached through
-            // setDepartureAnimationCompletedHandler to the earlier storyboard do not carry over.
+            // setDepartureAnimationCompletedHandler are carried over to the new storyboard.
             CreateArrivalAndDepartureAnimations(dispUtils, size);
 
         }
@@ -180,6 +184,10 @@ namespace InkToolbars.View.FullScreenToolbar
 
             _trayArrivalAnimation = new ElementOpacityStoryboard(this, 1, duration);
             _trayDepartureAnimation = new ElementOpacityStoryboard(this, 0, duration);
+            if (_departureCompletedHandlers != null)
+            {
+                _trayDepartureAnimation.Completed += _departureCompletedHandlers;
+            }
         }
 
         public void setDepartureAnimationCompletedHandler(bool add, EventHandler handler)
@@ -193,10 +201,12 @@ namespace InkToolbars.View.FullScreenToolbar
             if (add)
             {
                 _trayDepartureAnimation.Completed += handler;
+                _departureCompletedHandlers += handler;
             }
             else
             {
                 _trayDepartureAnimation.Completed -= handler;
+                _departureCompletedHandlers -= handler;
             }
         }
         #endregion
@@ -282,9 +292,9 @@ namespace InkToolbars.View.FullScreenToolbar
         public void EnableBottomShadow(bool bEnable, double leftMargin)
         {
             _leftMargin = bEnable ? leftMargin : 0;
-            // The thickness in use is reapplied so OnShadowWidthChanged refreshes the border for
-            // the new left margin.
+            // The thickness in use is reapplied and the border refreshed for the new left margin.
             ShadowWidth = _shadowThickness;
+            ShadowBorder.BorderThickness = new Thickness(0, 0, _shadowThickness, _leftMargin > 0 ? _shadowThickness : 0);
             shadowRow.Height = new GridLength(0);
             SetShadowMargin();
         }
@@ -299,13 +309,12 @@ namespace InkToolbars.View.FullScreenToolbar
 
         protected override void OnShadowWidthChanged(DependencyPropertyChangedEventArgs args)
         {
-            // The border uses the previous thickness because the field is updated only after this
-            // line.
+            // The field is updated first so the border uses the new thickness.
+            _shadowThickness = (double)args.NewValue;
             ShadowBorder.BorderThickness = new Thickness(0,
                                                          0,
                                                          _shadowThickness,
                                                          _leftMargin > 0 ? _shadowThickness : 0);
-            _shadowThickness = (double)args.NewValue;
             SetShadowMargin();
         }
         #endregion
