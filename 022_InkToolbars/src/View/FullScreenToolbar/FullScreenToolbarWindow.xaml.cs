@@ -637,6 +637,10 @@ namespace InkToolbars.View.FullScreenToolbar
     private void SetFingerToSelection()
     {
      
+      if (_helper == null)
+      {
+        return;
+      }
       List<int> boardIds = DraleRix.BoardInfo.GetInstance().WindowLocation(DisplayMapper.GetScreenBoundsForDisplay(DisplayId));
       DraleRix.BoardInfo _boardInfo = DraleRix.BoardInfo.GetInstance();
       foreach (int b in boardIds)
