@@ -390,6 +390,7 @@ namespace InkToolbars.View.InkToolbar
         {
             IsTouched = false;
             currentPenDisplay.IsTouched = false;
+            currentFingerPenDisplay.IsTouched = false;
         }
 
         public void ResetShadowEffect()
