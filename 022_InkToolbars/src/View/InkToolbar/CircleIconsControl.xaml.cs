@@ -206,7 +206,7 @@ namespace InkToolbars.View.InkToolbar
             {
                 // Only a red-range pen colour changes an icon, so only then are the item icons
                 // regenerated and refreshed.
-                if (_dispUtils.IsPhysicalRedPenDisplayColor(_physicalPenColor, ToolbarSize.Regular))
+                if (_items != null && _dispUtils.IsPhysicalRedPenDisplayColor(_physicalPenColor, ToolbarSize.Regular))
                 {
                     lock (_items)
                     {
@@ -251,6 +251,7 @@ namespace InkToolbars.View.InkToolbar
             {
                 if (sliceStyle != null)
                 {
+                    s.ClearValue(CircleSlice.FillProperty);
                     s.Style = sliceStyle;
                 }
                 else
@@ -475,7 +476,7 @@ namespace InkToolbars.View.InkToolbar
                             double snapped = SnapIfNecessary(unSnapped, snapTolerance);
                             item.Angle = snapped;
                             // A snap changed the value, so this item was pulled onto a slot.
-                            result |= unSnapped != snapped;
+                            result |= NormalizeAngle(unSnapped + (Math.PI * 2)) != snapped;
 
                             if (snapped.Near(Math.PI, 0.01))
                             {
@@ -577,7 +578,19 @@ namespace InkToolbars.View.InkToolbar
                     // the angles actually shown.
                     if (sbSpin != null)
                     {
-                        sbSpin.Remove();
+                        lock (_items)
+                        {
+                            double[] shownAngles = new double[_items.Length];
+                            for (int ix = 0; ix < _items.Length; ix++)
+                            {
+                                shownAngles[ix] = _items[ix].Angle;
+                            }
+                            sbSpin.Remove();
+                            for (int ix = 0; ix < _items.Length; ix++)
+                            {
+                                _items[ix].Angle = NormalizeAngle(shownAngles[ix]);
+                            }
+                        }
                     }
                     // Start angles are captured at touch down; each move applies the total
                     // rotation since the start to them, not incremental deltas.
@@ -744,6 +757,7 @@ namespace InkToolbars.View.InkToolbar
         #region Main Icon Slide-in
         private void CircleIconsControl_Click(object sender, EventArgs e)
         {
+            bool spinCreated = false;
             BoardGridClickEventArgs args = e as BoardGridClickEventArgs;
             if (args != null)
             {
@@ -763,6 +777,7 @@ namespace InkToolbars.View.InkToolbar
                     {
                         // Spin this item to the top.
                         sbSpin = CreateSpinAnimation(item, 500);
+                        spinCreated = sbSpin != null;
                     }
 
                     // sbSpin is null either when no spin applies or when the item is already
@@ -774,7 +789,7 @@ namespace InkToolbars.View.InkToolbar
                 }
             }
 
-            if (sbSpin != null)
+            if (spinCreated)
             {
                 if (ToolbarItemSelected != null)
                 {
