@@ -139,7 +139,7 @@ namespace InkToolbars.View.InkToolbar.Components
             Double angle = (Double)value;
 
             // Convert to 0 - 2 PI range
-            if (angle < 0) angle += 2 * Math.PI;
+            if (angle < 0) angle = angle % (2 * Math.PI) + 2 * Math.PI;
             // Example: 7 becomes about 0.717. Exactly two PI becomes 0, so the range is 0 up to,
             // but not including, two PI.
             if (angle > 0) angle %= 2 * Math.PI;
