@@ -77,7 +77,7 @@ namespace InkToolbars.View.InkToolbar.Components
 
             // Skip redrawing when nothing changed. A tool set change always goes on, because the
             // effective tool may differ even when the requested tool is the same.
-            if (!fromToolSetChange && _currentTool != null && _displayedTool != null && _currentTool.MatchesExact(newTool) && _displayedTool.MatchesExact(newTool))
+            if (!fromToolSetChange && _currentTool != null && _displayedTool != null && _currentTool.MatchesExact(value) && _displayedTool.MatchesExact(newTool))
             {
                 return;
             }
@@ -523,9 +523,10 @@ namespace InkToolbars.View.InkToolbar.Components
 
                 rcInkPreview.Height = (double)_displayUtils.GetResource(_toolbarSize, "InkPreviewHeight");
 
-                // Reassigning the stored tool redraws it with the new sizes, unless the same-tool
-                // check in SetCurrentTool returns early.
+                // Reassigning the stored tool records it as displayed, and the redraw after it
+                // applies the new sizes even when the same-tool check returns early.
                 CurrentTool = _currentTool;
+                ApplyPendingToolUpdate();
             }
 
         }
