@@ -454,8 +454,8 @@ namespace InkToolbars.View.InkToolbar.Components
 
         // set the ink preview height
         rcInkPreview.Height = (double)_displayUtils.GetResource( _toolbarSize, "InkPreviewHeight" );
-        // Reassigning the current tool redraws it at the new size through the property setter.
-        CurrentTool = _currentTool;
+        // Redraws the current tool at the new size, without the change check.
+        ApplyPendingToolUpdate();
       }
     }
     #endregion Instance Members
