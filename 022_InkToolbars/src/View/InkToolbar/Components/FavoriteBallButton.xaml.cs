@@ -36,6 +36,7 @@ namespace InkToolbars.View.InkToolbar.Components
 		{
 			InitializeComponent();
 			
+			_index = index;
 			currentPenDisplay.SetContext("Footer");
 			currentPenDisplay.SetPhysicalToolColor(Colors.Black);
 			// Special favourite tools keep their own look, so only ordinary pens get the default
