@@ -95,6 +95,8 @@ namespace InkToolbars.View.InkToolbar.Components
             // The favourites list can change off the UI thread, so the handler re-posts the layout
             // through the Dispatcher.
             FavoriteToolsManager.GetInstance(null, false).FavoritesUpdated += new EventHandler(FavoriteBallPanel_FavoritesUpdated);
+            Loaded += FavoriteBallPanel_Loaded;
+            Unloaded += FavoriteBallPanel_Unloaded;
             
             Visibility = Visibility.Visible;
         }
@@ -157,6 +159,18 @@ namespace InkToolbars.View.InkToolbar.Components
             this.Dispatcher.BeginInvoke(new Action<bool>(LayoutFavorites), new object[]{false});
         }
 
+        private void FavoriteBallPanel_Loaded(object sender, RoutedEventArgs e)
+        {
+            FavoriteToolsManager.GetInstance(null, false).FavoritesUpdated -= FavoriteBallPanel_FavoritesUpdated;
+            FavoriteToolsManager.GetInstance(null, false).FavoritesUpdated += FavoriteBallPanel_FavoritesUpdated;
+            FavoriteBallPanel_FavoritesUpdated(null, null);
+        }
+
+        private void FavoriteBallPanel_Unloaded(object sender, RoutedEventArgs e)
+        {
+            FavoriteToolsManager.GetInstance(null, false).FavoritesUpdated -= FavoriteBallPanel_FavoritesUpdated;
+        }
+
         /// <summary>
         /// The first ball on the panel is selection when in generic with no ink tray.
         /// </summary>
@@ -200,12 +214,14 @@ namespace InkToolbars.View.InkToolbar.Components
             
             btn.NormalRect.Fill = (Brush)TryFindResource(GetFirstImageSource());
             
-            // This reads _dispUtils before the null check below, so it is only reached once
-            // UpdateComponentSize has set it.
-            double actualWidth = (double)_dispUtils.GetResource(_size, "tbItemFavorites_Size") * .8;
-            
-            btn.NormalRect.Width = actualWidth;
-            btn.NormalRect.Height = actualWidth;
+            // The size is read from _dispUtils once UpdateComponentSize has set it.
+            if (_dispUtils != null)
+            {
+                double actualWidth = (double)_dispUtils.GetResource(_size, "tbItemFavorites_Size") * .8;
+                
+                btn.NormalRect.Width = actualWidth;
+                btn.NormalRect.Height = actualWidth;
+            }
             
             btn.Pressed += ButtonPressed;
             btn.PointerIDReceived += Btn_PointerIDReceived;
@@ -455,7 +471,7 @@ namespace InkToolbars.View.InkToolbar.Components
                             ToolLaunchUtils.LaunchSpecialTool(this, tool.SpecialTooType, _helper != null ? _helper.GetSBSDKConnector() : null);
                         }
                         
-                        btn.IsChecked = false;
+                        btn.IsChecked = true;
                     }
                     else
                     {
