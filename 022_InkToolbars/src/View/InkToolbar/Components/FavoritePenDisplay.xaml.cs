@@ -96,6 +96,9 @@ namespace InkToolbars.View.InkToolbar.Components
             {
                 _currentTool = value;
 
+                imageStampExtra.Visibility = Visibility.Hidden;
+                imageStampBackground.Visibility = Visibility.Hidden;
+
                 // Null tool
                 if (value == null)
                 {
