@@ -172,7 +172,7 @@ namespace InkToolbars.View.InkToolbar.Components
                     borderBottomPath.Margin.Right + nudge,
                     borderBottomPath.Margin.Bottom);
                 borderTopPath.Margin = new Thickness(
-                    borderTopPath.Margin.Left + nudge,
+                    borderTopPath.Margin.Left,
                     borderTopPath.Margin.Top,
                     borderTopPath.Margin.Right + nudge,
                     borderTopPath.Margin.Bottom);
