@@ -151,7 +151,7 @@ namespace InkToolbars.View.InkToolbar.Components
                 left = displayRect.Left;
 
                 borderBottomPath.Margin = new Thickness(borderBottomPath.Margin.Left, borderBottomPath.Margin.Top, borderBottomPath.Margin.Right + leftAdjust, borderBottomPath.Margin.Bottom);
-                borderTopPath.Margin = new Thickness(borderTopPath.Margin.Left + leftAdjust, borderTopPath.Margin.Top, borderTopPath.Margin.Right + leftAdjust, borderTopPath.Margin.Bottom);
+                borderTopPath.Margin = new Thickness(borderTopPath.Margin.Left, borderTopPath.Margin.Top, borderTopPath.Margin.Right + leftAdjust, borderTopPath.Margin.Bottom);
             }
             else if (left + ActualWidth > displayRect.Left + displayRect.Width - 5)
             {
