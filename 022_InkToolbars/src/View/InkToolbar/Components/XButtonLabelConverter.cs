@@ -15,15 +15,15 @@ namespace InkToolbars.View.InkToolbar.Components
         const string DEFAULT_SEGUISYM_FILENAME = "seguisym.ttf";
         const string DEFAULT_FONTPATH = @"C:\WINDOWS\Fonts";
         /// <summary>
-        /// Shared by all instances. Null means "not yet known", so a failed probe is tried again on
-        /// the next Convert.
+        /// Shared by all instances. Null means "not yet known": a missing font file gives false,
+        /// while a font file that cannot be read leaves null so it is probed again on the next Convert.
         /// </summary>
         private static bool? SegoeUISymbolFound = null;
 
         public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
-            // The font file is checked once per process after a successful probe, which keeps disk
-            // reads out of binding updates.
+            // The answer is cached once the font file is found missing or probed successfully, which
+            // keeps disk reads out of binding updates.
             if (!SegoeUISymbolFound.HasValue)
             {
                 string segoePath = GetSegoeUISymbolPath();
@@ -36,6 +36,10 @@ namespace InkToolbars.View.InkToolbar.Components
                         SegoeUISymbolFound = chars.ContainsKey(0xE0A4);
                     }
                     catch (Exception) { };
+                }
+                else
+                {
+                    SegoeUISymbolFound = false;
                 }
             }
 
@@ -81,9 +85,10 @@ namespace InkToolbars.View.InkToolbar.Components
             string segoeUISymbolsFile;
             try
             {
-                Microsoft.Win32.RegistryKey basekey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Default);
+                using (Microsoft.Win32.RegistryKey basekey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Default))
 
-                Microsoft.Win32.RegistryKey key = basekey.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Fonts");
+                using (Microsoft.Win32.RegistryKey key = basekey.OpenSubKey("Software\\Microsoft\\Windows NT\\CurrentVersion\\Fonts"))
+                {
                 
                 // The registry value may be missing or not a string, and a missing key throws
                 // here. Both cases fall back to the default file name.
@@ -95,6 +100,7 @@ namespace InkToolbars.View.InkToolbar.Components
                 else
                 {
                     segoeUISymbolsFile = DEFAULT_SEGUISYM_FILENAME;
+                }
                 }
                
             }
