@@ -150,6 +150,8 @@ namespace InkToolbars.View.InkToolbar
                 _toolbarSize = size;
 
                 centralPenDisplay.UpdateComponentSize(dispUtils, size);
+                // Reapplied after the central display has loaded this size's default stroke brush.
+                PhysicalPenColor = _physicalToolbarColor;
                 favoriteBallPanel.UpdateComponentSize(dispUtils, size);
                 _inkToTextPanel.UpdateComponentSize(dispUtils, size);
 
@@ -197,7 +199,10 @@ namespace InkToolbars.View.InkToolbar
         internal void ShowToolbar()
         {
             Logger.Log(LogLevel.Debug, "ITW", "ShowToolbar");
-            Opacity = 0;
+            if (!_arrivalAnimationInProgress)
+            {
+                Opacity = 0;
+            }
             base.Show();
             StartAnimation(_arrivalAnimation);
             favoriteBallPanel.Show();
@@ -206,7 +211,10 @@ namespace InkToolbars.View.InkToolbar
         internal void ShowToolbar(Point ptCenter)
         {
             Logger.Log(LogLevel.Debug, "ITW", "ShowToolbar({0})", ptCenter.ToString());
-            Opacity = 0;
+            if (!_arrivalAnimationInProgress)
+            {
+                Opacity = 0;
+            }
             base.Show();
             Left = ptCenter.X - this.ActualWidth / 2;
             Top = ptCenter.Y - this.ActualHeight / 2;
@@ -508,6 +516,10 @@ namespace InkToolbars.View.InkToolbar
                             shuffleNotComplete = true;
                         }
                         top = otherToolbar.Top;
+                        if (otherToolbar.IdleToolbarShuffleCompleted != null)
+                        {
+                            otherToolbar.IdleToolbarShuffleCompleted(otherToolbar, EventArgs.Empty);
+                        }
                     }
                 }
 
@@ -547,6 +559,10 @@ namespace InkToolbars.View.InkToolbar
                             shuffleNotComplete = true;
                         }
                         top = orderedSet[i].Top + this.ActualHeight;
+                        if (orderedSet[i].IdleToolbarShuffleCompleted != null)
+                        {
+                            orderedSet[i].IdleToolbarShuffleCompleted(orderedSet[i], EventArgs.Empty);
+                        }
                     }
                 }
 
@@ -610,7 +626,7 @@ namespace InkToolbars.View.InkToolbar
                 }
                 else if (edge == ScreenEdge.Right)
                 {
-                    dockOffset = ((this.ActualWidth - centralPenDisplay.ActualWidth) / 2) + DockOffset / _scaleX;
+                    dockOffset = ((this.ActualWidth - centralPenDisplay.ActualWidth * _scaleX) / 2) + DockOffset * _scaleX;
                 }
                 double toX = (edge == ScreenEdge.Left) ? (dockEdge - dockOffset) : (dockEdge + dockOffset - this.ActualWidth);
                 double dx = toX - this.Left;
