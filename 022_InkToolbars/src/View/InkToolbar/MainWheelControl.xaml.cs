@@ -410,12 +410,7 @@ namespace InkToolbars.View.InkToolbar
 			// All three buttons are always reset to normal artwork on release, whichever contact
 			// lifted.
 			_currentWheelGridContact = 0;
-			Point pt1 = this.TranslatePoint(pt, wheelPanelBackgroundImage);
-			if (pt1.X >= 0 && pt1.X < wheelPanelBackgroundImage.Width &&
-				pt1.Y >= 0 && pt1.Y < wheelPanelBackgroundImage.Height)
-			{
-				WindowIsTouched = false;
-			}
+			WindowIsTouched = false;
 			SetButtonNormal(exitButton, "dock");
 			SetButtonNormal(helpButton, "help");
 			SetButtonNormal(settingButton, "settings");
