@@ -108,10 +108,9 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 
             fileWatcher.Path = Config.GetUserConfigDirectory();
             fileWatcher.Filter = AttributionListFileName;
-            // LastAccess is included, so reading the file can also raise Changed, and each event
-            // rebuilds the whole panel.
-            fileWatcher.NotifyFilter = NotifyFilters.LastWrite
-                               | NotifyFilters.LastAccess;
+            // Only writes raise Changed, so reading the file does not trigger another rebuild;
+            // each event rebuilds the whole panel.
+            fileWatcher.NotifyFilter = NotifyFilters.LastWrite;
             fileWatcher.Changed += OnAttributionFile_Changed;
             fileWatcher.EnableRaisingEvents = true;
         }
@@ -384,6 +383,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
         {
             fileLock.EnterWriteLock();
             bool exists = false;
+            bool saved = true;
             try
             {
                 if (System.IO.File.Exists(this._attributionListPath))
@@ -425,14 +425,16 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             }
             catch (Exception)
             {
-
+                saved = false;
             }
             finally
             {
                 fileLock.ExitWriteLock();
             }
-            // The panel row is added even if the file write failed, because exceptions above are
-            // swallowed; the next watcher rebuild reloads from the file.
+            // The panel row is only added when the file was written; the next watcher rebuild
+            // reloads from the file.
+            if (!saved)
+                return;
             if (!exists)
                 this.AddNameToPanel(name);
             this.HighLightSelectedName(name);
@@ -532,6 +534,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             // never created.
             if (attributionNamesGrid == null || attributionNamesGrid.Children == null || !System.IO.File.Exists(this._attributionListPath))
                 return;
+            bool synced = true;
             fileLock.EnterWriteLock();
             try
             {
@@ -555,11 +558,14 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             }
             catch (System.Exception)
             {
+                synced = false;
             }
             finally
             {
                 fileLock.ExitWriteLock();
             }
+            if (!synced)
+                UpdateComponentSize(_dispUtils, _size);
         }
 
         public System.Windows.Size GetRequiredSize(DisplayUtils dispUtils, ToolbarSize size)
