@@ -610,7 +610,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 
             // Second, finalize the xml with the new color and width
             SetPenOptionsFromElement(sender, ref c, ref width);
-            string xml = _currentToolConfig.XMLFormat;
+            string xml = _currentToolConfig != null ? _currentToolConfig.XMLFormat : null;
             if (!string.IsNullOrWhiteSpace(xml))
             {
                 xml = xml.Replace("{color}", DisplayUtils.ToSimpleString(c));
