@@ -61,8 +61,9 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             }
 
             // The tool toggles are cleared on every call, even when the size is unchanged, so each
-            // showing starts with nothing checked. _specialToolType is not reset here, so a tool
-            // picked earlier can still be created.
+            // showing starts with nothing checked. _specialToolType is reset with them, so only a
+            // tool picked during this showing can be created.
+            this._specialToolType = FavoriteSpecialToolType.Unknown;
             foreach (var element in this.toolGrid.Children)
             {
                 if (element is BoardToggleButton)
