@@ -829,7 +829,10 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel {
             if (_dragButton != null) {
                 this.dragLayer.Children.Remove(_dragButton);
                 this.favoritesGrid.Children.Add(_dragButton);
+                _dragButton.UpdateComponentSize(_dispUtils, _size);
                 _dragButton = null;
+                this.dragTarget.Visibility = System.Windows.Visibility.Hidden;
+                LayoutFavorites(layoutOnly:false);
             }
             
             // Setting CurrentTool again redoes the highlight now that the mode is standard.
