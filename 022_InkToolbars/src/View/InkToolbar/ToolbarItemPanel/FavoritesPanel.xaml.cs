@@ -206,6 +206,8 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 
             favoritesList.Visibility = Visibility.Collapsed;
 
+            _favoritePenIndex = index;
+
             switch (panelAction)
             {
                 case PanelSelectAction.StampPanel:
@@ -247,8 +249,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
                         pensPanel.SetCurrentTool(_currentTool, 0, false);
                     }
 
-                    // Only the pen editor records the index; stamp and tool editors leave the
-                    // previous value in place.
+                    // Every editor records the index of the favorite being edited.
                     _favoritePenIndex = index;
 
                     break;
