@@ -330,10 +330,15 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
         private bool ParentMatch(DependencyObject target, DependencyObject child)
         {
             // Walks up the visual tree until it reaches target, or until it runs out of parents.
-            // The child itself is never compared with target, only its ancestors.
+            // The child itself is compared with target first, then its ancestors.
             if (child == null)
             {
                 return false;
+            }
+
+            if (target == child)
+            {
+                return true;
             }
 
             var parent = VisualTreeHelper.GetParent(child);
