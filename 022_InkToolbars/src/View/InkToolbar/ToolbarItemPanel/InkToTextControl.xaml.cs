@@ -65,6 +65,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
         private bool _bringOSK = false;
         private List<InkBase> _previousStrokes = new List<InkBase>();
         private bool NeedUpdateRequiredWidth = true;
+        private bool _delayedInsertPending = false;
 
         [DllImport("kernel32.dll", SetLastError = true)]
         public static extern bool Wow64DisableWow64FsRedirection(ref IntPtr ptr);
@@ -1168,7 +1169,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
         /// </summary>
         public void StartInsertText(string textToInsert)
         {
-            if(_checkMarkControl.TextRecognitionStarted == true)
+            if(_checkMarkControl.TextRecognitionStarted == true || toolbarWindow == null)
             {
                 return;
             }
@@ -1298,6 +1299,11 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
         private bool DelayedInsertTextOnTouchStart(System.Windows.Point point)
         {
             bool textInjected = false;
+            if (_delayedInsertPending)
+            {
+                return false;
+            }
+            _delayedInsertPending = true;
 
             // Always use SendInput to inject text
             System.Windows.Threading.DispatcherTimer setTimerDispatcher = new System.Windows.Threading.DispatcherTimer();
@@ -1308,14 +1314,19 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
                 ChangeToolToSelection(true);
                 System.Threading.Thread.Sleep(500);
 
-                SendMouseDownAndStartTextInjection(point);
+                textInjected = SendMouseDownAndStartTextInjection(point);
 
                 if (_recogitionController != null)     // injection started within this funtion, should be done if looking for valid contacts
                 {
-                    textInjected = _recogitionController.InjectRecognizedTextOnGlobalMouseDown(point, false, false);
+                    textInjected = _recogitionController.InjectRecognizedTextOnGlobalMouseDown(point, false, false) || textInjected;
                 }
 
                 setTimerDispatcher.Stop();
+                _delayedInsertPending = false;
+                if (textInjected)
+                {
+                    TextRecognitionEnded();
+                }
             });
             setTimerDispatcher.Interval = new TimeSpan(0, 0, 0, 0, 300);
             setTimerDispatcher.Start();
@@ -1445,7 +1456,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             // check if there is extra remaining after clipping
             if (extra > 0)
             {
-                ChangePanelWidth(TextInputDefaultWidth.ActualWidth + extra);
+                ChangePanelWidth(TextInputDefaultWidth.ActualWidth - _shadowAllowance + extra);
             }
         }
 
