@@ -94,6 +94,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.NBPenPropertiesPanels
 			// Pen-type buttons are rebuilt here, so they exist only once both sizing and a tool
 			// set have been supplied.
 			this.GeneratePenTypeUI();
+			this._prePenToolConfig = null;
 		}
 
 		#endregion
@@ -218,6 +219,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.NBPenPropertiesPanels
 			if (shouldDefaultToZero && this.penTypesGrid.Children.Count > 0)
 			{
 				this.PopulatePresetsForPenType(this.penTypesGrid.Children[0] as NBPenTypeButton);
+				this._prePenToolConfig = null;
 			}
 
 			// Runs after any rebuild so the check state applies to the newly created preset
