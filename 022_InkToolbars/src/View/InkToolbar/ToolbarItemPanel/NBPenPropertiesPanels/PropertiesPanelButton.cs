@@ -60,9 +60,11 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.NBPenPropertiesPanels
 			this.IsEnabled = bIsVisible;
 			if (this._dispUtils != null)
 			{
-				// Reuses the stored size, so the size guard in UpdateComponentSize skips the
-				// rebuild and the new image names show only after a size change.
-				this.UpdateComponentSize(this._dispUtils, this._size);
+				// Clears the stored display utils so UpdateComponentSize rebuilds the images
+				// with the new image names at the stored size.
+				DisplayUtils dispUtils = this._dispUtils;
+				this._dispUtils = null;
+				this.UpdateComponentSize(dispUtils, this._size);
 			} 
 		}
 
