@@ -456,6 +456,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
                 case NBPenPropertiesMode.Selector:
                     NBPenTitle.Text = StringConstants.STR_NOTEBOOK_PANEL_LABEL;
                     PinImage.Visibility = Visibility.Visible;
+                    TitleBtn.Visibility = Visibility.Hidden;
                     break; 
 
                 // Creator and Editor differ only in the title and button text. Both hide the pin
