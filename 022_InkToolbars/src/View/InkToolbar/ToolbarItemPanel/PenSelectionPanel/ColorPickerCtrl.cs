@@ -49,9 +49,9 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
 
                 if (M == r)
                 {
-                    // C# % keeps the sign of the dividend, so this branch returns a hue between
-                    // -60 and 0 when blue exceeds green.
-                    hp = 60.0 * (((g - b) / C) % 6);
+                    // C# % keeps the sign of the dividend, so 6 is added first to keep the hue
+                    // between 300 and 360 when blue exceeds green.
+                    hp = 60.0 * ((((g - b) / C) + 6) % 6);
                 }
                 else if (M == g)
                 {
@@ -649,8 +649,8 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
 
                     _fileDialog = null;
 
-                    addButton.IsEnabled = true;
                     _loadingPens = false;
+                    addButton.IsEnabled = _ccpm.GetCustomCreativePens().Count() < MaxCustomCreativePens;
                 }
             }
             else // button clicked outside of pen button, we need to close the finger menu
