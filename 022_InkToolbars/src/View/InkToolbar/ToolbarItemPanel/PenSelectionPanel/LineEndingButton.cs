@@ -130,7 +130,8 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
 
                     if (_bIsStart)
                     {
-                        return _markerStyle == Ink.StringToMarkerStyle(polyline.MarkerStart);
+                        return _markerStyle == Ink.StringToMarkerStyle(polyline.MarkerStart) ||
+                            (_markerStyle == MarkerStyle.StealthArrow && Ink.StringToMarkerStyle(polyline.MarkerStart) == MarkerStyle.Arrow);
                     }
                     else
                     {
