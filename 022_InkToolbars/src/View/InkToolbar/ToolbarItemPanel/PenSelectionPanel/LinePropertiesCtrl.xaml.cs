@@ -152,7 +152,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
             Grid.SetRow(lbtn, 0);
             Grid.SetColumn(lbtn, k);
 
-            AutomationProperties.SetAutomationId(lbtn, "INK_LINE_END_" + LineEndingButton.LineEndingMarkerList[k]);
+            AutomationProperties.SetAutomationId(lbtn, "INK_LINE_START_" + LineEndingButton.LineEndingMarkerList[k]);
          }
 
          for (int k = 0; k < 5; ++k)
@@ -406,6 +406,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
          double penWidth = GetPenWidth();
          // The width is truncated to int before the lookup, so a width of 2.9 becomes 2 and gives
          // index 1.
+         _lastSetThickness = FindPenWidthIndex((int)penWidth);
          ThicknessSlider.Value = FindPenWidthIndex((int)penWidth);
       }
 
@@ -459,7 +460,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
          opacityLessContainer.Margin = new Thickness(2.0f * moreLessMargin * sizeFactor, moreLessMargin * sizeFactor, 0, 0);
          opacityMoreContainer.Margin = new Thickness(0, moreLessMargin * sizeFactor, moreLessMargin * sizeFactor, 0);
 
-         if (_inkTool.SupportsProperty(InkTool.Property.PropOpacity))
+         if (_inkTool == null || _inkTool.SupportsProperty(InkTool.Property.PropOpacity))
          {
             // Update transparency slider state
             LineOpacityGrid.IsEnabled = true;
@@ -483,7 +484,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
          }
          else
          {
-            LineOpacityGrid.IsEnabled = true;
+            LineOpacityGrid.IsEnabled = false;
             OpacitySlider.Value = 0.0f;
          }
       }
@@ -571,6 +572,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
                {
                PenPropertySelectedEventArgs args = new PenPropertySelectedEventArgs(PropertyType.PropOpacity);
                args.PenOpacity = newOpacity;
+               args.PointerId = _currentPointerId;
 
                propertyChanged(null, args);
             }
