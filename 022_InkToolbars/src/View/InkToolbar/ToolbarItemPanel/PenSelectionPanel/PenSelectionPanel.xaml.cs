@@ -779,7 +779,10 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
             {
                 // The colour picker is shown with software rendering; HidePopout restores the
                 // saved mode.
-                _origProcessRenderMode = RenderOptions.ProcessRenderMode;
+                if (RenderOptions.ProcessRenderMode != RenderMode.SoftwareOnly)
+                {
+                    _origProcessRenderMode = RenderOptions.ProcessRenderMode;
+                }
                 RenderOptions.ProcessRenderMode = RenderMode.SoftwareOnly;
                 ShowPopout(pt, _colorPickerControl);
             }
