@@ -113,12 +113,13 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
         {
             UIElement uiElement = ipp as UIElement;
 
-            // RemovingAsChild is called on the incoming panel, not on the element being removed.
+            // RemovingAsChild is called on the element being removed.
             if ((_element != null) && (this.contextMenuGrid.Children.Contains(_element)))
             {
-                if (ipp != null)
+                IPopoutPanel oldPanel = _element as IPopoutPanel;
+                if (oldPanel != null)
                 {
-                    ipp.RemovingAsChild(_consumer);
+                    oldPanel.RemovingAsChild(_consumer);
                 }
 
                 this.contextMenuGrid.Children.Remove(_element);
@@ -299,6 +300,12 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
             this.closeButton.Height = remexcloseButtonWidth;
             this.closeButton.Margin = CloseButtonMargin;
 
+            // Now get content UI to do its part
+            if (this._element is ISizingComponent sizingElement)
+            {
+                sizingElement.UpdateComponentSize(this._dispUtils, this._size);
+            }
+
             // The Show/Hide below moves the window far off screen, so the current Left is saved
             // first and restored at the end.
             Double initialLeft = this.Left;
@@ -309,12 +316,6 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
             Show();
             UpdateLayout();
             Hide();
-
-            // Now get content UI to do its part
-            if (this._element is ISizingComponent sizingElement)
-            {
-                sizingElement.UpdateComponentSize(this._dispUtils, this._size);
-            }
 
             // Reset Left position
             this.Left = initialLeft;
@@ -447,9 +448,16 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel.PenSelectionPanel
                 }
                 else if ((this.Left + this.ActualWidth) > displayRect.Right)
                 {
-                    // Overflow on the right increases the offset, so the window shifts left while
-                    // the arrow stays on the anchor.
-                    offset += (this.Left + this.ActualWidth) - displayRect.Right;
+                    // Overflow on the right changes the offset (reversed for right-to-left), so the
+                    // window shifts left while the arrow stays on the anchor.
+                    if (LocalizationUtils.GetInstance().CheckLangRtoL())
+                    {
+                        offset -= (this.Left + this.ActualWidth) - displayRect.Right;
+                    }
+                    else
+                    {
+                        offset += (this.Left + this.ActualWidth) - displayRect.Right;
+                    }
 
                     // Make sure this indicator is going to be visible
                     if (offset < 0.0)
