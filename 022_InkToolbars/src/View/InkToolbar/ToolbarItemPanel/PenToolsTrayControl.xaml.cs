@@ -93,6 +93,8 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             if(oldControl != null)
             {
                 gridTray.Children.Remove(_toolSetDisplayControl);
+                _toolSetDisplayControl.ToolChanged -= new ToolbarToolSelectedWithXMLHandler(PenToolsTrayControl_ToolChanged);
+                _toolSetDisplayControl.OnCommand -= new OnCommandHandler(PenToolsTrayControl_OnCommand);
             }
 
             if(_toolSet.UsesDefaultUI || _toolSet is NotebookToolSet)
