@@ -341,8 +341,8 @@ using InkToolbars.Events;
                             // Escape once the dialog and import are done.
                             _fileOpenDlg = null;
 
-                            addButton.IsEnabled = true;
                             _loadingStamps = false;
+                            addButton.IsEnabled = customStampsGrid.Children.Count < CustomStampsManager.MaxStamps;
                         }
                     }
                 }
