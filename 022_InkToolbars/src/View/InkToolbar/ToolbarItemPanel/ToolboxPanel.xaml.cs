@@ -250,6 +250,10 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
             {
                 tbTitle.FontSize = (double)new FontSizeConverter().ConvertFrom("6pt");
             }
+            else
+            {
+                tbTitle.ClearValue(TextBlock.FontSizeProperty);
+            }
             tbTitle.Text = StringConstants.STR_TOOLBOX;
             tbTitle.Margin = (Thickness)dispUtils.GetResource(size, "pensPanelTitleMargin");
 
