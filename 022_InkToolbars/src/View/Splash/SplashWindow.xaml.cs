@@ -160,7 +160,7 @@ namespace InkToolbars.View.Splash
             // When the base height exceeds 80% of the target height, the grid is scaled so that it
             // fills exactly 80% of that height. For example, a base height of 900 on a 1000-high
             // rectangle gives a scale of 800 / 900, about 0.889.
-            if (_baseHeight > 0 && height != 0 && _baseHeight > (height * 0.8)) {
+            if (_baseHeight > 0 && height > 0 && _baseHeight > (height * 0.8)) {
                 scale = height*0.8 / _baseHeight;
                 var transform = new ScaleTransform(scale, scale);
                 if (transform.CanFreeze) {
@@ -297,6 +297,9 @@ namespace InkToolbars.View.Splash
         private void AdvanceToNextVideo(MediaElement current, MediaElement next)
         {
             current.Stop();
+            // This runs on every end, including after the limit, so once playback stops the ended
+            // clip's play button is left visible.
+            ShowHidePlayButtonForVideo(current, true);
             // Each clip plays twice before the next one starts, because firstPlayForVideo toggles
             // on every end. _loopCounter counts only the advances. After 8 advances (two full
             // rounds of four clips) no further clip is started.
@@ -321,9 +324,6 @@ namespace InkToolbars.View.Splash
                     firstPlayForVideo = true;
                 }
             }
-            // This runs on every end, including after the limit, so once playback stops the ended
-            // clip's play button is left visible.
-            ShowHidePlayButtonForVideo(current, true);
 
         }
 
@@ -596,6 +596,7 @@ namespace InkToolbars.View.Splash
                                 catch (Exception e)
                                 {
                                     Logger.Log(LogLevel.Error,"LoadMediaResources",e.StackTrace);
+                                    File.Delete(fPath);
                                     // Rethrowing sends the failure to the outer catch. That catch
                                     // stops extraction at the first failed file and makes the
                                     // method return false.
@@ -655,7 +656,11 @@ namespace InkToolbars.View.Splash
                 if (!(await LoadMediaResources()))
                     return false;
 
-                lock (_syncObject) {
+                var syncObject = _syncObject;
+                if (syncObject == null)
+                    return false;
+
+                lock (syncObject) {
 
                     // Toggling Topmost off and on brings the existing window to the front instead
                     // of opening a second one.
