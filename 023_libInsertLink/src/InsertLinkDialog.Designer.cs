@@ -188,8 +188,11 @@ InsertLinkModel insertLinkModel;
             this.webPageButton.TextAlign = System.Drawing.ContentAlignment.BottomCenter;
             this.webPageButton.Size = new Size(buttonWidth, XDip2Pixels(95));
             this.webPageButton.Dock = DockStyle.Top;
-            Icon icon = new Icon(libInsertLink.Properties.Resources.insert_hyperlink_24x24_icon, 24, 24);
+            Icon icon;
+            using (Icon resourceIcon = libInsertLink.Properties.Resources.insert_hyperlink_24x24_icon)
+                icon = new Icon(resourceIcon, 24, 24);
             this.webPageButton.Image = icon.ToBitmap();
+            icon.Dispose();
             this.webPageButton.Text = controller.GetLocaizedString(InsertLinkLocalization.StringId.eWebPageButton);
             this.webPageButton.Click += OnWebPageButtonClick;
             //
@@ -200,8 +203,10 @@ InsertLinkModel insertLinkModel;
             this.currentFileButton.TextAlign = System.Drawing.ContentAlignment.BottomCenter;
             this.currentFileButton.Size = new Size(buttonWidth, XDip2Pixels(95));
             this.currentFileButton.Dock = DockStyle.Top;
-            icon = new Icon(libInsertLink.Properties.Resources.link_to_page_24x24_icon, 24, 24);
+            using (Icon resourceIcon = libInsertLink.Properties.Resources.link_to_page_24x24_icon)
+                icon = new Icon(resourceIcon, 24, 24);
             this.currentFileButton.Image = icon.ToBitmap();
+            icon.Dispose();
             this.currentFileButton.Text = controller.GetLocaizedString(InsertLinkLocalization.StringId.ePageButton);
             this.currentFileButton.Click += OnCurrentFileButtonClick;
             //
@@ -212,8 +217,10 @@ InsertLinkModel insertLinkModel;
             this.localFileButton.TextAlign = System.Drawing.ContentAlignment.BottomCenter;
             this.localFileButton.Size = new Size(buttonWidth, XDip2Pixels(95));
             this.localFileButton.Dock = DockStyle.Top;
-            icon = new Icon(libInsertLink.Properties.Resources.gallery_folder_24x24_icon, 24, 24);
+            using (Icon resourceIcon = libInsertLink.Properties.Resources.gallery_folder_24x24_icon)
+                icon = new Icon(resourceIcon, 24, 24);
             this.localFileButton.Image = icon.ToBitmap();
+            icon.Dispose();
             this.localFileButton.BackColor = System.Drawing.Color.Transparent;
             this.localFileButton.Text = controller.GetLocaizedString(InsertLinkLocalization.StringId.eFileButton);
             this.localFileButton.Click += OnLocalFileButtonClick;
@@ -225,8 +232,10 @@ InsertLinkModel insertLinkModel;
             this.attachmentButton.TextAlign = System.Drawing.ContentAlignment.BottomCenter;
             this.attachmentButton.Size = new Size(buttonWidth, XDip2Pixels(95));
             this.attachmentButton.Dock = DockStyle.Top;
-            icon = new Icon(Properties.Resources.attachments_24x24_icon, 24, 24);
+            using (Icon resourceIcon = Properties.Resources.attachments_24x24_icon)
+                icon = new Icon(resourceIcon, 24, 24);
             this.attachmentButton.Image = icon.ToBitmap();
+            icon.Dispose();
             this.attachmentButton.Text = controller.GetLocaizedString(InsertLinkLocalization.StringId.eAttachmentButton);
             this.attachmentButton.Click += OnAttachmentButtonClick;
             //
