@@ -174,8 +174,10 @@ namespace libInsertLink
         private void OnMouseLeftButtonUp(object sender, MouseButtonEventArgs e)
         {
             TreeViewItem item = PagesTreeView.SelectedItem as TreeViewItem;
-            // This is a direct cast through "as", so a click with no selected item would throw on
-            // item.Type.
+            // This is a cast through "as", so a click with no selected item gives null and is
+            // ignored.
+            if (item == null)
+                return;
             string pageId = item.Title;
 
             // The "Page titles" group has no page of its own, so the preview is left unchanged.
