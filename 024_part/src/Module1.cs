@@ -1131,7 +1131,17 @@ internal partial class Module1
     {
         ObservableCollection<string> values = Module1.GetComboBox((ComboBoxHandle*)((nint)pThis + 4)).Values;
         string str = new string(lpszFind);
-        return values.IndexOf(str);
+        int count = values.Count;
+        int start = (nIndexStart >= 0 && nIndexStart < count) ? nIndexStart : -1;
+        for (int i = 1; i <= count; i++)
+        {
+            int index = (start + i) % count;
+            if (string.Equals(values[index], str, StringComparison.OrdinalIgnoreCase))
+            {
+                return index;
+            }
+        }
+        return -1;
     }
 
     internal unsafe static int Show(CProperties2ComboBox* pThis, int nCmdShow)
