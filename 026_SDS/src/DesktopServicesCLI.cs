@@ -325,6 +325,9 @@ namespace SDS
         {
             lock (this)
             {
+                CallbackHelperCLI callback;
+                if (_tokenExpiringCallbacks.TryGetValue(identifier, out callback) && callback != null)
+                    callback.CleanUp();
                 _tokenExpiringCallbacks.Remove(identifier);
             }    
         }
