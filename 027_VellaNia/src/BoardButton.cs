@@ -103,8 +103,9 @@ namespace VellaNia
 			if (ContactUp != null)
 				ContactUp(contactId, pt, size);
 
-			// turn off once we reach an up event.
-			IsTouched = false;
+			// turn off once no contact remains down.
+			_contacts.Remove(contactId);
+			IsTouched = _contacts.Count > 0;
 		}
 
 		/// <summary>
@@ -149,8 +150,7 @@ namespace VellaNia
 		}
 
 		/// <summary>
-		/// Entries are added on contact down and never removed, so the dictionary grows with each
-		/// distinct contact id.
+		/// Entries are added on contact down and removed on contact up.
 		/// </summary>
 		readonly Dictionary<int, ContactStateInfo> _contacts = new Dictionary<int, ContactStateInfo>();
 
