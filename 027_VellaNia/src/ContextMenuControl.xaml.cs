@@ -23,8 +23,8 @@ namespace VellaNia
         {
             ContextMenuHandlerSource = contextMenuHandlerSource;
             _displayDPI = displayDPI;
-            // Scale relative to the base DPI, e.g. 144 / 96 gives 1.5 when DPIX is 96, so the menu
-            // grows with the display.
+            // Display factor over the system factor (1.0 = 96 DPI), e.g. 1.5 / 1.0 on a 144 DPI display
+            // of a 96 DPI system, so the menu grows with the display.
             double scale = displayDPI / DPIUtils.DPIX;
 
             InitializeComponent();            
@@ -53,7 +53,7 @@ namespace VellaNia
                     this.FontFamily = new System.Windows.Media.FontFamily("MS Gothic");
                     break;
                 case LocalizationUtils.STR_KOREAN_CODE:
-                    this.FontFamily = new System.Windows.Media.FontFamily("Gulium");
+                    this.FontFamily = new System.Windows.Media.FontFamily("Gulim");
                     break;
             }
 
