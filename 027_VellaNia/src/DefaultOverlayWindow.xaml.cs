@@ -326,6 +326,7 @@ namespace VellaNia
                     if (menu.IsVisible)
                     {
                         menu.Dismiss();
+                        OverlayFrame.Children.Remove(elementToRemove);
 
                         TimeSpan interval = DateTime.Now - _createTime;
 
@@ -335,6 +336,7 @@ namespace VellaNia
                         }
                         _bCaptured = false;
                         _bSentAcetateClosedEvent = true;
+                        return;
                     }
                 }
 
@@ -698,8 +700,8 @@ namespace VellaNia
 
         /// <summary>
         /// This reports the counts for the past hour, then resets the total to 1. The reset is
-        /// repeated after the catch block, so it happens even when logging throws. The current
-        /// count never changes after startup, so the maximum is the largest count seen so far.
+        /// repeated after the catch block, so it happens even when logging throws. The maximum is
+        /// the largest current count seen at any tick so far.
         /// </summary>
         private void OnUsageTrackingTimerEvent(object source, EventArgs e)
         {
@@ -1080,8 +1082,8 @@ namespace VellaNia
         }
 
         /// <summary>
-        /// Event handlers are unhooked so the ink layer does not keep this window alive. Closing
-        /// stops the shared usage timer for all overlay windows, not just this one.
+        /// Event handlers are unhooked so the ink layer does not keep this window alive. The
+        /// shared usage timer is stopped only when the last overlay window closes.
         /// </summary>
         private async void OverlayWindow_Closed(object sender, EventArgs e)
         {
@@ -1099,7 +1101,9 @@ namespace VellaNia
                 MarkerInkLayer.Close();
             }
 
-            if ((null != usageTrackingTimer) && (IntPtr.Size < 8))
+            m_iCurrentOverlayCounter--;
+
+            if ((null != usageTrackingTimer) && (IntPtr.Size < 8) && (m_iCurrentOverlayCounter <= 1))
             {
                 usageTrackingTimer.Tick -= OnUsageTrackingTimerEvent;
                 usageTrackingTimer.Stop();
