@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Windows;
@@ -18,7 +19,7 @@ namespace VellaNia.EE
         {
             // Writes the same attribute names that FromXML reads, so the output can be loaded
             // back.
-            return string.Format("<PenData Red=\"{0}\" Green=\"{1}\" Blue=\"{2}\" Width=\"{3}\" />",
+            return string.Format(CultureInfo.InvariantCulture, "<PenData Red=\"{0}\" Green=\"{1}\" Blue=\"{2}\" Width=\"{3}\" />",
                 new object[] { Color.R, Color.G, Color.B, Thickness }
             );
         }
@@ -27,8 +28,8 @@ namespace VellaNia.EE
         {
             PenData d = new PenData();
             // Missing attributes throw NullReferenceException; Red, Green and Blue must parse as
-            // bytes from 0 to 255. The parsing uses the current culture.
-            d.Thickness = double.Parse(node.Attributes["Width"].Value);
+            // bytes from 0 to 255. The width is read in the invariant culture.
+            d.Thickness = double.Parse(node.Attributes["Width"].Value, CultureInfo.InvariantCulture);
             d.Color = Color.FromRgb(byte.Parse(node.Attributes["Red"].Value), byte.Parse(node.Attributes["Green"].Value), byte.Parse(node.Attributes["Blue"].Value));
             return d;
         }
@@ -189,7 +190,7 @@ namespace VellaNia.EE
             {
                 // Writes time, x and y triples separated by spaces, with a trailing space, in the
                 // layout FromXml reads.
-                builder.Append(string.Format("{0} {1} {2} ", pt.Timestamp, pt.Point.X, pt.Point.Y));
+                builder.Append(string.Format(CultureInfo.InvariantCulture, "{0} {1} {2} ", pt.Timestamp, pt.Point.X, pt.Point.Y));
             }
 
             return string.Format("<TimedStroke Data=\"{0}\"/>", builder.ToString());
@@ -207,9 +208,9 @@ namespace VellaNia.EE
                 if (string.IsNullOrEmpty(pts[i].Trim()))
                     continue;
 
-                double time = double.Parse(pts[i]);
-                double x = double.Parse(pts[i + 1]);
-                double y = double.Parse(pts[i + 2]);
+                double time = double.Parse(pts[i], CultureInfo.InvariantCulture);
+                double x = double.Parse(pts[i + 1], CultureInfo.InvariantCulture);
+                double y = double.Parse(pts[i + 2], CultureInfo.InvariantCulture);
                 data.AddPoint(new Point(x, y), time);
             }
 
@@ -281,7 +282,7 @@ namespace VellaNia.EE
         {
             StringBuilder builder = new StringBuilder();
             // Write out the XML document
-            builder.AppendLine(string.Format("<InkAnimation FadeTime=\"{0}\">", FadeTime));
+            builder.AppendLine(string.Format(CultureInfo.InvariantCulture, "<InkAnimation FadeTime=\"{0}\">", FadeTime));
             builder.AppendLine(PenData.ToXML());
             foreach (TimedStrokeData stroke in _strokes)
             {
@@ -295,7 +296,7 @@ namespace VellaNia.EE
         public static InkAnimationData FromXml(XmlNode node)
         {
             InkAnimationData data = new InkAnimationData();
-            data.FadeTime = double.Parse(node.Attributes["FadeTime"].Value);
+            data.FadeTime = double.Parse(node.Attributes["FadeTime"].Value, CultureInfo.InvariantCulture);
             // The first child is taken as PenData, and every other child is parsed as a
             // TimedStroke. Whitespace or comments between the elements would break this.
             XmlNode child = node.FirstChild;
