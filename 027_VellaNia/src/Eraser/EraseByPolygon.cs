@@ -17,7 +17,7 @@ namespace VellaNia.Eraser
         public static EraseResult Erase(List<InkPoint> points, List<Point> erasePoints, Rect annotationBound)
         {
             // Only the first four erase points are used below, so at least four must be supplied.
-            if(points.Count == 0)
+            if(points.Count == 0 || erasePoints.Count < 4)
                 return EraseResult.NotModified;
 
             // Compare bounding boxes first so strokes away from the eraser are skipped cheaply.
