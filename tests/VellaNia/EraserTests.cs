@@ -112,6 +112,15 @@ namespace Tests.VellaNia
         }
 
         [Fact]
+        public void StrokeMeetingAnEdgeLineOutsideTheEdgeIsKept()
+        {
+            var points = Stroke(-50, 10, 0, 50);
+            EraseResult result = EraseByPolygon.Erase(points, Square, Bounds(points));
+
+            Assert.False(result.IsModified);
+        }
+
+        [Fact]
         public void StrokeWhollyInsideIsErased()
         {
             var points = Stroke(-5, 0, 0, 2, 5, 0);

@@ -511,14 +511,14 @@ namespace VellaNia.Eraser
             {
                 // When P is horizontal and an end of L lies on its line, that end is returned as
                 // the crossing point.
-                if (Near(L1.Y, P1.Y))
+                if (Near(L1.Y, P1.Y) && L1.X >= P1.X && L1.X <= P2.X)
                 {
                     ptReturn.X = L1.X;
                     ptReturn.Y = L1.Y;
 
                     return true;
                 }
-                else if (Near(L2.Y, P1.Y))
+                else if (Near(L2.Y, P1.Y) && L2.X >= P1.X && L2.X <= P2.X)
                 {
                     ptReturn.X = L2.X;
                     ptReturn.Y = L2.Y;
