@@ -23,7 +23,7 @@ namespace VellaNia.Filters
         /// <summary>
         /// Returned by GetOutputBuffer when the chain holds no filter.
         /// </summary>
-        private static List<InkPoint> _pEmptyBuffer;
+        private static List<InkPoint> _pEmptyBuffer = new List<InkPoint>();
 
         /// <summary>
         /// Gets the starting filter in the chain.
