@@ -194,7 +194,7 @@ namespace VellaNia
 
         public object RecognizeShapeFromStrokes(List<InkBase> strokes)
         {
-            // Every failure path returns null, and the session is left open if AddStrokes fails.
+            // Every failure path returns null.
             if (!_shapeEngine.IsAvailable() || !_shapeEngine.StartSession())
             {
                 return null;
@@ -202,6 +202,7 @@ namespace VellaNia
             // and run the recognition
             if (!_shapeEngine.AddStrokes(strokes))
             {
+                _shapeEngine.EndSession();
                 return null;
             };
 
