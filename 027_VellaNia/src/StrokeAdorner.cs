@@ -44,6 +44,7 @@ namespace VellaNia
 		private DateTime m_ptLastTime;
 		private bool m_bInDragging;
 		private bool _groupIncludesStamp;
+		private bool m_bLastCopySucceeded;
 
 		private double _displayDPI = 1;
 
@@ -607,20 +608,20 @@ namespace VellaNia
 
 		/// <summary>
 		/// Child index 0 is the stroke toolbar, 1 the drag control, anything else the context menu.
-		/// Index 1 returns null when the drag control was not created, while the count stays at 3.
+		/// When the drag control was not created, index 1 is the context menu and the count is 2.
 		/// </summary>
 		protected override Visual GetVisualChild(int index)
 		{
 			if (index == 0)
 				return m_strokeControl;
-            else if (index == 1)
+            else if (index == 1 && m_dragControl != null)
                 return m_dragControl;
             return m_contextMenuControl;
 		}
 
 		protected override int VisualChildrenCount
 		{
-			get { return 3; }
+			get { return (m_dragControl != null) ? 3 : 2; }
 		}
 
 		internal void StrokeControl_ButtonClicked(object sender, StrokeControlButtonClickedEventArgs e)
@@ -731,11 +732,16 @@ namespace VellaNia
 				}
 				//if the error message box can't be shown don't bother starting the text recognition
 				if ((popupPosition.X == 0) && (popupPosition.Y == 0))
+				{
+					textRecognitionStarted = false;
+					textRecognitionController.RecognitionCompleted -= textRecognitionController_RecognitionCompleted;
+					textRecognitionController.TextRecognitionBubbleShown -= textRecognitionController_TextRecognitionBubbleShown;
 					return;
+				}
 
 				// The area the recognition toolbar may use is the ink layer's screen origin plus
-				// the visible parent size worked out in ArrangeOverride.
-				Rect rcAllowedToolbarArea = (AdornedElement != null) ? new Rect(AdornedElement.PointToScreen(new Point(0, 0)), m_rectParent.Size) : new Rect(0, 0, 0, 0);
+				// the visible parent size worked out in ArrangeOverride, scaled by the display DPI.
+				Rect rcAllowedToolbarArea = (AdornedElement != null) ? new Rect(AdornedElement.PointToScreen(new Point(0, 0)), new Size(m_rectParent.Width * _displayDPI, m_rectParent.Height * _displayDPI)) : new Rect(0, 0, 0, 0);
 				textRecognitionController.StartTextRecognition(lstStrokes, popupPosition, rcAllowedToolbarArea);
 
 				AddPointerDownListener();
@@ -864,11 +870,13 @@ namespace VellaNia
 				try
 				{
 					// Clipboard failures are swallowed, so copying then does nothing, and Cut
-					// still goes on to delete.
+					// then keeps the strokes.
 					Clipboard.SetDataObject(clipboardData, true);
+					m_bLastCopySucceeded = true;
 				}
 				catch (Exception)
 				{
+					m_bLastCopySucceeded = false;
 				}
 			}
 
@@ -888,7 +896,8 @@ namespace VellaNia
         public void OnCutStrokes()
         {
             OnCopyStrokes();
-            OnDeleteStrokes();
+            if (m_bLastCopySucceeded)
+                OnDeleteStrokes();
 			ClickedButtonType = StrokeControlButtonType.ContextMenu;
 		}
 
