@@ -141,7 +141,7 @@ namespace VellaNia
 
             // This records the unclamped position, so the clamp checks below compare against where
             // the bubble first landed.
-            bubbleRect = new Rect(Left, Top, Width, Height);
+            bubbleRect = new Rect(Left, Top, Width * CurrentWindowScaleFactor, Height * CurrentWindowScaleFactor);
 
             //Reposition of parent rect has been specified
             if (!parentRect.IsEmpty && !parentRect.Contains(bubbleRect))
@@ -205,7 +205,7 @@ namespace VellaNia
             (_storyboardMoving.Children[0] as DoubleAnimation).From = this.Left;
             (_storyboardMoving.Children[1] as DoubleAnimation).From = this.Top;
             (_storyboardMoving.Children[0] as DoubleAnimation).To = toPoint.X;
-            (_storyboardMoving.Children[1] as DoubleAnimation).To = toPoint.Y - closeImage.Width / 2;
+            (_storyboardMoving.Children[1] as DoubleAnimation).To = toPoint.Y - closeImage.Width / 2 * CurrentWindowScaleFactor;
 
             // Straight-line distance divided by the speed ratio, never below 1 s.
             double duration = Math.Sqrt((toPoint.X - this.Left) * (toPoint.X - this.Left) + (toPoint.Y - this.Top) * (toPoint.Y - this.Top)) / AnimationSpeedRatio;
