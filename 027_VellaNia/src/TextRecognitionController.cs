@@ -74,6 +74,7 @@ namespace VellaNia
         public void StopTextRecognition(bool bCancelled)
         {
             recognizedText = null;
+            strokes = null;
             DestroyTextRecognitionBubbleWindowIfAny();
             if (RecognitionCompleted != null)
                 RecognitionCompleted(this, new RecognitionCompletedEventArgs(bCancelled));
@@ -83,11 +84,12 @@ namespace VellaNia
         private void performTextRecognition()
         {
             string text;
+            List<InkBase> toRecognize = strokes;
             try
             {
                 // Only HWRException is caught; any other exception ends the worker thread without
                 // posting a result.
-                text = HWRUtils.GetInstance().RecognizeStrokes(strokes);
+                text = HWRUtils.GetInstance().RecognizeStrokes(toRecognize);
             }
             catch (HWRException e)
             {
@@ -97,7 +99,11 @@ namespace VellaNia
 
             // Posts a null result on failure, so TextRecognitionDone still runs and shows a
             // bubble.
-            MainThreadInvoker.BeginInvoke(new Action<string>(TextRecognitionDone), text);
+            MainThreadInvoker.BeginInvoke(new Action<string>(t =>
+            {
+                if (toRecognize != null && toRecognize == strokes)
+                    TextRecognitionDone(t);
+            }), text);
         }
 
         private void TextRecognitionDone(string hwrText)
@@ -120,6 +126,7 @@ namespace VellaNia
             this.fromPoint = bubbleTopLeft;
             this.parentRect = inParentRect;
             this.recognizedText = recognizedText;
+            _enableSendReturn = false;
             CreateTextRecognitionBubbleWindow();
         }
 
