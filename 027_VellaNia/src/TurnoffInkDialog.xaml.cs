@@ -90,18 +90,20 @@ namespace VellaNia
             {
                 // RegistryView.Default follows the bitness of the process. A 32-bit process on a
                 // 64-bit system reads the redirected view.
-                var key = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Default);
-                key = key.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion\Fonts");
-                // If the subkey is missing, OpenSubKey returns null and this line throws a
-                // NullReferenceException. The catch turns that into the default file name.
-                var fileNameHack = key.GetValue("Segoe UI Symbol (TrueType)"); // Registry Path , handle exceptions.
-                if (fileNameHack != null && fileNameHack is string)
+                using (var baseKey = Microsoft.Win32.RegistryKey.OpenBaseKey(Microsoft.Win32.RegistryHive.LocalMachine, Microsoft.Win32.RegistryView.Default))
+                using (var key = baseKey.OpenSubKey(@"Software\Microsoft\Windows NT\CurrentVersion\Fonts"))
                 {
-                    seguiSymbolFilename = (string)fileNameHack;
-                }
-                else
-                {
-                    seguiSymbolFilename = DEFAULT_SEGUISYM_FILENAME;
+                    // If the subkey is missing, OpenSubKey returns null and this line throws a
+                    // NullReferenceException. The catch turns that into the default file name.
+                    var fileNameHack = key.GetValue("Segoe UI Symbol (TrueType)"); // Registry Path , handle exceptions.
+                    if (fileNameHack != null && fileNameHack is string)
+                    {
+                        seguiSymbolFilename = (string)fileNameHack;
+                    }
+                    else
+                    {
+                        seguiSymbolFilename = DEFAULT_SEGUISYM_FILENAME;
+                    }
                 }
             }
             catch (Exception)
