@@ -38,11 +38,12 @@ namespace BrabeVan
 
         public void onscroll(IHTMLEventObj pEvtObj)
         {
-            if (m_ieOverlayWindow != null)
+            IEOverlayWrapper overlayWindow = m_ieOverlayWindow;
+            if (overlayWindow != null)
             {
                 // COM calls these handlers on the browser's thread, so the work is queued to the
                 // main thread instead of being run here.
-                MainThreadInvoker.BeginInvoke((Action)m_ieOverlayWindow.OnScroll);
+                MainThreadInvoker.BeginInvoke((Action)overlayWindow.OnScroll);
             }
         }
 
@@ -61,23 +62,26 @@ namespace BrabeVan
         /// </summary>
         public void onload(IHTMLEventObj pEvtObj)
         {
-            if (m_ieOverlayWindow != null)
+            IEOverlayWrapper overlayWindow = m_ieOverlayWindow;
+            if (overlayWindow != null)
             {
-                MainThreadInvoker.BeginInvoke((Action)m_ieOverlayWindow.OnScroll);
+                MainThreadInvoker.BeginInvoke((Action)overlayWindow.OnScroll);
             }
         }
         public void onresize(IHTMLEventObj pEvtObj)
         {
-            if (m_ieOverlayWindow != null)
+            IEOverlayWrapper overlayWindow = m_ieOverlayWindow;
+            if (overlayWindow != null)
             {
-                MainThreadInvoker.BeginInvoke((Action)m_ieOverlayWindow.OnSize);
+                MainThreadInvoker.BeginInvoke((Action)overlayWindow.OnSize);
             }
         }
         public void onunload(IHTMLEventObj pEvtObj)
         {
-            if (m_ieOverlayWindow != null)
+            IEOverlayWrapper overlayWindow = m_ieOverlayWindow;
+            if (overlayWindow != null)
             {
-                MainThreadInvoker.BeginInvoke((Action)m_ieOverlayWindow.OnUnload);
+                MainThreadInvoker.BeginInvoke((Action)overlayWindow.OnUnload);
             }
         }
     }
@@ -211,7 +215,7 @@ namespace BrabeVan
         {
             try
             {
-                if (m_hookupCount++ > 100)
+                if (m_overlayWindow == null || m_hookupCount++ > 100)
                     return false;
                 // An earlier hookup is torn down first so its cookie and COM references are not
                 // leaked when a new sink is set.
