@@ -62,6 +62,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel {
             InitializeComponent();
 
             FavoriteToolsManager.GetInstance().FavoritesUpdated += FavoritesPanel_FavoritesUpdated;
+            Unloaded += (sender, e) => FavoriteToolsManager.GetInstance().FavoritesUpdated -= FavoritesPanel_FavoritesUpdated;
 
             this.favoritesGrid.BoardDragStart += favoritesGrid_DragStart;
             this.favoritesGrid.BoardDragMove += favoritesGrid_DragMove;
@@ -72,6 +73,9 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel {
         
         #region "Toolbar Event Handling"
         public void Panel_Loaded(object sender, RoutedEventArgs e) {
+            FavoriteToolsManager.GetInstance().FavoritesUpdated -= FavoritesPanel_FavoritesUpdated;
+            FavoriteToolsManager.GetInstance().FavoritesUpdated += FavoritesPanel_FavoritesUpdated;
+            FavoritesPanel_FavoritesUpdated(null, null);
             ExtendedToolbarWindow toolbar = Window.GetWindow(this) as ExtendedToolbarWindow;
             if(toolbar != null) {
                 _inkToTextPanel = new InkToTextPanel(_helper, toolbar.DisplayId, toolbar, toolbar);
