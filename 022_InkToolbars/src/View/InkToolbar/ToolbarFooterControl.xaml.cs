@@ -122,10 +122,8 @@ namespace InkToolbars.View.InkToolbar {
 			shadowBorder.Margin = new Thickness(_shadowOffset, vertMargin, _shadowAllowance - _shadowThickness, _shadowAllowance - _shadowThickness);
 		}
 		protected override void OnShadowWidthChanged(DependencyPropertyChangedEventArgs args) {
-			// The border thickness uses the previous shadow width, because the field is updated
-			// only after this line. The margin below uses the new one.
-			shadowBorder.BorderThickness = new Thickness(0, 0, _shadowThickness, _shadowThickness);
 			_shadowThickness = (double)args.NewValue;
+			shadowBorder.BorderThickness = new Thickness(0, 0, _shadowThickness, _shadowThickness);
 			SetShadowMargin();
 		}
 		private void mainFooterGrid_ContactDown(int contactId, System.Windows.Point pt, Size size) {

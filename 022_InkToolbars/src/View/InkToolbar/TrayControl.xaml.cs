@@ -204,12 +204,12 @@ namespace InkToolbars.View.InkToolbar {
 		private double _leftMargin;
 		/// <summary>
 		/// The left margin doubles as the switch for the bottom shadow. A non-zero value enables
-		/// the bottom border and a -3 bottom margin. Reassigning ShadowWidth triggers the thickness
-		/// update only if the value actually changes.
+		/// the bottom border and a -3 bottom margin.
 		/// </summary>
 		public void EnableBottomShadow(bool bEnable, double leftMargin) {
 			_leftMargin = bEnable ? leftMargin : 0;
 			ShadowWidth = _shadowThickness;
+			shadowBorder.BorderThickness = new Thickness(0, 0, _shadowThickness, _leftMargin > 0 ? _shadowThickness : 0);
 			shadowRow.Height = new GridLength(0);
 			SetShadowMargin();
 		}
@@ -220,10 +220,8 @@ namespace InkToolbars.View.InkToolbar {
 			shadowBorder.Margin = new Thickness(_leftMargin, _shadowOffset, _shadowAllowance - _shadowThickness, _leftMargin > 0 ? -3 : 0);
 		}
 		protected override void OnShadowWidthChanged(DependencyPropertyChangedEventArgs args) {
-			// The thickness uses the previous shadow width, because the field is updated
-			// afterwards. The margin below uses the new value.
-			shadowBorder.BorderThickness = new Thickness(0, 0, _shadowThickness, _leftMargin > 0 ? _shadowThickness : 0);
 			_shadowThickness = (double)args.NewValue;
+			shadowBorder.BorderThickness = new Thickness(0, 0, _shadowThickness, _leftMargin > 0 ? _shadowThickness : 0);
 			SetShadowMargin();
 		}
 
