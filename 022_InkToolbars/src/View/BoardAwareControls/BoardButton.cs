@@ -61,7 +61,7 @@ namespace InkToolbars.View.BoardAwareControls
 
             info.Initialize(pt, PointToScreen(pt));
 
-            // IsTouched stays true until any contact lifts, even if another contact is still down.
+            // IsTouched stays true while any contact is down.
             this.IsTouched = true;
 
             if (ContactDown != null)
@@ -115,7 +115,8 @@ namespace InkToolbars.View.BoardAwareControls
                 ContactUp(contactId, pt, size);
 
             // Cleared after ContactUp listeners run, so they still see the button as touched.
-            this.IsTouched = false;
+            _contacts.Remove(contactId);
+            this.IsTouched = _contacts.Count > 0;
         }
 
         #region IContactHandler Members
