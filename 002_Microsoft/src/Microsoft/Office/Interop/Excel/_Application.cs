@@ -12,6 +12,7 @@ namespace Microsoft.Office.Interop.Excel
     /// </summary>
     [DefaultMember("_Default")]
     [Guid("000208D5-0000-0000-C000-000000000046")]
+    [InterfaceType(ComInterfaceType.InterfaceIsIDispatch)]
     [ComImport]
     [TypeIdentifier]
     public interface _Application
