@@ -433,12 +433,22 @@ namespace InkProgram
 
         public bool IsNotebookRunning()
         {
-            return Process.GetProcessesByName("Notebook").Length > 0;
+            return IsProcessRunning("Notebook");
         }
 
         public bool IsAddinEnabledOfficeRunning()
         {
-            return OfficeProcesses.Any(name => Process.GetProcessesByName(name).Length > 0);
+            return OfficeProcesses.Any(IsProcessRunning);
+        }
+
+        private static bool IsProcessRunning(string name)
+        {
+            Process[] processes = Process.GetProcessesByName(name);
+            foreach (Process process in processes)
+            {
+                process.Dispose();
+            }
+            return processes.Length > 0;
         }
 
         /// <summary>The maker's other programs are not part of this code base; they are never running here.</summary>
