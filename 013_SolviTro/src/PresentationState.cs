@@ -365,7 +365,7 @@ namespace SolviTro
                         Visuals.TransformAnnotationsForGeometry(previousGeometry, _geometry);
                     }
 
-                    //* Post bug 3296, due to not using SD's ability to scale the correct position resulting here since presentation window 
+                    //* Due to not using SD's ability to scale the correct position resulting here since presentation window 
                     //* size is not same as screen size. Has been worked for annotation on slide but current geometry requires to move 
                     //* to cover floating window, ink tool etc.
                     Visuals.Acetate.SetWindowPosition((int)(_geometry.Rect.Left / PowerPointGeometry.dpiX),

@@ -602,7 +602,7 @@ namespace InkToolbars
                 {
                     if(this._currentPresentations.Count > 0)
                     {
-                        //Only applies to SActivInspire powerpoint presentations (Bug #23582)
+                        //Only applies to SActivInspire powerpoint presentations
                         //If regular powerpoint (full screen), the hWindow is fine, don't switch
                         presentationState = GetPresentationState(e.ForegroundWindow);
 

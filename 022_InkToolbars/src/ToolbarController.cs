@@ -478,7 +478,7 @@ namespace InkToolbars
                     penToolbarVisible |= (boardHasPenTray && boards.IsGenericPenUp(currentBoardId) || (!boardHasPenTray && bDisplayFingerToolbar)) || shouldDisplayPenToolbarsAux;
                 }
 
-                //181933 EDU toolbar is now created when adding Sympodium Pad and Notes boards.
+                //EDU toolbar is now created when adding Sympodium Pad and Notes boards.
                 //It may get hidden during DisplaySettings changes.  So here needs to call CreateOrFindExtendedToolbarWindow
                 if (!penToolbarVisible && boards.IsSympodiumRelatedBoards(currentBoardId))
                 {
@@ -1633,12 +1633,12 @@ namespace InkToolbars
                             }
 
                             //This is used to Move the window to the bottom instead of behind STW.exe.
-                            //4643356 [auto] (RC20) - Toolbar trapped behind SMARTLearningModule.exe in multidisplay mode
+                            //Toolbar trapped behind SMARTLearningModule.exe in multidisplay mode
                             NativeInteropHelpers.MoveWindowToBottom(tb.WindowHandle);
                         }
                         else
                         {
-                            //295640 After closing polypad in Mon2 immersive mode the toolbar overlaps onto the desktop
+                            //After closing polypad in Mon2 immersive mode the toolbar overlaps onto the desktop
                             NativeInteropHelpers.MoveBehindWindow(tb.WindowHandle, hwndBehind);
                         }
                     }
@@ -1646,7 +1646,7 @@ namespace InkToolbars
                     {
                         tb.SetTopMost(true);
                         //Using the full power of SBDSKConnector here, this is used over MoveBeneathWindow
-                        //4643356 [auto] (RC20) - Toolbar trapped behind SMARTLearningModule.exe in multidisplay mode
+                        //Toolbar trapped behind SMARTLearningModule.exe in multidisplay mode
                         NativeInteropHelpers.MoveToTopOfZOrder(tb.WindowHandle);
 
                         //Decerement the count here and check if we are out of retries...
@@ -1679,7 +1679,6 @@ namespace InkToolbars
         /// </summary>
         private void toolbar_ToolbarToolSelectedWithXML(ExtendedToolbarWindow toolbar, string toolChangeXml)
         {
-            //221359 Fix
             if (!toolbar.IsVisible)
             {
                 return;
@@ -1709,7 +1708,7 @@ namespace InkToolbars
                     }
                     foreach (int boardId in boardsForDisplay)
                     {
-                        #region IOS Duet SR20 HackTeam Workaround: 13314
+                        #region IOS Duet SR20 HackTeam Workaround
                         if (!boardInfo.SupportsTouchRecognition(boardId) && boardInfo.IsHIDModeOnly(boardId) && mouseMode == "pen")
                         {
                             string xmlMouseFix = ToolManagerHelper.SetAttributionTag(toolChangeXml, toolbar.attributionPanel.SelectedAttributionName);

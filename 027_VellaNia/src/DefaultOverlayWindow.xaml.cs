@@ -1010,7 +1010,6 @@ namespace VellaNia
                 // underneath, and any open overlay context menu is closed.
                 if (!ContactHandlerContactDown(hWnd, contactId, pt, size))
                 {
-                    // ACE-1529, ACE-63
                     // Dismiss context menu and let the application process the event
                     overlayMenu.DismissContextMenu();
                     return true; 
@@ -1153,7 +1152,6 @@ namespace VellaNia
             if (PresentationSource.FromVisual(overlayMenu) != null
                 && overlayMenu.InputHitTest(overlayMenu.PointFromScreen(point)) == null)
             {
-                // ACE-1529, ACE-63
                 overlayMenu.DismissContextMenu();
             }
         }
@@ -1178,7 +1176,6 @@ namespace VellaNia
 
                 UpdateShouldShowFlag();
 
-                // ACE-1034, ACE-1436
                 DisableMouse = value;
             }
         }

@@ -540,7 +540,6 @@ namespace VellaNia
                     }
                     catch (ArgumentException)
                     {
-                        // Case 426719
                         // Ignore exception for the stroke was added to multiple groups.
                         break;
                     }

@@ -47,7 +47,7 @@ namespace VellaNia
                 {
 
                 }
-            } // Used to chose what X to display based on fonts available. (SMARTINK-1239)
+            } // Used to chose what X to display based on fonts available.
             }
             if (SegoeUISymbolFound == true)
             {

@@ -304,7 +304,6 @@ namespace InkToolbars.View.BoardAwareControls
                 return ScreenEdge.Top;
             }
 
-            //Fix Bug #24049
             if (window.Top > (workingRectangle.Bottom - window.Height))
             {
                 window.Top = workingRectangle.Bottom - window.Height;
@@ -313,7 +312,7 @@ namespace InkToolbars.View.BoardAwareControls
 
             return ScreenEdge.None;
         }
-        //Modify bug #26805,need to fix the positon when the window is invisible.
+        //Need to fix the positon when the window is invisible.
         private ScreenEdge ValidateScreenBoundaries(Window window, System.Drawing.Rectangle workingRectangle, Size wheelSize)
         {
             // Keeps at least the wheel-wide right part on screen at the left edge, and the whole
