@@ -501,7 +501,7 @@ namespace InkToolbars.View.Splash
         /// </summary>
         private void OpenHelp()
         {
-            Process.Start(TellaLin.GetHelpURL(string.Empty));
+            Process.Start(SMARTAppLauncher.GetHelpURL(string.Empty));
             Event ev = new Event(UTEnum.Events.EVT_INK_TOOLBAR, Methods.METHOD_MODE_KEY);
             ev.push(Params.PARAM_APPLICATION, "SMART Ink");
             ev.log();
