@@ -80,7 +80,7 @@ namespace ViewerSBSDKUtilities
 
         public bool IsBoardAttached(int boardNumber)
         {
-            _SBCSDK_BOARD_STATUS boardStatus = sbSDKEx.SBSDKGetBoardStatus((int) boardNumber);
+            _SBCSDK_BOARD_STATUS boardStatus = sbSDKEx.SBSDKGetBoardStatus(boardNumber);
             return boardStatus == _SBCSDK_BOARD_STATUS.SBCSDK_BOARD_STATUS_ATTACHED;
         }
 

@@ -653,12 +653,12 @@ namespace SolviTro
         static internal double PointsToPixelsX(float value)
         {
             // Inverse of PixelsToPointsX: at factor 1.5, 72 points is 144 px.
-            return (double)value * (float)dpiX * 96f / 72F;
+            return (double)value * dpiX * 96f / 72F;
         }
 
         static internal double PointsToPixelsY(float value)
         {
-            return (double)value * (float)dpiY * 96f / 72F;
+            return (double)value * dpiY * 96f / 72F;
         }
 
         static internal bool nearf(double x1, double x2)

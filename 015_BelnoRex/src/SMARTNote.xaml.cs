@@ -173,11 +173,11 @@ namespace BelnoRex
             // Only recorded here; it is reported with the note-closed statistics event.
             _bNoteCaptured = true;
 
-            NativeInteropHelpers.ForceWindowIntoForeground((IntPtr)m_hWndNote);
+            NativeInteropHelpers.ForceWindowIntoForeground(m_hWndNote);
             // The 200 ms wait runs off the UI thread so the window can come to the front and
             // repaint before its rectangle is read for the capture.
             await Task.Run(() => { System.Threading.Thread.Sleep(200); return; });
-            Rect capRect = NativeInteropHelpers.GetWindowRectEx((IntPtr)m_hWndNote);
+            Rect capRect = NativeInteropHelpers.GetWindowRectEx(m_hWndNote);
 
             await ScreenCapture.CaptureRectangle(capRect, m_helper.GetSBSDKConnector(), CaptureTarget.NoteApp);
         }
@@ -348,7 +348,7 @@ namespace BelnoRex
         {
             m_hWndNote = new System.Windows.Interop.WindowInteropHelper(this).Handle;
             // Stores the value 4 in the window's GWLP_USERDATA slot as soon as the handle exists.
-            NativeInterop.GetInstance().SetWindowLong((IntPtr)m_hWndNote, GWLP_USERDATA, 4);
+            NativeInterop.GetInstance().SetWindowLong(m_hWndNote, GWLP_USERDATA, 4);
 
             _boardAwareConsumer = new BoardAwareConsumer(this, m_helper.GetSBSDKConnector());
 

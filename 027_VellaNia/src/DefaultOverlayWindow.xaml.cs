@@ -745,7 +745,7 @@ namespace VellaNia
         /// </summary>
         void ResizeHeightEventHandler(object sender, EventArgs e)
         {
-            ResizeHeight((double)WindowHeight);
+            ResizeHeight(WindowHeight);
         }
 
         void ResizeHeight(double newHeight)

@@ -437,11 +437,11 @@ namespace BrabeVan
                 {
                     Rect rect = m_ieHwnd.GetClientRectEx();
 
-                    double left = (double)rect.Left / DPIUtils.DPIX;
-                    double top = (double)rect.Top / DPIUtils.DPIY;
+                    double left = rect.Left / DPIUtils.DPIX;
+                    double top = rect.Top / DPIUtils.DPIY;
 
-                    double width = (double)rect.Width / DPIUtils.DPIX;
-                    double height = (double)rect.Height / DPIUtils.DPIY;
+                    double width = rect.Width / DPIUtils.DPIX;
+                    double height = rect.Height / DPIUtils.DPIY;
                     
                     overlayWindow.SetWindowPosition((int)left, (int)top, (int)width, (int)height, false);
                     overlayWindow.UpdateLayout();
