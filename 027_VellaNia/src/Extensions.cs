@@ -58,8 +58,7 @@ namespace VellaNia
 		{
 			// This is a shallow copy; the InkBase objects themselves are shared with the source
 			// list.
-			var clone = new List<InkBase>(list);
-			return clone;
+			return new List<InkBase>(list);
 		}
 
 		public static IEnumerable<Point> ToPointsWithMultiply(this Point[] points, double xVal, double yVal)

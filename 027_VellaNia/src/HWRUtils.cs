@@ -217,12 +217,10 @@ namespace VellaNia
             // these words anywhere in it selects the ellipse shape.
             if (jsonResult.Contains("ellipse") || jsonResult.Contains("circle") || jsonResult.Contains("arc"))
             {
-                EllipseFromHWR eObj = _js.Deserialize<EllipseFromHWR>(jsonResult);
-                return eObj;
+                return _js.Deserialize<EllipseFromHWR>(jsonResult);
             }
             // return the result as a polyline {type, Points are windows.point}
-            PolyLineFromHWR res = _js.Deserialize<PolyLineFromHWR>(jsonResult);
-            return res;
+            return _js.Deserialize<PolyLineFromHWR>(jsonResult);
         }
     }
 

@@ -43,8 +43,7 @@ namespace VellaNia
         {
             Point topLeft = _matrix.Transform(new Point(_originalRect.Left, _originalRect.Top));
             Point bottomRight = _matrix.Transform(new Point(_originalRect.Right, _originalRect.Bottom));
-            Rect rc = new Rect(topLeft, bottomRight);
-            return rc;
+            return new Rect(topLeft, bottomRight);
         }            
 
         public Image GetImage()

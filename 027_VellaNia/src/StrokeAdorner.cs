@@ -966,8 +966,7 @@ namespace VellaNia
 
         public bool CanExecuteCommand(string commandId)
 		{
-			bool ret = true;
-			return ret;
+			return true;
 		}
 
         public bool IsCommandVisible(string commandId)

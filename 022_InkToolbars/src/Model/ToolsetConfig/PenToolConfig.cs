@@ -80,8 +80,7 @@ namespace InkToolbars.Model.ToolsetConfig
             // Plain text substitution, not XML building: with black and width 3 the default pen
             // gives a polyline with stroke set to the color string and stroke-width 3. A
             // placeholder missing from the template is left alone, and a null template throws.
-            string xmlOut = _xmlFormatString.Replace("{color}", DisplayUtils.ToSimpleString(this._defaultColor)).Replace("{width}", this._defaultWidth.ToString()).Replace("{calligraphic}", calligraphicPen ? calligraphicXML : "");
-            return xmlOut;
+            return _xmlFormatString.Replace("{color}", DisplayUtils.ToSimpleString(this._defaultColor)).Replace("{width}", this._defaultWidth.ToString()).Replace("{calligraphic}", calligraphicPen ? calligraphicXML : "");
         }
 
         /// <summary>

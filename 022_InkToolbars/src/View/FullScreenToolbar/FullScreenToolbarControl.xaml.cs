@@ -213,8 +213,7 @@ namespace InkToolbars.View.FullScreenToolbar
             // The centre is taken in local coordinates and converted to screen pixels; width is
             // returned unconverted, in layout units.
             Point centerPointLocal = new Point(ActualWidth / 2, ActualHeight / 2);
-            Point point = PointToScreen(centerPointLocal);
-            return point;
+            return PointToScreen(centerPointLocal);
         }
     }
 }

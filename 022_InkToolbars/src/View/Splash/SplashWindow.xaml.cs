@@ -414,8 +414,7 @@ namespace InkToolbars.View.Splash
         string GetResourceForFilename(string filename)
         {
             var version = Assembly.GetExecutingAssembly().GetName().Version.ToString();
-            var userMediaFile = Path.Combine(Path.Combine(Path.Combine(Config.GetUserConfigDirectory(), "Media"),version), string.Format("InkToolbars.Media.{0}", filename));
-            return userMediaFile;
+            return Path.Combine(Path.Combine(Path.Combine(Config.GetUserConfigDirectory(), "Media"),version), string.Format("InkToolbars.Media.{0}", filename));
         }
 
         private void Window_Loaded( object sender, RoutedEventArgs e ) {
