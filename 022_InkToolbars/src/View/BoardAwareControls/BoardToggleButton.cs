@@ -372,7 +372,7 @@ namespace InkToolbars.View.BoardAwareControls
                     {
                         // Touch-and-hold is only detected while moves keep arriving. A finger held
                         // perfectly still raises nothing until the next move past 400 ms.
-                        if ((DateTime.Now - info.dateStart).TotalMilliseconds > 400)
+                        if ((DateTime.Now - info.dateStart).TotalMilliseconds > BoardGrid.TouchAndHoldThresholdMs)
                         {
                             if (TouchAndHold != null)
                             {

@@ -226,7 +226,7 @@ namespace InkToolbars.View.BoardAwareControls
         protected override void OnMouseDown(MouseButtonEventArgs e)
         {
             // Treat mouse similar to touch with contactId
-            OnContactDown(-5, e.GetPosition(this), Size.Empty);
+            OnContactDown(BoardAwareConsumer.MouseContactId, e.GetPosition(this), Size.Empty);
 
             // The contact is recorded before the base handler runs, so ContactDown subscribers see
             // it first.
@@ -254,7 +254,7 @@ namespace InkToolbars.View.BoardAwareControls
         protected override void OnMouseMove(MouseEventArgs e)
         {
             // Treat mouse similar to touch with contactId
-            OnContactMove(-5, e.GetPosition(this), Size.Empty);
+            OnContactMove(BoardAwareConsumer.MouseContactId, e.GetPosition(this), Size.Empty);
 
             base.OnMouseMove(e);
             if (_mouseIsDragging)
@@ -278,7 +278,7 @@ namespace InkToolbars.View.BoardAwareControls
         protected override void OnMouseUp(MouseButtonEventArgs e)
         {
             // Treat mouse similar to touch with contactId
-            OnContactUp(-5, e.GetPosition(this), Size.Empty);
+            OnContactUp(BoardAwareConsumer.MouseContactId, e.GetPosition(this), Size.Empty);
 
             base.OnMouseUp(e);
             if (_mouseIsDragging)
@@ -468,7 +468,7 @@ namespace InkToolbars.View.BoardAwareControls
                     {
                         // A touch-and-hold is only noticed on a move after 400 ms; a contact that
                         // stays perfectly still raises no move and so never triggers it.
-                        if ((DateTime.Now - csi.dateStart).TotalMilliseconds > 400)
+                        if ((DateTime.Now - csi.dateStart).TotalMilliseconds > BoardGrid.TouchAndHoldThresholdMs)
                         {
                             TouchAndHoldEventArgs eHold = new TouchAndHoldEventArgs(contactId, pt);
                             // Set before raising the event so the hold fires once per contact even

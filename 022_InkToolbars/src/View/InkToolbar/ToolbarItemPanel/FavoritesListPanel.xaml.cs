@@ -291,15 +291,15 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel {
         private void btn_MouseUp(object sender, MouseButtonEventArgs e) {
             // Mouse input is forwarded to the grid as contact -5 so mouse and touch share the same
             // click, hold and drag path.
-            this.favoritesGrid.OnContactUp(-5, e.GetPosition(this.favoritesGrid), Size.Empty);
+            this.favoritesGrid.OnContactUp(BoardAwareConsumer.MouseContactId, e.GetPosition(this.favoritesGrid), Size.Empty);
         }
 
         private void btn_MouseMove(object sender, MouseEventArgs e) {
-            this.favoritesGrid.OnContactMove(-5, e.GetPosition(this.favoritesGrid), Size.Empty);
+            this.favoritesGrid.OnContactMove(BoardAwareConsumer.MouseContactId, e.GetPosition(this.favoritesGrid), Size.Empty);
         }
 
         private void btn_MouseDown(object sender, MouseButtonEventArgs e) {
-            this.favoritesGrid.OnContactDown(-5, e.GetPosition(this.favoritesGrid), Size.Empty);
+            this.favoritesGrid.OnContactDown(BoardAwareConsumer.MouseContactId, e.GetPosition(this.favoritesGrid), Size.Empty);
         }
 
         /// <summary>
