@@ -16,7 +16,7 @@ namespace VellaNia
 		private TimePointData ptStart, ptEnd;
 		private bool bSwipePossible = true;
 		private bool bTouchPossible = true;
-		private double _boardPixPerCm = 13.45;		// This is based on a 78" board at 1024x768 resolution
+		private double _boardPixPerCm = DefaultBoardPixelDensity;		// This is based on a 78" board at 1024x768 resolution
 
 		// swipe has to be mostly horizontal
 		// and done down within 600 ms

@@ -105,7 +105,7 @@ namespace VellaNia
 
         private bool m_bTextRecognitionAvailable = false;
 
-        private double _boardPixelDensity = 13.45;
+        private double _boardPixelDensity = GestureData.DefaultBoardPixelDensity;
         private List<int> _capturedDevices = new List<int>();
         #endregion //Private Members
 
@@ -230,7 +230,7 @@ namespace VellaNia
         /// </summary>
         public void SetScaleForGestures(double boardWidthCM, Rect displayRect)
         {
-            double defaultPixelDensity = 13.45;
+            double defaultPixelDensity = GestureData.DefaultBoardPixelDensity;
             double resolution = displayRect.IsEmpty ? 0 : displayRect.Width;
             // Pixel density is display width in pixels divided by board width in cm. For example,
             // 1920 px on a 195 cm board gives about 9.85. An empty rectangle keeps the 13.45

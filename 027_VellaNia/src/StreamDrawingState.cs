@@ -25,7 +25,7 @@ namespace VellaNia
         /// <summary>
         /// Board units per inch; the gesture detector scales its distance thresholds by it.
         /// </summary>
-        private double _boardPixelDensity = 13.45;
+        private double _boardPixelDensity = GestureData.DefaultBoardPixelDensity;
         private bool _contactDown;
         private Point _lastValidMove = new Point(0, 0);
         private ITool _activeTool;
@@ -76,7 +76,7 @@ namespace VellaNia
             set
             {
                 // Zero falls back to the default so thresholds never collapse to zero.
-                _boardPixelDensity = value != 0 ? value : 13.45;
+                _boardPixelDensity = value != 0 ? value : GestureData.DefaultBoardPixelDensity;
                 if (_touchHoldDetector != null)
                 {
                     _touchHoldDetector.SetBoardPixelDensity(_boardPixelDensity);

@@ -22,18 +22,18 @@ namespace VellaNia
         /// A density of 0 falls back to 13.45 pixels per cm, which avoids a zero movement
         /// tolerance.
         /// </summary>
-        public TouchAndHoldGestureDetector(GestureHandler gestureHandler, double boardPixelDensity = 13.45)
+        public TouchAndHoldGestureDetector(GestureHandler gestureHandler, double boardPixelDensity = GestureData.DefaultBoardPixelDensity)
         {
             _timer = new DispatcherTimer();
             _timer.Interval = new System.TimeSpan(0, 0, TOUCH_HOLD_GESTURE_TIME_LIMIT);
             _timer.Tick += new EventHandler(onGestureDetected);
             _gestureHandler = gestureHandler;
-            _boardPixPerCM = boardPixelDensity != 0 ? boardPixelDensity : 13.45;
+            _boardPixPerCM = boardPixelDensity != 0 ? boardPixelDensity : GestureData.DefaultBoardPixelDensity;
         }
 
         internal void SetBoardPixelDensity(double boardPixelDensity)
         {
-            _boardPixPerCM = boardPixelDensity != 0 ? boardPixelDensity : 13.45;
+            _boardPixPerCM = boardPixelDensity != 0 ? boardPixelDensity : GestureData.DefaultBoardPixelDensity;
         }
 
         public void onTouchStart(Point point)
