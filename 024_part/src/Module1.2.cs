@@ -15,17 +15,17 @@ internal static unsafe void cit(CProperties2ParagraphButtons* p, CFontInfo.TEXT_
   {
     case CFontInfo.TEXT_ALIGNMENT.LEFT:
     {
-      cjd((ir *) ((nint) p + 4)).SetAlignment(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.LEFT_RADIO, isOn);
+      GetParagraphControl((ParagraphButtonsHandle *) ((nint) p + 4)).SetAlignment(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.LEFT_RADIO, isOn);
       break;
     }
     case CFontInfo.TEXT_ALIGNMENT.CENTER:
     {
-      cjd((ir *) ((nint) p + 4)).SetAlignment(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.CENTER_RADIO, isOn);
+      GetParagraphControl((ParagraphButtonsHandle *) ((nint) p + 4)).SetAlignment(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.CENTER_RADIO, isOn);
       break;
     }
     case CFontInfo.TEXT_ALIGNMENT.RIGHT:
     {
-      cjd((ir *) ((nint) p + 4)).SetAlignment(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.RIGHT_RADIO, isOn);
+      GetParagraphControl((ParagraphButtonsHandle *) ((nint) p + 4)).SetAlignment(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.RIGHT_RADIO, isOn);
       break;
     }
   }
@@ -37,9 +37,9 @@ internal static unsafe void cit(CProperties2ParagraphButtons* p, CFontInfo.TEXT_
 internal static unsafe void ciu(CProperties2ParagraphButtons* p)
 {
   CProperties2ParagraphButtons* buttons = (CProperties2ParagraphButtons*) ((nint) p + 4);
-  cjd((ir *) buttons).SetAlignment(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.LEFT_RADIO, false);
-  cjd((ir *) buttons).SetAlignment(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.RIGHT_RADIO, false);
-  cjd((ir *) buttons).SetAlignment(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.CENTER_RADIO, false);
+  GetParagraphControl((ParagraphButtonsHandle *) buttons).SetAlignment(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.LEFT_RADIO, false);
+  GetParagraphControl((ParagraphButtonsHandle *) buttons).SetAlignment(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.RIGHT_RADIO, false);
+  GetParagraphControl((ParagraphButtonsHandle *) buttons).SetAlignment(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.CENTER_RADIO, false);
 }
 
 /// <summary>
@@ -52,24 +52,24 @@ internal static unsafe void civ(CProperties2ParagraphButtons* p, CFontInfo.BULLE
     case CFontInfo.BULLET_TYPE.None:
     {
       CProperties2ParagraphButtons* buttons = (CProperties2ParagraphButtons*) ((nint) p + 4);
-      cjd((ir *) buttons).SetBulletText(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.Bullet1, false);
-      cjd((ir *) buttons).SetBulletText(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.Bullet2, false);
-      cjd((ir *) buttons).SetBulletText(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.Bullet3, false);
+      GetParagraphControl((ParagraphButtonsHandle *) buttons).SetBulletText(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.Bullet1, false);
+      GetParagraphControl((ParagraphButtonsHandle *) buttons).SetBulletText(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.Bullet2, false);
+      GetParagraphControl((ParagraphButtonsHandle *) buttons).SetBulletText(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.Bullet3, false);
       break;
     }
     case CFontInfo.BULLET_TYPE.Round:
     {
-      cjd((ir *) ((nint) p + 4)).SetBulletText(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.Bullet1, isOn);
+      GetParagraphControl((ParagraphButtonsHandle *) ((nint) p + 4)).SetBulletText(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.Bullet1, isOn);
       break;
     }
     case CFontInfo.BULLET_TYPE.Square:
     {
-      cjd((ir *) ((nint) p + 4)).SetBulletText(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.Bullet2, isOn);
+      GetParagraphControl((ParagraphButtonsHandle *) ((nint) p + 4)).SetBulletText(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.Bullet2, isOn);
       break;
     }
     case CFontInfo.BULLET_TYPE.Triangle:
     {
-      cjd((ir *) ((nint) p + 4)).SetBulletText(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.Bullet3, isOn);
+      GetParagraphControl((ParagraphButtonsHandle *) ((nint) p + 4)).SetBulletText(libProperties2.ParagraphButtonsViewModel.BUTTON_ID.Bullet3, isOn);
       break;
     }
   }
@@ -81,7 +81,7 @@ internal static unsafe void civ(CProperties2ParagraphButtons* p, CFontInfo.BULLE
 internal static unsafe CFontInfo.BULLET_TYPE ciw(CProperties2ParagraphButtons* p)
 {
   CFontInfo.BULLET_TYPE result;
-  switch (cjd((ir *) ((nint) p + 4)).GetBulletType())
+  switch (GetParagraphControl((ParagraphButtonsHandle *) ((nint) p + 4)).GetBulletType())
   {
     case 5:
     {
@@ -123,7 +123,7 @@ internal static unsafe int cja(CProperties2FontStyleButtons* p, int nCmdShow)
       break;
     }
   }
-  ((libProperties2.ElementViewModelBase)cjb((iq *) ((nint) p + 4))).Show(value);
+  ((libProperties2.ElementViewModelBase)GetFontStyleButtons((FontStyleButtonsHandle *) ((nint) p + 4))).Show(value);
   return 1;
 }
 
@@ -132,7 +132,7 @@ internal static unsafe int cja(CProperties2FontStyleButtons* p, int nCmdShow)
 /// type throws on the cast.
 /// </summary>
 [SecuritySafeCritical]
-internal static unsafe libProperties2.FontStyleButtonsViewModel cjb(iq* p)
+internal static unsafe libProperties2.FontStyleButtonsViewModel GetFontStyleButtons(FontStyleButtonsHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -145,7 +145,7 @@ internal static unsafe libProperties2.FontStyleButtonsViewModel cjb(iq* p)
 /// </summary>
 [DebuggerStepThrough]
 [SecurityCritical]
-internal static unsafe void cjc(iq* p)
+internal static unsafe void ReleaseFontStyleButtons(FontStyleButtonsHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -154,7 +154,7 @@ internal static unsafe void cjc(iq* p)
 }
 
 [SecuritySafeCritical]
-internal static unsafe libProperties2.ParagraphButtonsViewModel cjd(ir* p)
+internal static unsafe libProperties2.ParagraphButtonsViewModel GetParagraphControl(ParagraphButtonsHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -163,7 +163,7 @@ internal static unsafe libProperties2.ParagraphButtonsViewModel cjd(ir* p)
 
 [DebuggerStepThrough]
 [SecurityCritical]
-internal static unsafe void cje(ir* p)
+internal static unsafe void ReleaseParagraphControl(ParagraphButtonsHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -172,7 +172,7 @@ internal static unsafe void cje(ir* p)
 }
 
 [SecuritySafeCritical]
-internal static unsafe libProperties2.ThicknessSelectorViewModel cjf(ip* p)
+internal static unsafe libProperties2.ThicknessSelectorViewModel GetThicknessSelector(ThicknessSelectorHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -181,7 +181,7 @@ internal static unsafe libProperties2.ThicknessSelectorViewModel cjf(ip* p)
 
 [DebuggerStepThrough]
 [SecurityCritical]
-internal static unsafe void cjg(ip* p)
+internal static unsafe void ReleaseThicknessSelector(ThicknessSelectorHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -193,7 +193,7 @@ internal static unsafe void cjg(ip* p)
 /// This allocates a second handle to the same target, so p and t each own a handle and each must be
 /// freed once. Any handle already in p is overwritten without being freed.
 /// </summary>
-internal static unsafe ip* cjh(ip* p, ip* t)
+internal static unsafe ThicknessSelectorHandle* cjh(ThicknessSelectorHandle* p, ThicknessSelectorHandle* t)
 {
     IntPtr ptr = new IntPtr(*(int *)t);
     global::System.IntPtr value;
@@ -204,7 +204,7 @@ internal static unsafe ip* cjh(ip* p, ip* t)
 }
 
 [SecuritySafeCritical]
-internal static unsafe libProperties2.TransparencyDraggerViewModel cji(io* p)
+internal static unsafe libProperties2.TransparencyDraggerViewModel GetTransparencySlider(TransparencySliderHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -213,7 +213,7 @@ internal static unsafe libProperties2.TransparencyDraggerViewModel cji(io* p)
 
 [DebuggerStepThrough]
 [SecurityCritical]
-internal static unsafe void cjj(io* p)
+internal static unsafe void ReleaseTransparencySlider(TransparencySliderHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -221,7 +221,7 @@ internal static unsafe void cjj(io* p)
     *(int *)p = 0;
 }
 
-internal static unsafe io* cjk(io* p, io* t)
+internal static unsafe TransparencySliderHandle* cjk(TransparencySliderHandle* p, TransparencySliderHandle* t)
 {
     IntPtr ptr = new IntPtr(*(int *)t);
     global::System.IntPtr value;
@@ -232,7 +232,7 @@ internal static unsafe io* cjk(io* p, io* t)
 }
 
 [SecuritySafeCritical]
-internal static unsafe NotebookWrapper cjl(im* p)
+internal static unsafe NotebookWrapper GetNotebookWrapper(NotebookWrapperHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -241,7 +241,7 @@ internal static unsafe NotebookWrapper cjl(im* p)
 
 [DebuggerStepThrough]
 [SecurityCritical]
-internal static unsafe void cjm(im* p)
+internal static unsafe void ReleaseNotebookWrapper(NotebookWrapperHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -249,7 +249,7 @@ internal static unsafe void cjm(im* p)
     *(int *)p = 0;
 }
 
-internal static unsafe im* cjn(im* p, im* t)
+internal static unsafe NotebookWrapperHandle* cjn(NotebookWrapperHandle* p, NotebookWrapperHandle* t)
 {
     IntPtr ptr = new IntPtr(*(int *)t);
     global::System.IntPtr value;
@@ -260,7 +260,7 @@ internal static unsafe im* cjn(im* p, im* t)
 }
 
 [SecuritySafeCritical]
-internal static unsafe libProperties2.TextEditViewModel cjo(il* p)
+internal static unsafe libProperties2.TextEditViewModel GetTextbox(TextEditHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -269,7 +269,7 @@ internal static unsafe libProperties2.TextEditViewModel cjo(il* p)
 
 [DebuggerStepThrough]
 [SecurityCritical]
-internal static unsafe void cjp(il* p)
+internal static unsafe void ReleaseTextbox(TextEditHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -277,7 +277,7 @@ internal static unsafe void cjp(il* p)
     *(int *)p = 0;
 }
 
-internal static unsafe il* cjq(il* p, il* t)
+internal static unsafe TextEditHandle* cjq(TextEditHandle* p, TextEditHandle* t)
 {
     IntPtr ptr = new IntPtr(*(int *)t);
     global::System.IntPtr value;
@@ -288,7 +288,7 @@ internal static unsafe il* cjq(il* p, il* t)
 }
 
 [SecuritySafeCritical]
-internal static unsafe libProperties2.FloatEditViewModel cjr(ik* p)
+internal static unsafe libProperties2.FloatEditViewModel GetSlider(SpinSliderHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -297,7 +297,7 @@ internal static unsafe libProperties2.FloatEditViewModel cjr(ik* p)
 
 [DebuggerStepThrough]
 [SecurityCritical]
-internal static unsafe void cjs(ik* p)
+internal static unsafe void ReleaseSlider(SpinSliderHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -305,7 +305,7 @@ internal static unsafe void cjs(ik* p)
     *(int *)p = 0;
 }
 
-internal static unsafe ik* cjt(ik* p, ik* t)
+internal static unsafe SpinSliderHandle* cjt(SpinSliderHandle* p, SpinSliderHandle* t)
 {
     IntPtr ptr = new IntPtr(*(int *)t);
     global::System.IntPtr value;
@@ -319,21 +319,21 @@ internal static unsafe ik* cjt(ik* p, ik* t)
 /// When last (offset 4) has reached end of storage (offset 8) there is no spare slot, so cmh gets
 /// the current last. Otherwise cjv is called.
 /// </summary>
-internal static unsafe std.ii* cju(std.ih* _0, std.ii* _0_7)
+internal static unsafe std.ii* cju(std.ih* vector, std.ii* _0_7)
 {
-    uint num = (uint) *(int *) ((nint) _0 + 4);
+    uint num = (uint) *(int *) ((nint) vector + 4);
     bool hasRoom;
-    if (*(int *) ((nint) _0 + 8) == (int) num)
+    if (*(int *) ((nint) vector + 8) == (int) num)
         hasRoom = false;
     else
         hasRoom = true;
-    return hasRoom ? cjv(_0, _0_7) : cmh(_0, (int) num, _0_7);
+    return hasRoom ? cjv(vector, _0_7) : cmh(vector, (int) num, _0_7);
 }
 
-internal static unsafe void cjw(std.ih* _0) => ckx(_0);
+internal static unsafe void cjw(std.ih* vector) => ckx(vector);
 
 [SecuritySafeCritical]
-internal static unsafe libProperties2.ComboBoxViewModel cjy(ig* p)
+internal static unsafe libProperties2.ComboBoxViewModel GetComboBox(ComboBoxHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -341,7 +341,7 @@ internal static unsafe libProperties2.ComboBoxViewModel cjy(ig* p)
 }
 
 [SecuritySafeCritical]
-internal static unsafe libProperties2.ComboBoxViewModel cjz(ig* p)
+internal static unsafe libProperties2.ComboBoxViewModel GetComboBoxHandle(ComboBoxHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -350,7 +350,7 @@ internal static unsafe libProperties2.ComboBoxViewModel cjz(ig* p)
 
 [DebuggerStepThrough]
 [SecurityCritical]
-internal static unsafe void cka(ig* p)
+internal static unsafe void ReleaseComboBox(ComboBoxHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -358,7 +358,7 @@ internal static unsafe void cka(ig* p)
     *(int *)p = 0;
 }
 
-internal static unsafe ig* ckb(ig* p, ig* t)
+internal static unsafe ComboBoxHandle* ckb(ComboBoxHandle* p, ComboBoxHandle* t)
 {
     IntPtr ptr = new IntPtr(*(int *)t);
     global::System.IntPtr value;
@@ -371,21 +371,21 @@ internal static unsafe ig* ckb(ig* p, ig* t)
 /// <summary>
 /// This is the same room check as cju, for the other element type.
 /// </summary>
-internal static unsafe std.ia* ckd(std.ib* _0, std.ia* _0_7)
+internal static unsafe std.ia* ckd(std.ib* vector, std.ia* _0_7)
 {
-    uint num = (uint) *(int *) ((nint) _0 + 4);
+    uint num = (uint) *(int *) ((nint) vector + 4);
     bool hasRoom;
-    if (*(int *) ((nint) _0 + 8) == (int) num)
+    if (*(int *) ((nint) vector + 8) == (int) num)
         hasRoom = false;
     else
         hasRoom = true;
-    return hasRoom ? cke(_0, _0_7) : cmi(_0, (int) num, _0_7);
+    return hasRoom ? cke(vector, _0_7) : cmi(vector, (int) num, _0_7);
 }
 
-internal static unsafe void ckf(std.ib* _0) => ckz(_0);
+internal static unsafe void ckf(std.ib* vector) => ckz(vector);
 
 [SecuritySafeCritical]
-internal static unsafe libProperties2.Properties2Tab ckh(hz* p)
+internal static unsafe libProperties2.Properties2Tab GetTab(TabHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -394,7 +394,7 @@ internal static unsafe libProperties2.Properties2Tab ckh(hz* p)
 
 [DebuggerStepThrough]
 [SecurityCritical]
-internal static unsafe void cki(hz* p)
+internal static unsafe void ReleaseTab(TabHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -408,7 +408,7 @@ internal static unsafe void cki(hz* p)
 /// </summary>
 [DebuggerStepThrough]
 [SecuritySafeCritical]
-internal static unsafe hz* ckj(hz* p)
+internal static unsafe TabHandle* ckj(TabHandle* p)
 {
     IntPtr value = (IntPtr) GCHandle.Alloc((object) null);
     *(int *)p = (int) value.ToPointer();
@@ -416,7 +416,7 @@ internal static unsafe hz* ckj(hz* p)
 }
 
 [SecuritySafeCritical]
-internal static unsafe libProperties2.ImagePickerViewModel ckk(iu* p)
+internal static unsafe libProperties2.ImagePickerViewModel GetImagePicker(ImagePickerHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -425,7 +425,7 @@ internal static unsafe libProperties2.ImagePickerViewModel ckk(iu* p)
 
 [DebuggerStepThrough]
 [SecurityCritical]
-internal static unsafe void ckl(iu* p)
+internal static unsafe void ReleaseImagePicker(ImagePickerHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -434,9 +434,9 @@ internal static unsafe void ckl(iu* p)
 }
 
 /// <summary>
-/// The slot takes a fresh handle to t, which must be released with ckl.
+/// The slot takes a fresh handle to t, which must be released with ReleaseImagePicker.
 /// </summary>
-internal static unsafe iu* ckm(iu* p, libProperties2.ImagePickerViewModel t)
+internal static unsafe ImagePickerHandle* ckm(ImagePickerHandle* p, libProperties2.ImagePickerViewModel t)
 {
     IntPtr value = (IntPtr) GCHandle.Alloc((object) t);
     *(int *)p = (int) value.ToPointer();
@@ -444,7 +444,7 @@ internal static unsafe iu* ckm(iu* p, libProperties2.ImagePickerViewModel t)
 }
 
 [SecuritySafeCritical]
-internal static unsafe libProperties2.ToggleViewModel ckn(ie* p)
+internal static unsafe libProperties2.ToggleViewModel GetElement(ItemButtonHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -453,7 +453,7 @@ internal static unsafe libProperties2.ToggleViewModel ckn(ie* p)
 
 [DebuggerStepThrough]
 [SecurityCritical]
-internal static unsafe void cko(ie* p)
+internal static unsafe void ReleaseElement(ItemButtonHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;
@@ -461,7 +461,7 @@ internal static unsafe void cko(ie* p)
     *(int *)p = 0;
 }
 
-internal static unsafe ie* ckp(ie* p, ie* t)
+internal static unsafe ItemButtonHandle* ckp(ItemButtonHandle* p, ItemButtonHandle* t)
 {
     IntPtr ptr = new IntPtr(*(int *)t);
     global::System.IntPtr value;
@@ -474,9 +474,9 @@ internal static unsafe ie* ckp(ie* p, ie* t)
 /// <summary>
 /// The word at offset 4 is passed to bsn only when it is nonzero.
 /// </summary>
-internal static unsafe void ckq(std.ia* _0)
+internal static unsafe void ckq(std.ia* ptr)
 {
-    uint num = (uint) *(int *) ((nint) _0 + 4);
+    uint num = (uint) *(int *) ((nint) ptr + 4);
     if (num == 0U)
         return;
     bsn(num);
@@ -528,7 +528,7 @@ internal static unsafe bool cla(std.ib* p, uint _Newcapacity)
 }
 
 [SecuritySafeCritical]
-internal static unsafe libProperties2.Properties2Tab clb(hz* p)
+internal static unsafe libProperties2.Properties2Tab clb(TabHandle* p)
 {
     IntPtr value = new IntPtr(*(int *)p);
     GCHandle gCHandle = (GCHandle) value;

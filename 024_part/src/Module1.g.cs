@@ -264,218 +264,218 @@ internal unsafe partial class Module1
 
     internal static unsafe void cqm(c.__l2.jb* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
         libProperties2.ToggleViewModel toggle = cuw(*(int*)((byte*)closure + 4));
         tab.SetGraphShowNumbers(toggle);
     }
 
     internal static unsafe void cqn(c.__l2.jc* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
         libProperties2.ToggleViewModel toggle = cuw(*(int*)((byte*)closure + 4));
         tab.SetGraphVerticalLines(toggle);
     }
 
     internal static unsafe void cqo(c.__l2.jd* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
         libProperties2.ToggleViewModel toggle = cuw(*(int*)((byte*)closure + 4));
         tab.SetGraphHorizontalLines(toggle);
     }
 
     internal static unsafe void cqp(c.__l2.je* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
         libProperties2.ToggleViewModel toggle = cuw(*(int*)((byte*)closure + 4));
         tab.SetGraphShowPointLabels(toggle);
     }
 
     internal static unsafe void cqq(c.__l2.jf* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
         libProperties2.ToggleViewModel toggle = cuw(*(int*)((byte*)closure + 4));
         tab.SetSaveToolSettingsButton(toggle);
     }
 
     internal static unsafe void cqs(c.__l2.jg* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.TextEditViewModel textEdit = cup(*(il**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.TextEditViewModel textEdit = GetTextboxHandle(*(TextEditHandle**)((byte*)closure + 4));
         tab.SetGraphTitle(textEdit);
     }
 
     internal static unsafe void cqt(c.__l2.jh* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.TextEditViewModel textEdit = cup(*(il**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.TextEditViewModel textEdit = GetTextboxHandle(*(TextEditHandle**)((byte*)closure + 4));
         tab.SetGraphXLabel(textEdit);
     }
 
     internal static unsafe void cqu(c.__l2.ji* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.TextEditViewModel textEdit = cup(*(il**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.TextEditViewModel textEdit = GetTextboxHandle(*(TextEditHandle**)((byte*)closure + 4));
         tab.SetGraphYLabel(textEdit);
     }
 
     internal static unsafe void cqw(c.__l2.jj* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.FloatEditViewModel floatEdit = cur(*(ik**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.FloatEditViewModel floatEdit = GetSliderHandle(*(SpinSliderHandle**)((byte*)closure + 4));
         tab.SetGraphXRangeStart(floatEdit);
     }
 
     internal static unsafe void cqx(c.__l2.jk* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.FloatEditViewModel floatEdit = cur(*(ik**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.FloatEditViewModel floatEdit = GetSliderHandle(*(SpinSliderHandle**)((byte*)closure + 4));
         tab.SetGraphXRangeEnd(floatEdit);
     }
 
     internal static unsafe void cqy(c.__l2.jl* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.FloatEditViewModel floatEdit = cur(*(ik**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.FloatEditViewModel floatEdit = GetSliderHandle(*(SpinSliderHandle**)((byte*)closure + 4));
         tab.SetGraphXRangeInterval(floatEdit);
     }
 
     internal static unsafe void cqz(c.__l2.jm* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.FloatEditViewModel floatEdit = cur(*(ik**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.FloatEditViewModel floatEdit = GetSliderHandle(*(SpinSliderHandle**)((byte*)closure + 4));
         tab.SetGraphYRangeStart(floatEdit);
     }
 
     internal static unsafe void cra(c.__l2.jn* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.FloatEditViewModel floatEdit = cur(*(ik**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.FloatEditViewModel floatEdit = GetSliderHandle(*(SpinSliderHandle**)((byte*)closure + 4));
         tab.SetGraphYRangeEnd(floatEdit);
     }
 
     internal static unsafe void crb(c.__l2.jo* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.FloatEditViewModel floatEdit = cur(*(ik**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.FloatEditViewModel floatEdit = GetSliderHandle(*(SpinSliderHandle**)((byte*)closure + 4));
         tab.SetGraphYRangeInterval(floatEdit);
     }
 
     internal static unsafe void crd(c.__l2.jp* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.ComboBoxViewModel comboBox = cjz(*(ig**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.ComboBoxViewModel comboBox = GetComboBoxHandle(*(ComboBoxHandle**)((byte*)closure + 4));
         tab.SetObjectAnimationTypeComboBox(comboBox);
     }
 
     internal static unsafe void cre(c.__l2.jq* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.ComboBoxViewModel comboBox = cjz(*(ig**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.ComboBoxViewModel comboBox = GetComboBoxHandle(*(ComboBoxHandle**)((byte*)closure + 4));
         tab.SetObjectAnimationDirectionComboBox(comboBox);
     }
 
     internal static unsafe void crf(c.__l2.jr* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.ComboBoxViewModel comboBox = cjz(*(ig**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.ComboBoxViewModel comboBox = GetComboBoxHandle(*(ComboBoxHandle**)((byte*)closure + 4));
         tab.SetObjectAnimationSpeedComboBox(comboBox);
     }
 
     internal static unsafe void crg(c.__l2.js* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.ComboBoxViewModel comboBox = cjz(*(ig**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.ComboBoxViewModel comboBox = GetComboBoxHandle(*(ComboBoxHandle**)((byte*)closure + 4));
         tab.SetObjectAnimationOccursComboBox(comboBox);
     }
 
     internal static unsafe void crh(c.__l2.jt* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.ComboBoxViewModel comboBox = cjz(*(ig**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.ComboBoxViewModel comboBox = GetComboBoxHandle(*(ComboBoxHandle**)((byte*)closure + 4));
         tab.SetObjectAnimationRepeatsComboBox(comboBox);
     }
 
     internal static unsafe void cri(c.__l2.ju* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.ComboBoxViewModel comboBox = cjz(*(ig**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.ComboBoxViewModel comboBox = GetComboBoxHandle(*(ComboBoxHandle**)((byte*)closure + 4));
         tab.SetTextStyleLineSpacingCombo(comboBox);
     }
 
     internal static unsafe void crj(c.__l2.jv* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.ComboBoxViewModel comboBox = cjz(*(ig**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.ComboBoxViewModel comboBox = GetComboBoxHandle(*(ComboBoxHandle**)((byte*)closure + 4));
         tab.SetFontFaceCombo(comboBox);
     }
 
     internal static unsafe void crk(c.__l2.jw* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.ComboBoxViewModel comboBox = cjz(*(ig**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.ComboBoxViewModel comboBox = GetComboBoxHandle(*(ComboBoxHandle**)((byte*)closure + 4));
         tab.SetFontSizeCombo(comboBox);
     }
 
     internal static unsafe void crl(c.__l2.jx* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.ComboBoxViewModel comboBox = cjz(*(ig**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.ComboBoxViewModel comboBox = GetComboBoxHandle(*(ComboBoxHandle**)((byte*)closure + 4));
         tab.SetFillEffectsFadeInkComboBox(comboBox);
     }
 
     internal static unsafe void crn(c.__l2.jy* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.SingleColorViewModel color = ctz(*(ko**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.SingleColorViewModel color = GetSingleColor(*(SingleColorHandle**)((byte*)closure + 4));
         tab.SetTextStyleTextColor(color);
     }
 
     internal static unsafe void cro(c.__l2.jz* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.SingleColorViewModel color = ctz(*(ko**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.SingleColorViewModel color = GetSingleColor(*(SingleColorHandle**)((byte*)closure + 4));
         tab.SetLineStyleLineColor(color);
     }
 
     internal static unsafe void crp(c.__l2.ka* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.ComboBoxViewModel comboBox = cjz(*(ig**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.ComboBoxViewModel comboBox = GetComboBoxHandle(*(ComboBoxHandle**)((byte*)closure + 4));
         tab.SetLineStyleLineStyleComboBox(comboBox);
     }
 
-    internal static unsafe c.__l2.ka* crq(c.__l2.ka* closure, CProperties2TabView* _This, ig* comboBox)
+    internal static unsafe c.__l2.ka* crq(c.__l2.ka* closure, CProperties2TabView* _This, ComboBoxHandle* comboBox)
     {
         *(CProperties2TabView**)closure = _This;
-        *(ig**)((byte*)closure + 4) = comboBox;
+        *(ComboBoxHandle**)((byte*)closure + 4) = comboBox;
         return closure;
     }
 
     internal static unsafe void crr(c.__l2.kb* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.ComboBoxViewModel comboBox = cjz(*(ig**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.ComboBoxViewModel comboBox = GetComboBoxHandle(*(ComboBoxHandle**)((byte*)closure + 4));
         tab.SetLineStyleStartCapComboBox(comboBox);
     }
 
-    internal static unsafe c.__l2.kb* crs(c.__l2.kb* closure, CProperties2TabView* _This, ig* comboBox)
+    internal static unsafe c.__l2.kb* crs(c.__l2.kb* closure, CProperties2TabView* _This, ComboBoxHandle* comboBox)
     {
         *(CProperties2TabView**)closure = _This;
-        *(ig**)((byte*)closure + 4) = comboBox;
+        *(ComboBoxHandle**)((byte*)closure + 4) = comboBox;
         return closure;
     }
 
     internal static unsafe void crt(c.__l2.kc* closure)
     {
-        libProperties2.Properties2Tab tab = ckh((hz*)((byte*)*(CProperties2TabView**)closure + 504));
-        libProperties2.ComboBoxViewModel comboBox = cjz(*(ig**)((byte*)closure + 4));
+        libProperties2.Properties2Tab tab = GetTab((TabHandle*)((byte*)*(CProperties2TabView**)closure + 504));
+        libProperties2.ComboBoxViewModel comboBox = GetComboBoxHandle(*(ComboBoxHandle**)((byte*)closure + 4));
         tab.SetLineStyleEndCapComboBox(comboBox);
     }
 
-    internal static unsafe c.__l2.kc* cru(c.__l2.kc* closure, CProperties2TabView* _This, ig* comboBox)
+    internal static unsafe c.__l2.kc* cru(c.__l2.kc* closure, CProperties2TabView* _This, ComboBoxHandle* comboBox)
     {
         *(CProperties2TabView**)closure = _This;
-        *(ig**)((byte*)closure + 4) = comboBox;
+        *(ComboBoxHandle**)((byte*)closure + 4) = comboBox;
         return closure;
     }
 
@@ -494,58 +494,58 @@ internal unsafe partial class Module1
     {
         boost.kg* notifier = (boost.kg*)((byte*)view + 512);
         cvi(notifier, pNotifier);
-        cjl((im*)((byte*)view + 508)).SetPropChangeNotifier(*(int*)notifier);
+        GetNotebookWrapper((NotebookWrapperHandle*)((byte*)view + 508)).SetPropChangeNotifier(*(int*)notifier);
     }
 
     internal static unsafe int csk(CProperties2TabView* view, char* lpszClassName, char* lpszWindowName, uint dwStyle, tagRECT* rect, CWnd* pParentWnd, uint nID)
     {
         int result = dse((CWnd*)view, lpszClassName, lpszWindowName, dwStyle, rect, pParentWnd, nID, 0);
-        NotebookWrapper notebook = cun((im*)((byte*)view + 508));
+        NotebookWrapper notebook = GetNotebookWrapperHandle((NotebookWrapperHandle*)((byte*)view + 508));
         IntPtr hwnd = new IntPtr(*(int*)((byte*)view + 32));
-        cuu((hz*)((byte*)view + 504), libProperties2.Properties2Tab.Create(hwnd, notebook));
+        cuu((TabHandle*)((byte*)view + 504), libProperties2.Properties2Tab.Create(hwnd, notebook));
         dsd(*(int*)((byte*)view + 32), 32739);
         return result;
     }
 
     internal static unsafe void csl(CProperties2TabView* view, [MarshalAs(UnmanagedType.U1)] bool bIsEnabled, PROPERTYID propChanged)
     {
-        ckh((hz*)((byte*)view + 504)).SetSaveToolSettingsEnabled(bIsEnabled);
+        GetTab((TabHandle*)((byte*)view + 504)).SetSaveToolSettingsEnabled(bIsEnabled);
     }
 
     [return: MarshalAs(UnmanagedType.U1)]
     internal static unsafe bool csm(CProperties2TabView* view)
     {
-        return ckh((hz*)((byte*)view + 504)).IsSaveToolSettingsEnabled();
+        return GetTab((TabHandle*)((byte*)view + 504)).IsSaveToolSettingsEnabled();
     }
 
     internal static unsafe void csn(CProperties2TabView* view, libProperties2.PROPTABGROUP group)
     {
-        hz* tabRoot = (hz*)((byte*)view + 504);
-        ckh(tabRoot).SetGroupButtonVisible(group, true);
-        if (ckh(tabRoot).GetSelectedGroup() == default(libProperties2.PROPTABGROUP))
+        TabHandle* tabRoot = (TabHandle*)((byte*)view + 504);
+        GetTab(tabRoot).SetGroupButtonVisible(group, true);
+        if (GetTab(tabRoot).GetSelectedGroup() == default(libProperties2.PROPTABGROUP))
         {
-            ckh(tabRoot).SetSelectedGroup(group);
+            GetTab(tabRoot).SetSelectedGroup(group);
         }
     }
 
     internal static unsafe libProperties2.PROPTABGROUP cso(CProperties2TabView* view)
     {
-        return ckh((hz*)((byte*)view + 504)).GetSelectedGroup();
+        return GetTab((TabHandle*)((byte*)view + 504)).GetSelectedGroup();
     }
 
     internal static unsafe void csp(CProperties2TabView* view, [MarshalAs(UnmanagedType.U1)] bool bHideWindows)
     {
-        ckh((hz*)((byte*)view + 504)).HideAllGroupButtons();
+        GetTab((TabHandle*)((byte*)view + 504)).HideAllGroupButtons();
     }
 
     internal static unsafe void csq(CProperties2TabView* view, libProperties2.PROPTABGROUP group)
     {
-        ckh((hz*)((byte*)view + 504)).SetSelectedGroup(group);
+        GetTab((TabHandle*)((byte*)view + 504)).SetSelectedGroup(group);
     }
 
     internal static unsafe void csr(CProperties2TabView* view, uint nType, int cx, int cy)
     {
-        ckh((hz*)((byte*)view + 504)).SetSize(cx, cy);
+        GetTab((TabHandle*)((byte*)view + 504)).SetSize(cx, cy);
     }
 
     internal static unsafe void cst(std.kt* ptr)
@@ -646,14 +646,14 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe List<int> ctk(lk* root)
+    internal static unsafe List<int> GetIntList(IntListHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (List<int>)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe List<int> ctl(lk* root)
+    internal static unsafe List<int> ctl(IntListHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (List<int>)handle.Target;
@@ -661,7 +661,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void ctm(lk* root)
+    internal static unsafe void ReleaseIntList(IntListHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         handle.Free();
@@ -719,7 +719,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe libProperties2.LinePatternPickerViewModel ctw(kr* root)
+    internal static unsafe libProperties2.LinePatternPickerViewModel GetLinePatternPicker(LinePatternPickerHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (libProperties2.LinePatternPickerViewModel)handle.Target;
@@ -727,14 +727,14 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void ctx(kr* root)
+    internal static unsafe void ReleaseLinePatternPicker(LinePatternPickerHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         handle.Free();
         *(void**)root = null;
     }
 
-    internal static unsafe kr* cty(kr* root, kr* other)
+    internal static unsafe LinePatternPickerHandle* cty(LinePatternPickerHandle* root, LinePatternPickerHandle* other)
     {
         GCHandle source = GCHandle.FromIntPtr(new IntPtr(*(void**)other));
         IntPtr copy = GCHandle.ToIntPtr(GCHandle.Alloc(source.Target));
@@ -742,7 +742,7 @@ internal unsafe partial class Module1
         return root;
     }
 
-    internal static unsafe kr* cty(kr* root, libProperties2.LinePatternPickerViewModel value)
+    internal static unsafe LinePatternPickerHandle* cty(LinePatternPickerHandle* root, libProperties2.LinePatternPickerViewModel value)
     {
         IntPtr handle = GCHandle.ToIntPtr(GCHandle.Alloc(value));
         *(void**)root = handle.ToPointer();
@@ -750,7 +750,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe libProperties2.SingleColorViewModel ctz(ko* root)
+    internal static unsafe libProperties2.SingleColorViewModel GetSingleColor(SingleColorHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (libProperties2.SingleColorViewModel)handle.Target;
@@ -758,7 +758,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe ko* cua(ko* root, libProperties2.SingleColorViewModel value)
+    internal static unsafe SingleColorHandle* cua(SingleColorHandle* root, libProperties2.SingleColorViewModel value)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         handle.Target = value;
@@ -767,14 +767,14 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void cub(ko* root)
+    internal static unsafe void ReleaseSingleColor(SingleColorHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         handle.Free();
         *(void**)root = null;
     }
 
-    internal static unsafe ko* cuc(ko* root, ko* other)
+    internal static unsafe SingleColorHandle* cuc(SingleColorHandle* root, SingleColorHandle* other)
     {
         GCHandle source = GCHandle.FromIntPtr(new IntPtr(*(void**)other));
         IntPtr copy = GCHandle.ToIntPtr(GCHandle.Alloc(source.Target));
@@ -784,7 +784,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static unsafe ko* cuc(ko* root)
+    internal static unsafe SingleColorHandle* cuc(SingleColorHandle* root)
     {
         IntPtr handle = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         *(void**)root = handle.ToPointer();
@@ -792,7 +792,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe libProperties2.BackgroundPatternSelectorViewModel cud(ks* root)
+    internal static unsafe libProperties2.BackgroundPatternSelectorViewModel GetBackgroundPatternSelector(BackgroundPatternSelectorHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (libProperties2.BackgroundPatternSelectorViewModel)handle.Target;
@@ -800,14 +800,14 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe void cue(ks* root)
+    internal static unsafe void ReleaseBackgroundPatternSelector(BackgroundPatternSelectorHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         handle.Free();
         *(void**)root = null;
     }
 
-    internal static unsafe ks* cuf(ks* root, ks* other)
+    internal static unsafe BackgroundPatternSelectorHandle* cuf(BackgroundPatternSelectorHandle* root, BackgroundPatternSelectorHandle* other)
     {
         GCHandle source = GCHandle.FromIntPtr(new IntPtr(*(void**)other));
         IntPtr copy = GCHandle.ToIntPtr(GCHandle.Alloc(source.Target));
@@ -815,7 +815,7 @@ internal unsafe partial class Module1
         return root;
     }
 
-    internal static unsafe ks* cuf(ks* root, libProperties2.BackgroundPatternSelectorViewModel value)
+    internal static unsafe BackgroundPatternSelectorHandle* cuf(BackgroundPatternSelectorHandle* root, libProperties2.BackgroundPatternSelectorViewModel value)
     {
         IntPtr handle = GCHandle.ToIntPtr(GCHandle.Alloc(value));
         *(void**)root = handle.ToPointer();
@@ -823,7 +823,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe libProperties2.GradientFillViewModel cug(kq* root)
+    internal static unsafe libProperties2.GradientFillViewModel GetGradientFill(GradientFillHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (libProperties2.GradientFillViewModel)handle.Target;
@@ -831,14 +831,14 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe void cuh(kq* root)
+    internal static unsafe void ReleaseGradientFill(GradientFillHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         handle.Free();
         *(void**)root = null;
     }
 
-    internal static unsafe kq* cui(kq* root, kq* other)
+    internal static unsafe GradientFillHandle* cui(GradientFillHandle* root, GradientFillHandle* other)
     {
         GCHandle source = GCHandle.FromIntPtr(new IntPtr(*(void**)other));
         IntPtr copy = GCHandle.ToIntPtr(GCHandle.Alloc(source.Target));
@@ -847,35 +847,35 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe libProperties2.FontStyleButtonsViewModel cuj(iq* root)
+    internal static unsafe libProperties2.FontStyleButtonsViewModel cuj(FontStyleButtonsHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (libProperties2.FontStyleButtonsViewModel)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe libProperties2.ParagraphButtonsViewModel cuk(ir* root)
+    internal static unsafe libProperties2.ParagraphButtonsViewModel cuk(ParagraphButtonsHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (libProperties2.ParagraphButtonsViewModel)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe libProperties2.ThicknessSelectorViewModel cul(ip* root)
+    internal static unsafe libProperties2.ThicknessSelectorViewModel cul(ThicknessSelectorHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (libProperties2.ThicknessSelectorViewModel)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe libProperties2.TransparencyDraggerViewModel cum(io* root)
+    internal static unsafe libProperties2.TransparencyDraggerViewModel cum(TransparencySliderHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (libProperties2.TransparencyDraggerViewModel)handle.Target;
     }
 
     [SecuritySafeCritical]
-    internal static unsafe NotebookWrapper cun(im* root)
+    internal static unsafe NotebookWrapper GetNotebookWrapperHandle(NotebookWrapperHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (NotebookWrapper)handle.Target;
@@ -883,7 +883,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe im* cuo(im* root, NotebookWrapper value)
+    internal static unsafe NotebookWrapperHandle* cuo(NotebookWrapperHandle* root, NotebookWrapper value)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         handle.Target = value;
@@ -892,7 +892,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static unsafe im* cjn(im* root)
+    internal static unsafe NotebookWrapperHandle* cjn(NotebookWrapperHandle* root)
     {
         IntPtr handle = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         *(void**)root = handle.ToPointer();
@@ -900,7 +900,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe libProperties2.TextEditViewModel cup(il* root)
+    internal static unsafe libProperties2.TextEditViewModel GetTextboxHandle(TextEditHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (libProperties2.TextEditViewModel)handle.Target;
@@ -908,7 +908,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe il* cuq(il* root, libProperties2.TextEditViewModel value)
+    internal static unsafe TextEditHandle* cuq(TextEditHandle* root, libProperties2.TextEditViewModel value)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         handle.Target = value;
@@ -917,7 +917,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecuritySafeCritical]
-    internal static unsafe il* cjq(il* root)
+    internal static unsafe TextEditHandle* cjq(TextEditHandle* root)
     {
         IntPtr handle = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         *(void**)root = handle.ToPointer();
@@ -925,7 +925,7 @@ internal unsafe partial class Module1
     }
 
     [SecuritySafeCritical]
-    internal static unsafe libProperties2.FloatEditViewModel cur(ik* root)
+    internal static unsafe libProperties2.FloatEditViewModel GetSliderHandle(SpinSliderHandle* root)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         return (libProperties2.FloatEditViewModel)handle.Target;
@@ -933,7 +933,7 @@ internal unsafe partial class Module1
 
     [SecurityCritical]
     [DebuggerStepThrough]
-    internal static unsafe ik* cus(ik* root, libProperties2.FloatEditViewModel value)
+    internal static unsafe SpinSliderHandle* cus(SpinSliderHandle* root, libProperties2.FloatEditViewModel value)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         handle.Target = value;
@@ -942,7 +942,7 @@ internal unsafe partial class Module1
 
     [SecuritySafeCritical]
     [DebuggerStepThrough]
-    internal static unsafe ik* cjt(ik* root)
+    internal static unsafe SpinSliderHandle* cjt(SpinSliderHandle* root)
     {
         IntPtr handle = GCHandle.ToIntPtr(GCHandle.Alloc(null));
         *(void**)root = handle.ToPointer();
@@ -951,7 +951,7 @@ internal unsafe partial class Module1
 
     [DebuggerStepThrough]
     [SecurityCritical]
-    internal static unsafe ig* cut(ig* root, libProperties2.ComboBoxViewModel value)
+    internal static unsafe ComboBoxHandle* cut(ComboBoxHandle* root, libProperties2.ComboBoxViewModel value)
     {
         GCHandle handle = GCHandle.FromIntPtr(new IntPtr(*(void**)root));
         handle.Target = value;
