@@ -75,21 +75,7 @@ namespace DraveZo
             return retVal;
         }
 
-        private void SetValue(RegistryKey key, string valueName, object value)
-        {
-            try
-            {
-                if (key != null && valueName != null && value != null)
-                {
-                    key.SetValue(valueName, value);
-                }
-            }
-            catch (Exception)
-            {
-            }
-        }
-
-        private bool TrySetValue(RegistryKey key, string valueName, object value)
+        private bool SetValue(RegistryKey key, string valueName, object value)
         {
             try
             {
@@ -184,14 +170,14 @@ namespace DraveZo
                     bool bWritten = false;
                     if (key != null)
                     {
-                        bWritten = TrySetValue(key, valueName, obj);
+                        bWritten = SetValue(key, valueName, obj);
                         key.Close();
                     }
                     else
                     {
                         // If the subkey cannot be opened or created, the value is written to the
                         // root key instead.
-                        bWritten = TrySetValue(rootKey, valueName, obj);
+                        bWritten = SetValue(rootKey, valueName, obj);
                     }
 
                     rootKey.Close();
