@@ -13,6 +13,7 @@ using DraveZo.BrushPattern;
 using DraveZo.SBSDK;
 using DraveZo.Tracker;
 using InkToolbars;
+using InkToolbars.Model.ToolsetConfig;
 using InkToolbars.Tracker;
 using RalsaTra;
 using SMARTInkWindowTracker;
@@ -29,8 +30,6 @@ namespace InkProgram
     /// </summary>
     public class OverlayManager : IOverlayHelper, ITouchMonitor, IToolSource, ISBSDKToolChanger
     {
-        private static readonly string[] OfficeProcesses = { "excel", "winword", "powerpnt" };
-
         [DllImport("user32.dll")]
         private static extern IntPtr GetForegroundWindow();
 
@@ -438,7 +437,7 @@ namespace InkProgram
 
         public bool IsAddinEnabledOfficeRunning()
         {
-            return OfficeProcesses.Any(IsProcessRunning);
+            return ToolSet.IsOfficeRunning();
         }
 
         private static bool IsProcessRunning(string name)
