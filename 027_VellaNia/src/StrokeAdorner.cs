@@ -44,7 +44,6 @@ namespace VellaNia
 		private DateTime m_ptLastTime;
 		private bool m_bInDragging;
 		private bool _groupIncludesStamp;
-		private bool m_bLastCopySucceeded;
 
 		private double _displayDPI = 1;
 
@@ -845,8 +844,9 @@ namespace VellaNia
             }
         }
 
-        public void OnCopyStrokes()
+        public bool OnCopyStrokes()
         {
+			bool copied = false;
 			ClickedButtonType = StrokeControlButtonType.ContextMenu;
 
 			StrokeCollection strokes = new StrokeCollection();
@@ -872,11 +872,10 @@ namespace VellaNia
 					// Clipboard failures are swallowed, so copying then does nothing, and Cut
 					// then keeps the strokes.
 					Clipboard.SetDataObject(clipboardData, true);
-					m_bLastCopySucceeded = true;
+					copied = true;
 				}
 				catch (Exception)
 				{
-					m_bLastCopySucceeded = false;
 				}
 			}
 
@@ -887,6 +886,7 @@ namespace VellaNia
                     .push(UTEnum.Params.ANNOTATION_SELECT_COUNT, GetNumberOfAnnotationsSelected().ToString())
                     .log();
             }
+            return copied;
         }
 
         /// <summary>
@@ -895,8 +895,7 @@ namespace VellaNia
         /// </summary>
         public void OnCutStrokes()
         {
-            OnCopyStrokes();
-            if (m_bLastCopySucceeded)
+            if (OnCopyStrokes())
                 OnDeleteStrokes();
 			ClickedButtonType = StrokeControlButtonType.ContextMenu;
 		}
