@@ -206,6 +206,7 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
 
             favoritesList.Visibility = Visibility.Collapsed;
 
+            // Every editor records the index of the favorite being edited.
             _favoritePenIndex = index;
 
             switch (panelAction)
@@ -248,9 +249,6 @@ namespace InkToolbars.View.InkToolbar.ToolbarItemPanel
                         _currentTool = pensPanel.DefaultPenTool;
                         pensPanel.SetCurrentTool(_currentTool, 0, false);
                     }
-
-                    // Every editor records the index of the favorite being edited.
-                    _favoritePenIndex = index;
 
                     break;
             }
