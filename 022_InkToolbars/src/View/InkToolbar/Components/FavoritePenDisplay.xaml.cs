@@ -105,9 +105,6 @@ namespace InkToolbars.View.InkToolbar.Components
                     rcPenBase.Fill = null;
                     rectCurrentToolRect.Fill = null;
                     _currentTool = new SelectionTool();
-
-                    imageStampExtra.Visibility = Visibility.Hidden;
-                    imageStampBackground.Visibility = Visibility.Hidden;
                 }
                 else if (value is PolylineInkTool)
                 {
