@@ -371,6 +371,13 @@ namespace libAttachments2
                         // Read after the copy is stored; if this throws, the repository holds the
                         // copy but no row or key points at it.
                         long fileSize = new FileInfo(path).Length;
+                        // A file of the same name and size would take an earlier row's key, so
+                        // its copy is removed again and gets no row.
+                        if (_attachmentItems.ContainsKey(Path.GetFileName(path) + libAttachments2View.FormatByteSize(fileSize)))
+                        {
+                            _wrapper.DeleteAttachment(id);
+                            continue;
+                        }
                         _view.AddListItem(_wrapper.GetIconById(id), Path.GetFileName(path),
                             libAttachments2View.FormatByteSize(fileSize), AttachmentType.eFileCopy);
                         // This key must match what KeyFromListItem builds from the row, so the
@@ -410,11 +417,16 @@ namespace libAttachments2
                 {
                     string id = _wrapper.AddShortcut(path);
                     if (string.IsNullOrEmpty(id) || _attachmentItems.ContainsValue(id)) continue;
+                    // Shortcut keys ignore size, so a shortcut to a file of the same name would
+                    // take an earlier row's key; it is removed again and gets no row.
+                    if (_attachmentItems.ContainsKey(Path.GetFileName(path) + SHORTCUT_KEY))
+                    {
+                        _wrapper.DeleteAttachment(id);
+                        continue;
+                    }
 
                     _view.AddListItem(_wrapper.GetIconById(id), Path.GetFileName(path),
                         _attachmentLocalization[StringId.eShortcut], AttachmentType.eShortcut);
-                    // Shortcut keys ignore size, so two shortcuts with the same file name share
-                    // one key.
                     _attachmentItems[Path.GetFileName(path) + SHORTCUT_KEY] = id;
                 }
             }
@@ -458,13 +470,17 @@ namespace libAttachments2
             if (!string.IsNullOrEmpty(id))
             {
                 string key = displayText + URL_KEY;
-                // A link whose display text is already listed is stored by the wrapper but gets no
-                // new row.
+                // A link whose display text is already listed is removed again and gets no new
+                // row.
                 if (!_attachmentItems.ContainsKey(key))
                 {
                     _view.AddListItem(_wrapper.GetIconById(id), displayText, _attachmentLocalization[StringId.eURL],
                         AttachmentType.eUrl);
                     _attachmentItems[displayText + URL_KEY] = id;
+                }
+                else
+                {
+                    _wrapper.DeleteAttachment(id);
                 }
             }
         }
