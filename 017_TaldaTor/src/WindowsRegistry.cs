@@ -173,10 +173,10 @@ namespace DraveZo
                         bWritten = SetValue(key, valueName, obj);
                         key.Close();
                     }
-                    else
+                    else if (subKeyPath == null)
                     {
-                        // If the subkey cannot be opened or created, the value is written to the
-                        // root key instead.
+                        // Only with no subkey is the value written to the root key; a subkey that
+                        // cannot be opened or created writes nothing.
                         bWritten = SetValue(rootKey, valueName, obj);
                     }
 

@@ -67,6 +67,15 @@ namespace Tests.TaldaTor
             Assert.Equal(4, UserValue(Name + "OverrideApplied"));
         }
 
+        [Fact]
+        public void SetWithoutCreateWritesNothingWhenTheSubkeyIsMissing()
+        {
+            Put(Registry.CurrentUser, "Other", 0);
+
+            Assert.False(new WindowsRegistry().SetSetting(RegistryHive.CurrentUser, Path, "Missing", Name, 1, false));
+            Assert.Null(UserValue(Name));
+        }
+
         private object Read()
         {
             return Settings.GetSettingValue(_subKey, Name, new WindowsRegistry());
