@@ -215,7 +215,8 @@ namespace SBSDKUtilities
 
                 if (!DPIUtils.IsWindowDPIAware(_hWnd))
                 {
-                    if (_isWin8_1 || _isWin10 || _isWin11)
+                    // With no proxy the scale is left as it is, as UpdateBoardForDisplayChange does.
+                    if (proxyClient != null && (_isWin8_1 || _isWin10 || _isWin11))
                     {
                         SCALE sc = proxyClient.GetDisplayDPIFactor(_hWnd);
                         _scaleX = sc.scaleX;
