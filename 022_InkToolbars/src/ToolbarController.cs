@@ -1329,7 +1329,7 @@ namespace InkToolbars
                     returnedTool = _helper.GetPenToolForPointerId(e.BoardId);
                 }
                 // Only the first lifted tool is kept for Dragon, until the next Dragon pen-down
-                // clears the list.
+                // clears it with the list.
                 if (BoardInfo.GetInstance().IsBoardDragon(e.BoardId) && _dragonPenLiftTool == null)
                 {
                     _dragonPenLiftTool = returnedTool;
@@ -1406,7 +1406,10 @@ namespace InkToolbars
                             //Dragon PenDown events will always come to hidePen, even if its a errant event
                             //So clearing the penup list to handle/ignore penup events that has come prior to showing generic
                             if(BoardInfo.GetInstance().IsBoardDragon(e.BoardId))
+                            {
                                 _penUpList.Clear();
+                                _dragonPenLiftTool = null;
+                            }
 
                             Logger.Log(LogLevel.Debug, "ToolbarController", @">>> Hide ExtendedToolbarWindow for boardId={0} pointerId={1} ToolbarType={2}",
                                 e.BoardId, e.PointerId, toolbarWin.ToolbarType);
