@@ -310,8 +310,8 @@ namespace InkToolbars.Tracker
                     Rect monitorRect = Utils.GetBoardRect(monitor);
                     IntPtr wnd = FindWindowInMonitor(monitorRect);
 
-                    // OnWindowChanged is checked but never raised here; the pass only updates
-                    // _lastWindow and the debug log.
+                    // OnWindowChanged is raised when the board's active window differs from the
+                    // one last seen there, or the board has none recorded yet.
                     if (OnWindowChanged != null && wnd != IntPtr.Zero)
                     {
                         if (_lastWindow.ContainsKey(monitor))
@@ -321,6 +321,11 @@ namespace InkToolbars.Tracker
                                 Utils.DebugDump("Window changed from : "
                                     + _lastWindow[monitor] + " to " + wnd);
                             }
+                        }
+
+                        if (!_lastWindow.ContainsKey(monitor) || _lastWindow[monitor] != wnd)
+                        {
+                            OnWindowChanged(monitor, wnd);
                         }
 
                         if(!_lastWindow.ContainsKey(monitor))
