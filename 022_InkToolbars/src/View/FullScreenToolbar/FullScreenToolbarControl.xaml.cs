@@ -103,7 +103,7 @@ namespace InkToolbars.View.FullScreenToolbar
         private void SetupActionButtons(DisplayUtils dispUtils, ToolbarSize size)
         {
             SetupPressedStateImages(exitButton, "FullScreenToolbarExit", dispUtils, size);
-            SetupPressedStateImages(xOfYButton, "FullScreenToolbarExit", dispUtils, size);
+            SetupPressedStateImages(xOfYButton, "FullScreenToolbarXOfY", dispUtils, size);
             SetupPressedStateImages(moreButton, "FullScreenToolbarMore", dispUtils, size);
             SetupPressedStateImages(previousPageButton, "FullScreenToolbarPreviousPage", dispUtils, size);
             SetupPressedStateImages(nextPageButton, "FullScreenToolbarNextPage", dispUtils, size);
