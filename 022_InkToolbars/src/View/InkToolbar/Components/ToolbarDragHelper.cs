@@ -107,8 +107,8 @@ namespace InkToolbars.View.InkToolbar.Components
                         bool moving = false;
                         if (toLeft)
                         {
-                            // Moving counts only when the drag heads back toward the board:
-                            // leftward for a left dock, rightward for a right dock.
+                            // Moving counts only when the drag pulls the ball further off the
+                            // board: leftward for a left dock, rightward for a right dock.
                             moving = distance < 0;
                         }
                         else
