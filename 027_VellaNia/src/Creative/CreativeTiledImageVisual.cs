@@ -106,14 +106,22 @@ namespace VellaNia.Creative
 
         /// <summary>
         /// Finds the point on the line through ptPrev and ptCurrent that lies penWidth away from
-        /// ptLastImage, and picks the one nearer ptCurrent. A vertical line (equal X values)
-        /// returns null, so purely vertical moves add no tile.
+        /// ptLastImage, and picks the one nearer ptCurrent. A vertical line (equal X values) has
+        /// no slope, so its two points are found on x = ptPrev.X directly.
         /// </summary>
         public static Point? FindNextPoint(double penWidth, Point ptLastImage, Point ptPrev, Point ptCurrent)
         {
             if (ptPrev.X == ptCurrent.X)
             {
-                return null;
+                double dx = ptPrev.X - ptLastImage.X;
+                if (penWidth * penWidth < dx * dx)
+                {
+                    return null;
+                }
+                double dy = Math.Sqrt(penWidth * penWidth - dx * dx);
+                Point above = new Point(ptPrev.X, ptLastImage.Y - dy);
+                Point below = new Point(ptPrev.X, ptLastImage.Y + dy);
+                return PointHelper.GetDistance(above, ptCurrent) < PointHelper.GetDistance(below, ptCurrent) ? above : below;
             }
 
             double ptDrawX = ptLastImage.X;
