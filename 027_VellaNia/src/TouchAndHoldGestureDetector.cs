@@ -101,7 +101,7 @@ namespace VellaNia
 
         /// <summary>
         /// After the delay, a move beyond 0.15 inch is a swipe; e.g. density 13.45 gives about 2
-        /// units. A smaller move releases without a swipe.
+        /// units. A smaller move is left to the hold test.
         /// </summary>
         private bool isSwipe(Point ptCurrent)
         {
@@ -117,10 +117,6 @@ namespace VellaNia
                     {
                         _released = true;
                         return true;
-                    }
-                    else
-                    {
-                        _released = true;
                     }
                 }
             }
@@ -146,8 +142,8 @@ namespace VellaNia
         #region Touch Callback methods
         internal void onTouchMove(Point pt)
         {
-            // Swipe is tested first, and it releases the touch whenever the delay has passed, so
-            // the hold test after it can only return false.
+            // Swipe is tested first; a touch that has not moved far enough goes on to the hold
+            // test.
             if (isSwipe(pt))
             {
                 onSwipe(pt);
