@@ -828,6 +828,7 @@ namespace BelnoRex
             MouseHook.GlobalMouseDown -= Note_GlobalMouseDown;
             m_helper.BoardNumberChanged -= OverlayHelper_BoardNumberChanged;
             m_helper.OnToolChange -= new ToolChangedExHandler(note_OnToolChange);
+            ScreenCaptureLib.ScreenCapture.ScreenCaptureStateChanged -= new ScreenCaptureLib.ScreenCaptureStateChangedHandler(ScreenCapture_ScreenCaptureStateChanged);
             InkLayerComponent.Shutdown();
         }
 
