@@ -371,18 +371,19 @@ namespace libAttachments2
                         // Read after the copy is stored; if this throws, the repository holds the
                         // copy but no row or key points at it.
                         long fileSize = new FileInfo(path).Length;
+                        // This key must match what KeyFromListItem builds from the row, so the
+                        // same FormatByteSize text is used for both.
+                        string key = Path.GetFileName(path) + libAttachments2View.FormatByteSize(fileSize);
                         // A file of the same name and size would take an earlier row's key, so
                         // its copy is removed again and gets no row.
-                        if (_attachmentItems.ContainsKey(Path.GetFileName(path) + libAttachments2View.FormatByteSize(fileSize)))
+                        if (_attachmentItems.ContainsKey(key))
                         {
                             _wrapper.DeleteAttachment(id);
                             continue;
                         }
                         _view.AddListItem(_wrapper.GetIconById(id), Path.GetFileName(path),
                             libAttachments2View.FormatByteSize(fileSize), AttachmentType.eFileCopy);
-                        // This key must match what KeyFromListItem builds from the row, so the
-                        // same FormatByteSize text is used for both.
-                        _attachmentItems[Path.GetFileName(path) + libAttachments2View.FormatByteSize(fileSize)] = id;
+                        _attachmentItems[key] = id;
                     }
                     catch (IOException)
                     {
@@ -419,7 +420,8 @@ namespace libAttachments2
                     if (string.IsNullOrEmpty(id) || _attachmentItems.ContainsValue(id)) continue;
                     // Shortcut keys ignore size, so a shortcut to a file of the same name would
                     // take an earlier row's key; it is removed again and gets no row.
-                    if (_attachmentItems.ContainsKey(Path.GetFileName(path) + SHORTCUT_KEY))
+                    string key = Path.GetFileName(path) + SHORTCUT_KEY;
+                    if (_attachmentItems.ContainsKey(key))
                     {
                         _wrapper.DeleteAttachment(id);
                         continue;
@@ -427,7 +429,7 @@ namespace libAttachments2
 
                     _view.AddListItem(_wrapper.GetIconById(id), Path.GetFileName(path),
                         _attachmentLocalization[StringId.eShortcut], AttachmentType.eShortcut);
-                    _attachmentItems[Path.GetFileName(path) + SHORTCUT_KEY] = id;
+                    _attachmentItems[key] = id;
                 }
             }
             FinishUndoCommand();
